@@ -1,0 +1,27 @@
+using ZendeTix.Core.Config;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace ZendeTix.Shared.Page
+{
+	[XamlCompilation(XamlCompilationOptions.Compile)]
+	public partial class BindingEmailPage1 : ContentPage
+	{
+		public BindingEmailPage1 ()
+		{
+			InitializeComponent ();
+			// Runs after InitializeComponent, which creates quit.
+			InitViews();
+		}
+
+		void InitViews()
+		{
+			quit.TextColor = Color.White;
+			// Screen width 410 gives (410 - 50) / 1.2 = 300.
+			quit.WidthRequest = (DefaultConfig.ScreenWidth - 50) / 1.2;
+			quit.HeightRequest = 42;
+			quit.BackgroundColor= Color.FromHex("#02c158");
+			quit.BorderRadius=6;
+		}
+	}
+}

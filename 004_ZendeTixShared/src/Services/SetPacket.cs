@@ -1,0 +1,9 @@
+namespace ZendeTix.Shared.Services
+{
+    /// <summary>
+    /// Has no members.
+    /// </summary>
+    public class SetPacket
+    { 
+    }
+}
