@@ -3,7 +3,6 @@ using System.IO;
 using System.Threading.Tasks;
 using ZendeTix.Core.Configuration;
 using ZendeTix.Core.Service;
-using ZendeTix.Core.Trace;
 
 namespace ZendeTix.Core
 {

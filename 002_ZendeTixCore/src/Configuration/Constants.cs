@@ -81,6 +81,11 @@ namespace ZendeTix.Core.Configuration
         /// </summary>
         public static Color LOGIN_COLOR = Color.FromHex("#02c158");
 
+        /// <summary>
+        /// Colour of the "waiting for a prescription" status, as StatusConverter shows it.
+        /// </summary>
+        public static Color CHAR_VIDEO_CHANGEBACKGROUDCOLOR = Color.FromHex("#fda426");
+
         public static int HttpConnectionTimeout = 120000;
 
         public static bool ShowExceptionMessage = true;

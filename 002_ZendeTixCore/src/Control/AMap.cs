@@ -90,7 +90,7 @@ namespace ZendeTix.Core.Control
 		/// A NaN latitude and longitude mean the centre is unset, so check double.IsNaN before use.
 		/// </summary>
 		public static readonly BindableProperty CenterProperty = 
-			BindableProperty.Create("Center", typeof(Position), typeof(Map), new Position(Double.NaN, Double.NaN));//地图中心
+			BindableProperty.Create("Center", typeof(Position), typeof(AMap), new Position(Double.NaN, Double.NaN));//地图中心
 
 		/// <summary>
 		/// Gets or sets the center of this map in latitude/longitude coordinates.
@@ -102,7 +102,7 @@ namespace ZendeTix.Core.Control
 		}
 
 		public static readonly BindableProperty NortheastProperty = 
-			BindableProperty.Create("Northeast", typeof(Position), typeof(Map), new Position(Double.NaN, Double.NaN));//地图边界 东北最远点
+			BindableProperty.Create("Northeast", typeof(Position), typeof(AMap), new Position(Double.NaN, Double.NaN));//地图边界 东北最远点
 
 		//地图边界
 		public Position Northeast {
@@ -111,7 +111,7 @@ namespace ZendeTix.Core.Control
 		}
 
 		public static readonly BindableProperty SouthwestProperty = 
-			BindableProperty.Create("Southwest", typeof(Position), typeof(Map), new Position(Double.NaN, Double.NaN));//地图边界 西南边界最远点
+			BindableProperty.Create("Southwest", typeof(Position), typeof(AMap), new Position(Double.NaN, Double.NaN));//地图边界 西南边界最远点
 
 		//地图边界
 		public Position Southwest {
@@ -120,7 +120,7 @@ namespace ZendeTix.Core.Control
 		}
 
 		public static readonly BindableProperty CurrentLocationProperty = 
-			BindableProperty.Create ("CurrentLocation", typeof(Position), typeof(Map), new Position(Double.NaN,Double.NaN));//现在坐标
+			BindableProperty.Create ("CurrentLocation", typeof(Position), typeof(AMap), new Position(Double.NaN,Double.NaN));//现在坐标
 
 		//现在坐标
 		public Position CurrentLocation{

@@ -3,8 +3,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Xamarin.Forms.Xaml;
 using ZendeTix.Core;
-using Rg.Plugins.Popup.Extensions;
-using Rg.Plugins.Popup.Pages;
 using ZendeTix.Core.Config;
 
 namespace ZendeTix.Core.Control

@@ -1,6 +1,5 @@
 using System;
 using Xamarin.Forms;
-using ZendeTix.Core.Files;
 using ZendeTix.Core.Util;
 
 namespace ZendeTix.Core.Converter

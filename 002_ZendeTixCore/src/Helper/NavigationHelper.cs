@@ -14,7 +14,7 @@ namespace ZendeTix.Core.Helper
         /// </summary>
         private static bool navigating = false;
 
-        public async static Task PushAsync(INavigation navigation, Page page, bool animate = false)
+        public async static Task PushAsync(INavigation navigation, Xamarin.Forms.Page page, bool animate = false)
         {
             // A dropped request returns normally, so the caller cannot tell the page was not
             // shown.
@@ -34,7 +34,7 @@ namespace ZendeTix.Core.Helper
             navigating = false;
         }
 
-		public async static Task PushModalAsync(INavigation navigation, Page page, bool animate = false)
+		public async static Task PushModalAsync(INavigation navigation, Xamarin.Forms.Page page, bool animate = false)
 		{
 			if (navigating) return;
 

@@ -31,7 +31,7 @@ namespace ZendeTix.Core.Service
         {
             _httpClient = new HttpClient()
             {
-                Timeout = new TimeSpan(0, 1, 0, 0, Constants.HttpConnectionTimeout)
+                Timeout = TimeSpan.FromMilliseconds(Constants.HttpConnectionTimeout)
             };
         }
 
@@ -311,7 +311,7 @@ namespace ZendeTix.Core.Service
                             {
                                 // The data is re-serialized, unwrapped and typed; if that fails,
                                 // the raw data is returned instead.
-                                obj = JsonHelper.Deserialize(t, UnEnvelopeMessage(contract, ((dynamic)result.data).ObjToStr()));
+                                obj = JsonHelper.Deserialize(t, UnEnvelopeMessage(contract, ConvertHelper.ObjToStr(result.data)));
                             }
                             catch (Exception)
                             {
@@ -366,7 +366,7 @@ namespace ZendeTix.Core.Service
                 if (ex.Message.ToLower().Contains("Unexpected character encountered while parsing value".ToLower()))
                     return new ServiceResponse(null, new Exception(AppResources.Language_NetworkExceptionPleaseTryAgainLater));
 
-                dynamic content = JsonHelper.Deserialize(Type.GetType("ApiResult"), UnEnvelopeMessage(contract, jsonResponse));
+                dynamic content = JsonHelper.Deserialize(typeof(ApiResult), UnEnvelopeMessage(contract, jsonResponse));
                 // A five-second toast, with the exception and any parsed content returned
                 // together.
                 UserDialogs.Instance.Toast(AppResources.Language_ASystemException, TimeSpan.FromMilliseconds(5000));
@@ -469,7 +469,7 @@ namespace ZendeTix.Core.Service
         public string errmsg { get; set; }
         public bool iserr
         {
-            get { return errcode?.Length > 0 || errcode?.Length > 0; }
+            get { return errcode?.Length > 0 && errcode != "0"; }
         }
         public object data { get; set; }
     }
@@ -481,7 +481,7 @@ namespace ZendeTix.Core.Service
         public string errmsg { get; set; }
         public bool iserr
         {
-            get { return errcode?.Length > 0 || errcode?.Length > 0; }
+            get { return errcode?.Length > 0 && errcode != "0"; }
         }
         public int data { get; set; }
     }

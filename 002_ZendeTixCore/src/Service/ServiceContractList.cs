@@ -14,9 +14,10 @@ namespace ZendeTix.Core.Service
         /// </summary>
         private static List<ServiceContract> _appContract;
 
-        private async static void LoadContract()
+        private static void LoadContract()
         {
-            _appContract = JsonHelper.Deserialize<List<ServiceContract>>(await ResHelper.ReadResourceAsync(Constants.ServiceContractFile));
+            using (var reader = new System.IO.StreamReader(ResHelper.ReadResourceStreamAsync(Constants.ServiceContractFile)))
+                _appContract = JsonHelper.Deserialize<List<ServiceContract>>(reader.ReadToEnd());
         }
 
         public static ServiceContract GetContract(string contractType)

@@ -1,6 +1,5 @@
 using ZendeTix.Core.Model;
 using Xamarin.Forms;
-using ZendeTix.Core.Message;
 using ZendeTix.Core.Config;
 using ZendeTix.Core.Foundation;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using ZendeTix.Core.Interface;
-using ZendeTix.Core.Resx;
 using Rg.Plugins.Popup.Interfaces.Animations;
 using Rg.Plugins.Popup.Pages;
 using Xamarin.Forms;

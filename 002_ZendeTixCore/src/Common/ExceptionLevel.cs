@@ -1,0 +1,4 @@
+namespace ZendeTix.Core.Common
+{
+    public enum ExceptionLevel { Info, Warning, Error, Fatal }
+}

@@ -1,0 +1,6 @@
+namespace ZendeTix.Core.Foundation
+{
+    public class ObservableRangeCollection<T> : MvvmHelpers.ObservableRangeCollection<T>
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace ZendeTix.Core.Model
+{
+    /// <summary>
+    /// A sound the app can play.
+    /// </summary>
+    public enum ResourceModel { Notification, Success, Failure }
+}

@@ -1,0 +1,4 @@
+namespace ZendeTix.Core.ViewModel
+{
+    public enum CustomerType { Farmer, Expert, Shop }
+}
