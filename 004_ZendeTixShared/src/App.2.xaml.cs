@@ -431,7 +431,7 @@ namespace ZendeTix.Shared
                                 // continue on a background thread after the awaits above.
                                 if (await Current?.MainPage.DisplayAlert(AppResources.Language_VersionUpdate, AppResources.Language_VersionUpdateMessage, AppResources.Language_UpdateNow, AppResources.Language_Cancel))
                                 {
-                                    await Browser.OpenAsync(versionModel.Url, BrowserLaunchMode.SystemPreferred);
+                                    await Browser.OpenAsync(versionModel.Install_Url, BrowserLaunchMode.SystemPreferred);
                                 }
                             });
                         }

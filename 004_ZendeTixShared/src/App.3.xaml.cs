@@ -1,10 +1,9 @@
+using ZendeTix.Core;
 using ZendeTix.Core.Helper;
 using ZendeTix.Core.Service;
 using ZendeTix.Core.Util;
 using ZendeTix.Shared.Helpers;
-using ZendeTix.Shared.Manager;
 using ZendeTix.Shared.Model;
-using ZendeTix.Shared.Socket;
 using Microsoft.AppCenter;
 using Microsoft.AppCenter.Analytics;
 using Microsoft.AppCenter.Crashes;
@@ -40,7 +39,7 @@ namespace ZendeTix.Shared
             {
                 var stream = await response.Content.ReadAsStringAsync();
                 ApiResult result = JsonHelper.Deserialize<ApiResult>(stream);
-                if (StringHelper.IsNotNullOrEmpty(result) && result.data)
+                if (StringHelper.IsNotNullOrEmpty(result) && result.data.ObjToBool())
                 {
                     return true;
                 }
@@ -128,7 +127,7 @@ namespace ZendeTix.Shared
                             {
                                 var stream = await response.Content.ReadAsStringAsync();
                                 ApiResult result = JsonHelper.Deserialize<ApiResult>(stream);
-                                if (StringHelper.IsNotNullOrEmpty(result) && result.data)
+                                if (StringHelper.IsNotNullOrEmpty(result) && result.data.ObjToBool())
                                 {
                                     // The stored id only moves forward after the server confirms
                                     // an item, so a failed upload leaves the id unchanged and the
@@ -175,7 +174,7 @@ namespace ZendeTix.Shared
                             {
                                 var stream = await response.Content.ReadAsStringAsync();
                                 ApiResult result = JsonHelper.Deserialize<ApiResult>(stream);
-                                if (StringHelper.IsNotNullOrEmpty(result) && result.data)
+                                if (StringHelper.IsNotNullOrEmpty(result) && result.data.ObjToBool())
                                 {
                                     Preferences.Set("lastReceivedId", item.Id);
                                 }

@@ -19,6 +19,11 @@ namespace ZendeTix.Shared
         /// </summary>
         public static List<int> FileModifyWSList { get; set; } = new List<int>();
 
+        /// <summary>
+        /// Devices whose Wi-Fi feedback is still awaited, by device id.
+        /// </summary>
+        public static Dictionary<int, DateTime> TimeOutDictionary { get; set; } = new Dictionary<int, DateTime>();
+
         //登录状态
         public static Boolean LoginStats = false;
 

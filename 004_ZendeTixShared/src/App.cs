@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using ZendeTix.Core;
 using ZendeTix.Core.Configuration;
-using ZendeTix.Core.Exceptions;
 using ZendeTix.Core.Interface;
 using ZendeTix.Core.Model;
 using ZendeTix.Core.Util;
@@ -67,9 +66,9 @@ namespace ZendeTix.Shared
                     DeviceListViewModel viewModel3 = homeTabbedPage?.Children[2]?.BindingContext as DeviceListViewModel;
                     if (StringHelper.IsNotNullOrEmpty(viewModel3))
                     {
-                        viewModel2.DataList?.Clear();
-                        viewModel2.MergeList?.Clear();
-                        viewModel2.HouseList?.Clear();
+                        viewModel3.DataList?.Clear();
+                        viewModel3.MergeList?.Clear();
+                        viewModel3.HouseList?.Clear();
                     }
                 }
                 catch (System.Exception ex)

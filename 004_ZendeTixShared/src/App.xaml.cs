@@ -1,3 +1,4 @@
+using ZendeTix.Core;
 using DLToolkit.Forms.Controls;
 using ZendeTix.Core.Configuration;
 using ZendeTix.Core.Helper;
@@ -133,7 +134,7 @@ namespace ZendeTix.Shared
                     if (ipObj != null)
                     {
                         //字符串拼接顺序为  版本（测试版=0,稳定版=1)+包名或ID+短域名的key值+短域名拼接的编码+token
-                        var urlObj = new FeedBack<int, int, int, string, string, string>(ApiSettings.Current.CurrentVersion == ApiVersion.Testing ? 0 : 1, 1, 1, ipObj.query, "1", "YOUR_URL_SERVICE_TOKEN");
+                        var urlObj = new FeedBack<int, int, int, string, string, string>(ApiSettings.Current.CurrentVersion == ApiVersion.Beta ? 0 : 1, 1, 1, ipObj.query, "1", "YOUR_URL_SERVICE_TOKEN");
                         var urlResponse = await BusinessService.Request(nameof(BusinessPageEnum.GetUrl), urlObj);
                         if (urlResponse.Exception == null)
                         {

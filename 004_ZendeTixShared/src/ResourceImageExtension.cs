@@ -19,7 +19,7 @@ namespace ZendeTix.Shared
 
             // The name must match an embedded resource path, and the second argument is null, so
             // the loading type gives no assembly to search.
-            var imageSource = ImageSource.FromResource (Source, null);
+            var imageSource = ImageSource.FromResource (Source, (System.Reflection.Assembly)null);
 
 			return imageSource;
 		}

@@ -15,12 +15,12 @@ namespace ZendeTix.Core.Util
         /// <summary>
         /// Week number 1..7 (Monday..Sunday) as a DayOfWeek.
         /// </summary>
-        public static DayOfWeek GetDayOfWeek(int week) => (DayOfWeek)(week % 7);
+        public static DayOfWeek GetDayOfWeek(this int week) => (DayOfWeek)(week % 7);
 
         /// <summary>
         /// The first date on or after the given one that falls on that day, same time of day.
         /// </summary>
-        public static DateTime GetNextDayOfWeek(DateTime date, DayOfWeek day) =>
+        public static DateTime GetNextDayOfWeek(this DateTime date, DayOfWeek day) =>
             date.AddDays(((int)day - (int)date.DayOfWeek + 7) % 7);
 
         /// <summary>

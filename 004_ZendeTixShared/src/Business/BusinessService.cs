@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Threading.Tasks;
 using ZendeTix.Core.Configuration;
-using ZendeTix.Core.Business;
 using ZendeTix.Core.Service;
 using ZendeTix.Shared.Helpers.Settings;
 

@@ -46,9 +46,7 @@ namespace ZendeTix.Shared.Helpers
 
         public List<LogSendModel> QueryLogSends(int pageIndex, int pageSize)
         {
-            // Skip takes the pageIndex value as a row count, so callers pass an offset rather than
-            // a page number.
-            return db.Table<LogSendModel>().OrderByDescending(a => a.CreateTime).Skip(pageIndex).Take(pageSize).ToList();
+            return db.Table<LogSendModel>().OrderByDescending(a => a.CreateTime).Skip((pageIndex - 1) * pageSize).Take(pageSize).ToList();
         }
 
         public List<LogSendModel> QueryLastLogSends(int lastSendId)
@@ -64,7 +62,7 @@ namespace ZendeTix.Shared.Helpers
         }
         public List<LogReceivedModel> QueryLogReceiveds(int pageIndex, int pageSize)
         {
-            return db.Table<LogReceivedModel>().OrderByDescending(a=>a.CreateTime).Skip(pageIndex).Take(pageSize).ToList();
+            return db.Table<LogReceivedModel>().OrderByDescending(a=>a.CreateTime).Skip((pageIndex - 1) * pageSize).Take(pageSize).ToList();
         }
 
         public List<LogReceivedModel> QueryLastLogReceiveds(int lastReceivedId)

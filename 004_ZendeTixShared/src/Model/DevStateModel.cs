@@ -58,6 +58,10 @@ namespace ZendeTix.Shared.Model
         }
         public DevStateModel(wsMessage_DevStats ds)
         {
+            this.Type = ds.Type;
+            this.Parameter = ds.Parameter;
+            this.ControlIndex = ds.ControlIndex;
+            this.Index = ds.ControlIndex;
             this.BadLight= ds.BadLight;
             this.Brightness= ds.Brightness;
             this.id= ds.id;

@@ -149,6 +149,50 @@ namespace ZendeTix.Shared.Model
         wsDevControl = 46,          // 风机-单机控制
         wsWifi = 47,                // 风机-WIFI设置(工厂模式)
         wsFileModify = 49,          // 风机-文件内容修改(Upload)
+        wsLogin = 1,
+    }
+
+    /// <summary>
+    /// Value of a control frame (wsDevControl).
+    /// </summary>
+    public enum eControl
+    {
+        End = 0,
+        Play = 1,
+        Pause = 2,
+        Off = 3,
+        On = 4,
+        Restart = 5,
+        PlayFile = 6,
+        Brightness = 7,
+        AngleConform = 8,
+        MergePosition = 9,
+    }
+
+    /// <summary>
+    /// Brightness sent for night and day.
+    /// </summary>
+    public enum eBrightness
+    {
+        Dark = 7,
+        Light = 9,
+    }
+
+    /// <summary>
+    /// The command a feedback frame answers.
+    /// </summary>
+    public static class eFeedback
+    {
+        public const int SetWifi = (int)eMsgCmd.wsWifi;
+        public const int FileModify = (int)eMsgCmd.wsFileModify;
+    }
+
+    /// <summary>
+    /// The server's filetype values.
+    /// </summary>
+    public enum FileType
+    {
+        模板 = 2,
     }
 
     /// <summary>

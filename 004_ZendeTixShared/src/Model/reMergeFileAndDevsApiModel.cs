@@ -82,7 +82,7 @@ namespace ZendeTix.Shared.Model
         /// <summary>
         /// 创建时间
         /// </summary>		
-        public Core.Util.Timer createdatetime { get; set; }
+        public System.DateTime? createdatetime { get; set; }
         public bool? filestatus { get; set; }
         public string framecount { get; set; }
 

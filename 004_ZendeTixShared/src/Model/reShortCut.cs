@@ -1,5 +1,4 @@
 using System; 
-using ZendeTix.Converters; 
 using Xamarin.Forms; 
 using ZendeTix.Core.Foundation; 
 

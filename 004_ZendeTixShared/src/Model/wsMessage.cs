@@ -697,14 +697,14 @@ namespace ZendeTix.Shared.Model.ws
         }
     }
 
-public class wsConvert
+public static class wsConvert
     {
         private static readonly double BRIGHTNESS_COEFFICIENT = 0.06666667;
 
         /// <summary>
         /// Inputs 1-14 are scaled by about 1/15, so 15 maps to 15 while 14 maps to about 0.93.
         /// </summary>
-        public static double BrightnessToValue(byte Bright)
+        public static double BrightnessToValue(this byte Bright)
         {
             if (Bright <= 0)
             {

@@ -14,8 +14,8 @@ namespace ZendeTix.Shared.Page
             InitializeComponent();
 
             // Test builds get a "Beta" prefix before the installed version.
-            VersionName.Text = (Helpers.Settings.ApiSettings.Current.CurrentVersion == Helpers.Settings.ApiSettings.Version.beta ? "Beta" : "") + VersionTracking.CurrentVersion;
-            VersionName1.Text = (Helpers.Settings.ApiSettings.Current.CurrentVersion == Helpers.Settings.ApiSettings.Version.beta ? "Beta" : "") + VersionTracking.CurrentVersion;
+            VersionName.Text = (Helpers.Settings.ApiSettings.Current.CurrentVersion == Helpers.Settings.ApiVersion.Beta ? "Beta" : "") + VersionTracking.CurrentVersion;
+            VersionName1.Text = (Helpers.Settings.ApiSettings.Current.CurrentVersion == Helpers.Settings.ApiVersion.Beta ? "Beta" : "") + VersionTracking.CurrentVersion;
 
             // The red dot's visibility is fixed here, once per page construction, and it also
             // gates the tap handler; when hidden, the version label takes EndAndExpand instead.

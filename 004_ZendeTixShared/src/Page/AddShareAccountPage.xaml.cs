@@ -1,6 +1,5 @@
 using FormsToolkit;
 using ZendeTix.Shared.ViewModel;
-using ZendeTix.Shared.Data;
 using ZendeTix.Shared.Helpers;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

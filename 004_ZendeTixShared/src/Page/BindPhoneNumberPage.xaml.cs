@@ -3,7 +3,6 @@ using System;
 using Xamarin.Forms;
 
 using ZendeTix.Core.Control;
-using ZendeTix.Core.Models;
 using ZendeTix.Core.Behavior;
 using ZendeTix.Core.Config;
 

@@ -1,7 +1,6 @@
 using System;
 using Newtonsoft.Json.Linq;
 using ZendeTix.Core.Config;
-using ZendeTix.Core.Config.Request;
 using ZendeTix.Shared.Services;
 using ZendeTix.Core.Helper;
 using Xamarin.Forms;
@@ -9,7 +8,6 @@ using Xamarin.Forms.Xaml;
 using ZendeTix.Core.Control;
 using ZendeTix.Shared.Helper;
 using ZendeTix.Shared.Resx;
-using ZendeTix.Shared.Utils;
 using ZendeTix.Shared.ViewModel;
 using ZendeTix.Core.Util;
 using ZendeTix.Core.Interface;

@@ -1,17 +1,11 @@
 using ZendeTix.Core;
 using ZendeTix.Core.Control;
-using ZendeTix.Core.Enum;
 using ZendeTix.Core.Util;
 using ZendeTix.Shared.Model;
-using ZendeTix.Shared.Model.Order;
 using ZendeTix.Shared.Model.ws;
-using ZendeTix.Shared.Model.ws.Device;
-using ZendeTix.Shared.Model.ws.Material;
 using ZendeTix.Shared.Resx;
 using ZendeTix.Shared.Services;
 using ZendeTix.Shared.ViewModel;
-using ZendeTix.Shared.ViewModel.Event;
-using ZendeTix.Shared.ViewModel.Page;
 using PropertyChanged;
 using System;
 using Xamarin.Forms;

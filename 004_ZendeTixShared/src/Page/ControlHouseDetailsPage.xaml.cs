@@ -122,7 +122,7 @@ namespace ZendeTix.Shared.Page
         public async void AddFileAction()
         {
             // Reloads the list over positions 1 to 999 after the file page returns.
-            await ViewModel.ExecuteRefreshCommandAsync(start: 1, stop: 999);
+            await ViewModel.ExecuteRefreshCommandAsync(1, 999);
         }
 
         /// <summary>

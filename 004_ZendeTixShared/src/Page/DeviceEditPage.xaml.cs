@@ -1,6 +1,5 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using ZendeTix.Core.Entities;
 using ZendeTix.Shared.ViewModel;
 using Acr.UserDialogs;
 using ZendeTix.Core.Service;

@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 namespace ZendeTix.Shared.Page
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    [XamlFilePath("Page\\My\\DeviceNetworkingConfiguration.xaml")]
     public partial class DeviceNetworkingConfiguration
     {
         /// <summary>

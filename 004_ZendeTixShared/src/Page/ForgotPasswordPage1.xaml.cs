@@ -2,6 +2,7 @@ using ZendeTix.Core.Config;
 using ZendeTix.Shared.ViewModel;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
+using NavigationPage = Xamarin.Forms.NavigationPage;
 using Xamarin.Forms.Xaml;
 
 namespace ZendeTix.Shared.Page

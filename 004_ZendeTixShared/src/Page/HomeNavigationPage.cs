@@ -1,13 +1,10 @@
 using System;
-using ZendeTix.Core.Data;
 using ZendeTix.Core.Configuration;
 using ZendeTix.Core.Util;
 using ZendeTix.Shared.Model;
-using ZendeTix.Shared.Repository.WebApi;
 using ZendeTix.Shared.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using ZendeTix.Core.Extensions;
 using ZendeTix.Shared.Helpers.Settings;
 
 namespace ZendeTix.Shared.Page

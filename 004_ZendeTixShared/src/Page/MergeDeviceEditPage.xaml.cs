@@ -1,8 +1,6 @@
 using System;
 using System.Linq;
-using ZendeTix.Core.Constant;
 using ZendeTix.Core.Model;
-using ZendeTix.Core.Net;
 using ZendeTix.Core.Util;
 using ZendeTix.Shared.DB;
 using ZendeTix.Shared.Model;

@@ -6,7 +6,6 @@ using Xamarin.Forms.Xaml;
 using ZendeTix.Core.Control;
 using ZendeTix.Core.Util;
 using ZendeTix.Shared.Business;
-using ZendeTix.Core.Db;
 using ZendeTix.Shared.ViewModel;
 using ZendeTix.Core.Service;
 using ZendeTix.Core.Behavior;

@@ -5,10 +5,7 @@ using Sockets.Plugin.Abstractions;
 using Acr.UserDialogs;
 using ZendeTix.Core.ViewModel;
 using ZendeTix.Core.Control;
-using ZendeTix.Core.Models;
 using ZendeTix.Core.FormsVideoLibrary;
-using ZendeTix.Shared.Delegates;
-using ZendeTix.Core.Delegates;
 
 using ZendeTix.Shared.ViewModel;
 using ZendeTix.Core.Behavior;

@@ -1,12 +1,10 @@
 using Xamarin.Forms;
 using ZendeTix.Core;
 using ZendeTix.Core.Config;
-using ZendeTix.Core.Healper;
 using ZendeTix.Core.Control;
 using ZendeTix.Core.Configuration;
 using ZendeTix.Shared.ViewModel;
 using Plugin.Settings;
-using ZendeTix.Shared.Locale;
 using Xamarin.Forms.Xaml;
 
 namespace ZendeTix.Shared.Page

@@ -32,6 +32,12 @@ namespace ZendeTix.Shared.Page
             this.BindingContext = new PeriodTimeListViewModel(new reFileAndDevsApiModel() { devid = dataModel?.id });
             InitViews();
         }
+        public PeriodTimeListPage(PeriodTimeListViewModel viewModel)
+        {
+            InitializeComponent();
+            BindingContext = viewModel;
+            InitViews();
+        }
         private reDevsApiModel dataModel;
         #endregion
         #region 页面

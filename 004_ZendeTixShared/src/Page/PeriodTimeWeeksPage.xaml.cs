@@ -25,7 +25,7 @@ namespace ZendeTix.Shared.Page
             this.action = action;
             // Keeps the list clear of the notch and home indicator on iOS; other platforms ignore
             // it.
-            iOSSpecific.Page.SetUseSafeArea(this, true);
+            Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page.SetUseSafeArea(this, true);
             BindingContext = new PeriodTimeWeeksViewModel(weeks);
         }
 

@@ -1,6 +1,5 @@
 using System;
 using ZendeTix.Core.Common;
-using ZendeTix.Core.DataMsgModel;
 using ZendeTix.Core.Model;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Essentials;

@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 using ZendeTix.Shared.Model;
 using ZendeTix.Core.Control;
 using ZendeTix.Shared;
-using ZendeTix.Shared.Service;
 
 namespace ZendeTix.Shared.Page
 {

@@ -11,7 +11,6 @@ using Xamarin.Forms.Xaml;
 using Xamarin.Essentials;
 using ZendeTix.Core.Util;
 using ZendeTix.Core.Interface;
-using ZendeTix.Core.API;
 
 namespace ZendeTix.Shared.Page
 {

@@ -2,7 +2,6 @@ using System;
 using Xamarin.Forms;
 using ZendeTix.Shared.Util;
 using ZendeTix.Core.Util;
-using ZendeTix.Shared.Resource;
 using System.Collections.Generic;
 using ZendeTix.Core.Model;
 using ZendeTix.Shared.Business;

@@ -3921,5 +3921,17 @@ namespace ZendeTix.Shared.Resx {
                 return ResourceManager.GetString("Withdraw", resourceCulture);
             }
         }
+        
+        public static string Language_Success {
+            get {
+                return ResourceManager.GetString("Language_Success", resourceCulture);
+            }
+        }
+        
+        public static string Language_Fail {
+            get {
+                return ResourceManager.GetString("Language_Fail", resourceCulture);
+            }
+        }
     }
 }

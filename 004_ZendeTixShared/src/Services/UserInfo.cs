@@ -121,8 +121,7 @@ namespace ZendeTix.Shared.Services
         {
             try
             {
-                // Deletes by the bare prefix, while reads use the prefix plus the host group name.
-                return storage.Delete(LogicCommon.ZendeTix);
+                return storage.Delete(LogicCommon.ZendeTix + ConvertHelper.ObjToStr(Constants.ServiceHostGroupName));
             }
             catch { }
             return false;

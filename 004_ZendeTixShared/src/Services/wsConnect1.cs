@@ -3,7 +3,6 @@ using ZendeTix.Core.Interface;
 using ZendeTix.Core.Model;
 using ZendeTix.Core.Util;
 using ZendeTix.Shared.DB;
-using ZendeTix.Shared.Interface;
 using ZendeTix.Shared.Model;
 using ZendeTix.Shared.Model.ws;
 using FormsToolkit;

@@ -43,11 +43,11 @@ namespace ZendeTix.Shared.Services
         /// <param name="Type"></param>
         /// <param name="ID"></param>
         /// <returns></returns>
-        public static async Task<bool> Ws_ControlDeviceRestart ( int UserID, int Type, int ID )
+        public static async Task<bool> Ws_ControlDeviceRestart ( int userId, int controlType, int deviceId )
         {
             try {
                 byte Value = Convert.ToByte(eControl.Restart);
-                return await Ws_ControlDevice(UserID, Type, ID, Value);
+                return await Ws_ControlDevice(userId, controlType, deviceId, Value);
             } catch ( Exception ) {
                 return false;
             }
@@ -80,13 +80,13 @@ namespace ZendeTix.Shared.Services
         /// <param name="ID"></param>
         /// <param name="FileID"></param>
         /// <returns></returns>
-        public static async Task<bool> Ws_ControlDevicePlayFile ( int UserID, int Type, int ID, int FileID )
+        public static async Task<bool> Ws_ControlDevicePlayFile ( int userId, int controlType, int deviceId, int fileId )
         {
             try {
                 byte Value = Convert.ToByte(eControl.PlayFile);
                 // FileID travels in Para, and Brightness is passed as 0 because the PlayFile
                 // branch ignores it.
-                return await Ws_ControlDevice(UserID, Type, ID, Value, 0, FileID);
+                return await Ws_ControlDevice(userId, controlType, deviceId, Value, 0, fileId);
             } catch ( Exception ) {
                 return false;
             }
@@ -121,11 +121,11 @@ namespace ZendeTix.Shared.Services
         /// <param name="ID"></param>
         /// <param name="Angle"></param>
         /// <returns></returns>
-        public static async Task<bool> Ws_ControlDeviceAngle ( int UserID, int Type, int ID, int Angle )
+        public static async Task<bool> Ws_ControlDeviceAngle ( int userId, int controlType, int deviceId, int adjustType )
         {
             try {
                 byte Value = Convert.ToByte(eControl.AngleConform);
-                return await Ws_ControlDevice(UserID, Type, ID, Value, 0, 0, Angle);
+                return await Ws_ControlDevice(userId, controlType, deviceId, Value, 0, 0, adjustType);
             } catch ( Exception ) {
                 return false;
             }
@@ -247,6 +247,8 @@ namespace ZendeTix.Shared.Services
         /// <param name="FileId"></param>
         /// <param name="Operation"></param>
         /// <returns></returns>
+        public static Task<bool> Ws_FileModify ( int UserID, int Operation, int FileId ) => Ws_FileModify(UserID, 0, 0, FileId, Operation);
+
         public static async Task<bool> Ws_FileModify ( int UserID, int Type, int ID, int FileId, int Operation )
         {
             try {

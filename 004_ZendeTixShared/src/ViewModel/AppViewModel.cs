@@ -1,8 +1,6 @@
 using Acr.UserDialogs;
 using ZendeTix.Core;
-using ZendeTix.Core.Bus;
 using ZendeTix.Core.Foundation;
-using ZendeTix.Core.Plugin;
 using ZendeTix.Core.Util;
 using ZendeTix.Core.Service;
 using ZendeTix.Shared.Business;
@@ -11,7 +9,6 @@ using ZendeTix.Shared.Resx;
 using Xamarin.Forms;
 using FormsToolkit;
 using ZendeTix.Shared.Services;
-using ZendeTix.Shared.Constants;
 
 namespace ZendeTix.Shared.ViewModel
 {

@@ -1,7 +1,5 @@
 using Acr.UserDialogs;
-using ZendeTix.Core.DAO;
 using ZendeTix.Core.Foundation;
-using ZendeTix.Core.Plugin;
 using ZendeTix.Core.Util;
 using ZendeTix.Core.Service;
 using ZendeTix.Shared.Business;
@@ -11,10 +9,8 @@ using System;
 using Xamarin.Forms;
 using FormsToolkit;
 using ZendeTix.Shared.Services;
-using ZendeTix.Shared.Constants;
 using System.Collections.Generic;
 using ZendeTix.Core.Model;
-using ZendeTix.Core.Bus;
 using ZendeTix.Core;
 using ZendeTix.Shared.DB;
 using ZendeTix.Core.Helper;

@@ -1,4 +1,3 @@
-using ZendeTix.Core.Business;
 using ZendeTix.Core.Foundation;
 using ZendeTix.Shared.Business;
 using ZendeTix.Shared.Model;

@@ -12,7 +12,6 @@ using ZendeTix.Shared.Model.ws;
 using ZendeTix.Shared.Business;
 using ZendeTix.Shared.Page;
 using ZendeTix.Core.Service;
-using ZendeTix.Core.OperationDataBase;
 using ZendeTix.Core.Util;
 
 namespace ZendeTix.Shared.ViewModel

@@ -67,7 +67,7 @@ namespace ZendeTix.Shared.ViewModel
         /// </summary>
         /// <param name="vm"></param>
         /// <param name="model"></param>
-        public ControlDeviceFileEditViewModel(ControlDeviceEditViewModel vm, reFileAndDevsApiModel model)
+        public ControlDeviceFileEditViewModel(ControlDeviceEditViewModel vm, reFileAndDevsApiModel model = null)
         {
             // Stored even when model is null, because SaveCommand reads device, merge and room ids
             // from parentVM in both the add and edit paths.

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ZendeTix.Core.Attributes;
 using Acr.UserDialogs;
 using ZendeTix.Core;
 using Xamarin.Forms;
@@ -9,13 +8,13 @@ using ZendeTix.Core.Foundation;
 using ZendeTix.Shared.Page;
 using ZendeTix.Core.Service;
 using ZendeTix.Core.Util;
+using ZendeTix.Core.Extension;
 using ZendeTix.Core.Helper;
 using ZendeTix.Shared.Business;
 using ZXing.Net.Mobile.Forms;
 using ZXing.Common;
 using Plugin.Media.Abstractions;
 using Plugin.Media;
-using Plugin.Connectivity;
 
 namespace ZendeTix.Shared.ViewModel
 {

@@ -309,7 +309,7 @@ namespace ZendeTix.Shared.ViewModel
 
                                 BaseDB.mergeList.Remove(BaseDB.mergeList.FirstOrDefault(x => x.id == ID));
 
-                                MessagingService.Current.SendMessage("RefreshMergeList");
+                                MessagingService.Current.SendMessage<bool>("RefreshMergeList", false);
                                 UserDialogs.Instance.HideLoading();
                                 Toast(AppResources.Language_DeleteSuccess);
                             }

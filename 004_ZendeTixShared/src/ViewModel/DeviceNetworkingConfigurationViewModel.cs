@@ -27,7 +27,7 @@ namespace ZendeTix.Shared.ViewModel
         {
 
             // isv is true only when the current API version is VER_0, and stays false otherwise.
-            if (Helpers.Settings.ApiSettings.Current.CurrentVersion == VcVersion.VER_0)
+            if (Helpers.Settings.ApiSettings.Current.CurrentVersion == Helpers.Settings.ApiVersion.Beta)
             { 
                 isv = true;
             }

@@ -5,6 +5,7 @@ using ZendeTix.Shared.Resx;
 using ZendeTix.Core.Service;
 using ZendeTix.Shared.Business;
 using ZendeTix.Core.Util;
+using ZendeTix.Shared.Model;
 
 namespace ZendeTix.Shared.ViewModel
 {

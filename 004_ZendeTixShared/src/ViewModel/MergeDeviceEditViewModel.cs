@@ -5,7 +5,6 @@ using ZendeTix.Core.Configuration;
 using ZendeTix.Core.Foundation;
 using ZendeTix.Core.Service;
 using ZendeTix.Shared.Business;
-using ZendeTix.Shared.Command;
 using ZendeTix.Shared.DB;
 using ZendeTix.Shared.Model;
 using ZendeTix.Shared.Resx;

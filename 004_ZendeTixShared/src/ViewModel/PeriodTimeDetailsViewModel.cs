@@ -257,7 +257,7 @@ namespace ZendeTix.Shared.ViewModel
                                 var weekTime = TimeHelper.GetNextDayOfWeek(starttime, TimeHelper.GetDayOfWeek(t.week));
                                 // Appends to any week text the item already had; the trailing
                                 // comma is trimmed below.
-                                item.week = item.week + TimeHelper._weekdays[(int)weekTime.DayOfWeek] + ",";
+                                item.week = item.week + TimeHelper._weekdays[((int)weekTime.DayOfWeek + 6) % 7] + ",";
                             }
 
 

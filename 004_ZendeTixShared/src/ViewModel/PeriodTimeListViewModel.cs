@@ -1,5 +1,6 @@
 using ZendeTix.Core;
 using ZendeTix.Core.Foundation;
+using ZendeTix.Core.Service;
 using ZendeTix.Core.Util;
 using ZendeTix.Shared.Business;
 using ZendeTix.Shared.Model;
@@ -37,6 +38,16 @@ namespace ZendeTix.Shared.ViewModel
         {
             this.mode = mode;
         }
+
+        /// <summary>
+        /// The schedules of the device, wall or group that the edit page shows.
+        /// </summary>
+        public PeriodTimeListViewModel(ControlDeviceEditViewModel owner)
+            : this(new reFileAndDevsApiModel { devid = owner.DataModel?.id, mergeid = owner.MergeModel?.id, houseid = owner.HouseModel?.id })
+        {
+        }
+
+        public Task InitData() => ExecuteRefreshCommandAsync();
 
         private ICommand refreshCommand;
 

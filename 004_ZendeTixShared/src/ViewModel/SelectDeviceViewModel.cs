@@ -12,7 +12,6 @@ using ZendeTix.Shared.DB;
 using ZendeTix.Shared.Model;
 using ZendeTix.Shared.Page;
 using ZendeTix.Shared.Resx;
-using ZendeTix.Shared.View;
 using Xamarin.Forms;
 
 namespace ZendeTix.Shared.ViewModel

@@ -1,7 +1,6 @@
 using System.Security.Cryptography;
 using ZendeTix.Core;
 using ZendeTix.Core.Configuration;
-using ZendeTix.Core.EncodUtil;
 using ZendeTix.Core.Foundation;
 using ZendeTix.Core.Helper;
 using ZendeTix.Core.Interface;

@@ -34,6 +34,16 @@ namespace ZendeTix.Shared.ViewModel
 		#endregion
 
 		#region properties
+		/// <summary>
+		/// Wi-Fi feedback counts kept by App's SetWIFI handler, and the frames still unanswered.
+		/// </summary>
+		public int SuccessfulCount { get; set; }
+		public int FailedCount { get; set; }
+		public int TimeoutCount { get; set; }
+		public int TotalCount { get; set; }
+		public int CompleteCount => SuccessfulCount + FailedCount;
+		public bool IsTimeOut { get; set; }
+		public List<wsMessage> SetWIFIDevList { get; } = new List<wsMessage>();
 
 		public int SelectedTabIndex
 		{
@@ -141,7 +151,7 @@ namespace ZendeTix.Shared.ViewModel
 						}
 						// Sent only after the list is refilled, so subscribers see the new items.
 						// The merge tab sends no such message.
-						MessagingCenter.Send(this, "RefreshDevList");
+						FormsToolkit.MessagingService.Current.SendMessage("RefreshDevList");
 					});
 					break;
 				case 1: // 合并设备列表
@@ -166,7 +176,7 @@ namespace ZendeTix.Shared.ViewModel
 						{
 							HouseList.Add(item);
 						}
-						MessagingCenter.Send(this, "RefreshHouseList");
+						FormsToolkit.MessagingService.Current.SendMessage("RefreshHouseList");
 					});
 					break;
 

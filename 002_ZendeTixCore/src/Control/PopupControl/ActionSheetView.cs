@@ -94,7 +94,7 @@ namespace ZendeTix.Core.Control.PopupControl
                                   Constraint.Constant(shareBackground.HeightRequest / 2.8 - margin_Top + marginMiddle));
             left_btn.Clicked += (sender, e) =>
             {
-                actionCallBack(ActionSheetViewRetunType.Left, this);
+                actionCallBack(leftType, this);
             };
 
             var left_Name_label = new Label
@@ -114,6 +114,40 @@ namespace ZendeTix.Core.Control.PopupControl
                                   Constraint.Constant(shareBackground.HeightRequest / 2.8 - margin_Top + marginMiddle + left_btn.HeightRequest));
         }
 
+
+        private ActionSheetViewRetunType leftType = ActionSheetViewRetunType.Left;
+
+        /// <summary>
+        /// Adds a second target at the right, mirroring the left one. The left target then answers
+        /// Camera and the right one Photo.
+        /// </summary>
+        public void AddRightTarget(string rightImg, string rightName)
+        {
+            leftType = ActionSheetViewRetunType.Camera;
+            double panelHeight = HeightRequest - HeightRequest / 5 - marginMiddle * 2;
+            double margin_Top = 20;
+            var right_btn = new DefaultButton
+            {
+                Image = rightImg,
+                HeightRequest = panelHeight / 3,
+                WidthRequest = panelHeight / 0.7,
+                BackgroundColor = Color.Transparent
+            };
+            double x = WidthRequest - marginLeft - panelHeight / 2.5 - right_btn.WidthRequest;
+            double y = panelHeight / 2.8 - margin_Top + marginMiddle;
+            relative.Children.Add(right_btn, Constraint.Constant(x), Constraint.Constant(y));
+            right_btn.Clicked += (sender, e) => actionCallBack(ActionSheetViewRetunType.Photo, this);
+            var right_Name_label = new Label
+            {
+                Text = rightName,
+                VerticalTextAlignment = TextAlignment.Center,
+                HorizontalTextAlignment = TextAlignment.Center,
+                WidthRequest = right_btn.WidthRequest,
+                HeightRequest = margin_Top,
+                FontSize = 14
+            };
+            relative.Children.Add(right_Name_label, Constraint.Constant(x), Constraint.Constant(y + right_btn.HeightRequest));
+        }
 
         /// <summary>
         /// The page lays the sheet out at Y = its own height, just below the visible area. Moving

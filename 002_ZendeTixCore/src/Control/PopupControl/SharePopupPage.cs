@@ -127,6 +127,15 @@ namespace ZendeTix.Core.Control.PopupControl
 
         }
 
+        /// <summary>
+        /// Two targets: the left one answers Camera, the right one Photo.
+        /// </summary>
+        public SharePopupPage(string leftImg, string leftName, string rightImg, string rightName, System.Action<ActionSheetViewRetunType, SharePopupPage> action)
+            : this(leftImg, leftName, action)
+        {
+            activity.AddRightTarget(rightImg, rightName);
+        }
+
         private void initActiviyView(string leftImg, string leftName, System.Action<ActionSheetViewRetunType, SharePopupPage> action)
         {
             actionCallBack = action;

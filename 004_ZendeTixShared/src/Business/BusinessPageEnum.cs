@@ -1,0 +1,11 @@
+namespace ZendeTix.Shared.Business
+{
+    /// <summary>
+    /// Request names of the start-up address discovery.
+    /// </summary>
+    public enum BusinessPageEnum
+    {
+        GetIpUrl,
+        GetUrl,
+    }
+}

@@ -1,0 +1,38 @@
+// Stand-in for the ZXing.Net.Mobile.Forms package (not served here): the barcode image view. It holds
+// the format, options and value that the app sets; no picture is drawn.
+using Xamarin.Forms;
+using ZXing.Common;
+
+namespace ZXing.Net.Mobile.Forms
+{
+    public class ZXingBarcodeImageView : Image
+    {
+        public static readonly BindableProperty BarcodeFormatProperty = BindableProperty.Create(
+            nameof(BarcodeFormat), typeof(BarcodeFormat), typeof(ZXingBarcodeImageView), BarcodeFormat.QR_CODE);
+
+        public static readonly BindableProperty BarcodeOptionsProperty = BindableProperty.Create(
+            nameof(BarcodeOptions), typeof(EncodingOptions), typeof(ZXingBarcodeImageView), null,
+            defaultValueCreator: b => new EncodingOptions());
+
+        public static readonly BindableProperty BarcodeValueProperty = BindableProperty.Create(
+            nameof(BarcodeValue), typeof(string), typeof(ZXingBarcodeImageView), null);
+
+        public BarcodeFormat BarcodeFormat
+        {
+            get => (BarcodeFormat)GetValue(BarcodeFormatProperty);
+            set => SetValue(BarcodeFormatProperty, value);
+        }
+
+        public EncodingOptions BarcodeOptions
+        {
+            get => (EncodingOptions)GetValue(BarcodeOptionsProperty);
+            set => SetValue(BarcodeOptionsProperty, value);
+        }
+
+        public string BarcodeValue
+        {
+            get => (string)GetValue(BarcodeValueProperty);
+            set => SetValue(BarcodeValueProperty, value);
+        }
+    }
+}
