@@ -412,7 +412,7 @@ namespace ZendeTix.Shared
                 {
                     // The response is read only when the status is exactly 200, not any other 2xx
                     // code.
-                    string url = "https://api.fir.im/apps/latest/" + (Device.RuntimePlatform == Device.iOS ? "<FIR_IOS_APP_ID>" : "<FIR_ANDROID_APP_ID>") + "?api_token=<FIR_API_TOKEN>";
+                    string url = Helpers.Settings.ApiSettings.Current.VersionCheckUrl + "apps/latest/" + (Device.RuntimePlatform == Device.iOS ? "<FIR_IOS_APP_ID>" : "<FIR_ANDROID_APP_ID>") + "?api_token=<FIR_API_TOKEN>";
                     HttpResponseMessage response = await httpClient.GetAsync(url);
                     if (response.IsSuccessStatusCode && (int)response.StatusCode == 200)
                     {

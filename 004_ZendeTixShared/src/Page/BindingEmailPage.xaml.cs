@@ -73,14 +73,10 @@ namespace ZendeTix.Shared.Page
 
         private void CodeInput_sendMsg(object sender, EventArgs e)
         {
-            // The XAML sets a BindingEmailViewModel as the default context, but the overloaded
-            // constructor can replace it with a BindPhoneNumberViewModel, and then this cast
-            // yields null and no code request is sent.
-            var current = BindingContext as BindingEmailViewModel;
-            if (current.IsNotNullOrEmpty())
-            {
-                current.VerificationCommand.Execute(null);
-            }
+            // The XAML sets a BindingEmailViewModel as the default context; the overloaded
+            // constructor replaces it with a BindPhoneNumberViewModel.
+            var command = (BindingContext as BindingEmailViewModel)?.VerificationCommand ?? (BindingContext as BindPhoneNumberViewModel)?.VerificationCommand;
+            command?.Execute(null);
         }
     }
 }

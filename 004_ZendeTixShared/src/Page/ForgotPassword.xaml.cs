@@ -80,13 +80,9 @@ namespace ZendeTix.Shared.Page
 
         void CodeInput_sendMsg(object sender, EventArgs e)
         {
-            // When the page was built with a BindPhoneNumberViewModel, this cast yields null, and
-            // sending the code does nothing.
-            var vm = BindingContext as ForgotPasswordViewModel;
-            if (vm.IsNotNullOrEmpty())
-            {
-                vm.VerificationCommand.Execute(null);
-            }
+            // The page may be built with a BindPhoneNumberViewModel instead of its own.
+            var command = (BindingContext as ForgotPasswordViewModel)?.VerificationCommand ?? (BindingContext as BindPhoneNumberViewModel)?.VerificationCommand;
+            command?.Execute(null);
         }
     }
 }

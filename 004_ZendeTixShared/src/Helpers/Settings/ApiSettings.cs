@@ -59,6 +59,26 @@ namespace ZendeTix.Shared.Helpers.Settings
         const string DownloadBetaUrlKey = nameof(DownloadBetaUrlKey);
         const string DownloadStableUrlKey = nameof(DownloadStableUrlKey);
         const string DownloadUrlKey = "DownloadUrl";
+        const string IpUrlKey = nameof(IpUrlKey);
+        const string VersionCheckUrlKey = nameof(VersionCheckUrlKey);
+
+        /// <summary>
+        /// The public-address lookup the start-up address discovery asks first.
+        /// </summary>
+        public string IpUrl
+        {
+            get { return Preferences.Get(IpUrlKey, "http://ip-api.com/"); }
+            set { Preferences.Set(IpUrlKey, value); }
+        }
+
+        /// <summary>
+        /// The release service the Android update check asks for the latest build.
+        /// </summary>
+        public string VersionCheckUrl
+        {
+            get { return Preferences.Get(VersionCheckUrlKey, "https://api.fir.im/"); }
+            set { Preferences.Set(VersionCheckUrlKey, value); }
+        }
 
 
         public string LoginTokenBetaUrl
@@ -262,7 +282,7 @@ namespace ZendeTix.Shared.Helpers.Settings
         {
             {"Main",MainUrl},
             {"Download",DownloadUrl},
-            {"Ipurl","http://ip-api.com/"},
+            {"Ipurl",IpUrl},
         };
     }
 }
