@@ -66,7 +66,7 @@ namespace ZendeTix.Droid.Receivers
             }
             else if (intent.Action == WifiManager.ScanResultsAvailableAction)//wifi热点变动
             {
-                var scanResults = wifiManager.ScanResults.ToList();
+                var scanResults = wifiManager.ScanResults?.ToList();
                 var list = new List<WifiScanResult>();
                 if (scanResults != null && scanResults.Count() > 0)
                 {

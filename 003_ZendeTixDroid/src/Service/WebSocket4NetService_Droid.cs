@@ -5,11 +5,13 @@ using ZendeTix.Core.Interface;
 using ZendeTix.Core.Util;
 using WebSocket4Net;
 
+[assembly: Xamarin.Forms.Dependency(typeof(ZendeTix.Droid.Service.WebSocket4NetService_Droid))]
+
 namespace ZendeTix.Droid.Service
 {
     /// <summary>
     /// Keeps one WebSocket4Net socket for the last URL passed to Connect. After a close that Close
-    /// did not request, it retries every 10 seconds until the socket reports Connected or Close is
+    /// did not request, it retries every 10 seconds until the socket reports Open or Close is
     /// called.
     /// </summary>
     public class WebSocket4NetService_Droid : IWebSocketService
@@ -55,9 +57,9 @@ namespace ZendeTix.Droid.Service
                         {
                             CreateSocket(Url);
                         }
-                        // For the same URL, only a closed or closing socket is reopened. A
+                        // For the same URL, only a new, closed or closing socket is opened. A
                         // connecting or open one is left alone, and open failures are swallowed.
-                        if (socket.State == WebSocket4Net.WebSocketState.Closed || socket.State == WebSocket4Net.WebSocketState.Closing)
+                        if (socket.State == WebSocket4Net.WebSocketState.None || socket.State == WebSocket4Net.WebSocketState.Closed || socket.State == WebSocket4Net.WebSocketState.Closing)
                         {
                             try
                             {
@@ -141,7 +143,7 @@ namespace ZendeTix.Droid.Service
 
         /// <summary>
         /// The timer is created once and reused, and every call restarts it. Each tick stops it
-        /// when Connected, reopens the socket when it is closed or closing, and otherwise waits for
+        /// when Open, reopens the socket when it is closed or closing, and otherwise waits for
         /// the next tick.
         /// </summary>
         private void Reconnection()
@@ -152,7 +154,7 @@ namespace ZendeTix.Droid.Service
                 {
                     if (socket != null)
                     {
-                        if (socket.State == WebSocket4Net.WebSocketState.Connected)
+                        if (socket.State == WebSocket4Net.WebSocketState.Open)
                         {
                             timerReconnection.Stop();
                             return;
@@ -195,7 +197,7 @@ namespace ZendeTix.Droid.Service
                     segmnetList.Clear();
                 }
                 segmnetList.Add(new ArraySegment<byte>(message));
-                if (socket.State == WebSocket4Net.WebSocketState.Connected)
+                if (socket.State == WebSocket4Net.WebSocketState.Open)
                 {
                     socket.Send(segmnetList);
                     return true;

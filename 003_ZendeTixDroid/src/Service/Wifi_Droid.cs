@@ -7,6 +7,8 @@ using ZendeTix.Core;
 using ZendeTix.Core.Interface;
 using ZendeTix.Core.Util;
 
+[assembly: Xamarin.Forms.Dependency(typeof(ZendeTix.Droid.Service.Wifi_Droid))]
+
 namespace ZendeTix.Droid.Service
 {
     /// <summary>
@@ -82,7 +84,7 @@ namespace ZendeTix.Droid.Service
         public List<WifiScanResult> GetList()
         {
             WifiManager wifiManager = (WifiManager)Android.App.Application.Context.GetSystemService(Context.WifiService);
-            var scanResults = wifiManager.ScanResults.ToList();
+            var scanResults = wifiManager.ScanResults?.ToList();
             var list = new List<WifiScanResult>();
             if (scanResults != null && scanResults.Count() > 0)
             {
@@ -258,7 +260,7 @@ namespace ZendeTix.Droid.Service
         public WifiConfiguration IsExsits(string ssid)
         {
             WifiManager wifiManager = (WifiManager)Android.App.Application.Context.GetSystemService(Context.WifiService);
-            IList<WifiConfiguration> existingNetworks = wifiManager.ConfiguredNetworks.ToList();
+            IList<WifiConfiguration> existingNetworks = wifiManager.ConfiguredNetworks?.ToList() ?? new List<WifiConfiguration>();
             foreach (WifiConfiguration existingConfig in existingNetworks)
             {
                 // Saved SSIDs are stored in quotes, so they are stripped before comparing. The
@@ -282,9 +284,9 @@ namespace ZendeTix.Droid.Service
                 // all other saved networks.
                 wifiManager.DisableNetwork(wifiInfo.NetworkId);///先禁用先前已经连接过的网络。
             }
-            // A positive NetworkId is treated as already saved. Configurations built by
-            // CreateWifiConfig take the AddNetwork branch.
-            if (config.NetworkId > 0)///网络存在，但未连接成功
+            // A NetworkId of 0 or more is already saved. Configurations built by CreateWifiConfig
+            // take the AddNetwork branch.
+            if (config.NetworkId >= 0)///网络存在，但未连接成功
             {
                 hasAdd = wifiManager.EnableNetwork(config.NetworkId, true);
                 wifiManager.UpdateNetwork(config);
@@ -293,7 +295,7 @@ namespace ZendeTix.Droid.Service
             {
                 int addId = wifiManager.AddNetwork(config);
                 hasAdd = false;
-                if (addId > 0)
+                if (addId >= 0)
                 {
                     // Saves before enabling so the new configuration persists.
                     wifiManager.SaveConfiguration();

@@ -5,7 +5,6 @@ using Android.Provider;
 using System;
 using ZendeTix.Core;
 using System.IO;
-using ZendeTix.Core.Global;
 using ZendeTix.Core.Util;
 
 namespace ZendeTix.Shared.Droid.Extensions

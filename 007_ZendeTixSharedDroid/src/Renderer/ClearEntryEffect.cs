@@ -5,6 +5,9 @@ using ZendeTix.Shared.Droid.Renderer;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ResolutionGroupName("Effects")]
+[assembly: ExportEffect(typeof(ClearEntryEffect), "ClearEntryEffect")]
+
 namespace ZendeTix.Shared.Droid.Renderer
 {
     /// <summary>

@@ -6,6 +6,8 @@ using ZendeTix.Core.Control;
 using Android.Widget;
 using ReturnType = ZendeTix.Core.Control.ReturnType;
 
+[assembly: ExportRenderer(typeof(ZendeTix.Core.Control.DefaultEntry), typeof(DefaultEntryRenderer))]
+
 namespace ZendeTix.Shared.Droid.Renderer
 {
     /// <summary>

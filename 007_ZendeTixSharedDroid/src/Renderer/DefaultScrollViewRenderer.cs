@@ -8,6 +8,8 @@ using ZendeTix.Shared.Droid.Renderer;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(ZendeTix.Core.Control.DefaultScrollView), typeof(DefaultScrollViewRenderer))]
+
 namespace ZendeTix.Shared.Droid.Renderer
 {
     /// <summary>

@@ -6,6 +6,8 @@ using Android.Support.V4.Internal.View;
 using Android.Support.V4.Widget;
 using Android.Graphics;
 
+[assembly: ExportRenderer(typeof(DLToolkit.Forms.Controls.FlowListView), typeof(FlowListViewRenderer))]
+
 namespace ZendeTix.Shared.Droid.Renderer
 {
     /// <summary>

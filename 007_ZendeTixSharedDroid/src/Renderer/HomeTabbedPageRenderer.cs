@@ -12,6 +12,8 @@ using Android.Runtime;
 using Android.Content.Res;
 using Android.Graphics.Drawables;
 
+[assembly: ExportRenderer(typeof(ZendeTix.Shared.Page.HomeTabbedPage), typeof(HomeTabbedPageRenderer))]
+
 namespace ZendeTix.Shared.Droid.Renderer
 {
     /// <summary>

@@ -4,6 +4,8 @@ using ZendeTix.Core.Control;
 using ZendeTix.Shared.Droid.Renderer;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
+
+[assembly: ExportRenderer(typeof(ZendeTix.Core.Control.IconEntry), typeof(IconEntryRenderer))]
 namespace ZendeTix.Shared.Droid.Renderer
 {
     /// <summary>
