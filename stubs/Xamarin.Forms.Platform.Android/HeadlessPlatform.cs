@@ -85,6 +85,9 @@ namespace Xamarin.Forms.Platform.Android
         /// </summary>
         public static void CreateRenderers(Element root)
         {
+            // As Android's platform does when an element gets its native view: alerts and other
+            // work a page put off until then run now.
+            if (root is VisualElement shownElement) shownElement.IsPlatformEnabled = true;
             if (root is VisualElement ve && GetRenderer(ve) == null)
             {
                 var type = Registrar.Registered.GetHandlerTypeForObject(ve);
