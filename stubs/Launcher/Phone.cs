@@ -5,6 +5,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using DiagnosticListener = System.Diagnostics.DiagnosticListener;
 using System.Linq;
 using System.Text;
 using System.Threading;
@@ -57,6 +58,7 @@ namespace ZendeTix.Launcher
                 sheet.SetResult(sheet.Buttons.FirstOrDefault(b => Answer(text + " " + b)) ?? sheet.Cancel);
             });
 
+            Network.Watch();
             HeadlessPlatform.Run(() => new MainActivity().PerformCreate(null));
             Settle();
         }
@@ -82,8 +84,31 @@ namespace ZendeTix.Launcher
             while (quiet < quietMs && DateTime.Now < end)
             {
                 Thread.Sleep(50);
-                quiet = HeadlessPlatform.WaitForIdle(TimeSpan.FromMilliseconds(5)) && !UserDialogs.IsLoading ? quiet + 50 : 0;
+                quiet = HeadlessPlatform.WaitForIdle(TimeSpan.FromMilliseconds(5)) && !UserDialogs.IsLoading && Network.InFlight == 0 ? quiet + 50 : 0;
             }
+        }
+
+        /// <summary>Counts the app's HTTP requests still waiting for their reply, as the phone's network indicator does.</summary>
+        sealed class Network : IObserver<DiagnosticListener>, IObserver<KeyValuePair<string, object>>
+        {
+            public static int InFlight;
+            static readonly IDisposable watch = DiagnosticListener.AllListeners.Subscribe(new Network());
+
+            public static void Watch() => GC.KeepAlive(watch);
+
+            public void OnNext(DiagnosticListener listener)
+            {
+                if (listener.Name == "HttpHandlerDiagnosticListener") listener.Subscribe(this);
+            }
+
+            public void OnNext(KeyValuePair<string, object> e)
+            {
+                if (e.Key == "System.Net.Http.Request") Interlocked.Increment(ref InFlight);
+                else if (e.Key == "System.Net.Http.Response") Interlocked.Decrement(ref InFlight);
+            }
+
+            public void OnCompleted() { }
+            public void OnError(Exception error) { }
         }
 
         /// <summary>Waits until the condition, read on the main thread, holds.</summary>
