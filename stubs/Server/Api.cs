@@ -36,7 +36,7 @@ namespace ZendeTix.Server
                 },
                 ["ChangePassword"] = (a, u) =>
                 {
-                    if (a.Str("oldpwd") != u.Password) throw new ApiError("1065", "The old password is wrong");
+                    if (a.Str("oldpwd") != u.Password) return false;
                     string p = a.Str("pwd");
                     if (p.Length < 6) throw new ApiError("1066", "The new password must have at least 6 characters");
                     if (p != a.Str("pwd2")) throw new ApiError("1067", "The two new passwords differ");

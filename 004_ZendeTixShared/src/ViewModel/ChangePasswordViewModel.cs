@@ -109,7 +109,7 @@ namespace ZendeTix.Shared.ViewModel
                             }
                             else
                             {
-                                Toast(msg.errmsg);
+                                Toast(AppResources.Language_EditFailure);
                             }
                         }
                         else
