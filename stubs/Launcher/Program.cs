@@ -21,6 +21,7 @@ namespace ZendeTix.Launcher
   back                      the back key
   scan <text>               hold a code in front of the scanner
   media <path>              the file the gallery picks next
+  network <on|off>          the phone's network (Internet or none)
   help, quit";
 
         public static int Main(string[] args)
@@ -57,6 +58,7 @@ namespace ZendeTix.Launcher
                         case "back": phone.Back(); break;
                         case "scan": phone.Scan(Rest(1)); break;
                         case "media": phone.PickMedia(Rest(1)); continue;
+                        case "network": Xamarin.Essentials.Connectivity.SetState(words[1] == "off" ? Xamarin.Essentials.NetworkAccess.None : Xamarin.Essentials.NetworkAccess.Internet); phone.Settle(); break;
                         default: Console.WriteLine("Unknown command; type help."); continue;
                     }
                 }
