@@ -1,4 +1,6 @@
+using System;
 using System.Linq;
+using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Xunit;
@@ -6,7 +8,13 @@ using ZendeTix.Core.Control;
 using ZendeTix.Core.Interface;
 using ZendeTix.Droid.Service;
 using ZendeTix.Shared;
+using ZendeTix.Shared.DB;
+using ZendeTix.Shared.Helpers.Settings;
+using ZendeTix.Shared.Model;
 using ZendeTix.Shared.Page;
+using ZendeTix.Shared.Resx;
+using ZendeTix.Shared.Services;
+using ZendeTix.Shared.ViewModel;
 using ZendeTix.Shared.Droid.Renderer;
 
 namespace ZendeTix.Tests
@@ -40,6 +48,97 @@ namespace ZendeTix.Tests
             Assert.True(DependencyService.Get<IDisplayService>().Width > 0);
             DependencyService.Get<IToast>().Send("hello from the app");
             Assert.Contains("hello from the app", Android.Widget.Toast.Shown);
+        }
+
+        /// <summary>The navigation page appears again, as when Android brings the app back to the screen.</summary>
+        void ShowAgain() => app.Phone.Main(() =>
+        {
+            var page = (IPageController)Application.Current.MainPage;
+            page.SendDisappearing();
+            page.SendAppearing();
+            return 0;
+        });
+
+        [Fact]
+        public void AStoredAutoLoginSkipsTheLoginPage()
+        {
+            var account = app.NewAccount();
+            app.LogIn(account);
+            UserSession.Clear();
+            ShowAgain();
+            app.Phone.Settle();
+            Assert.IsType<HomePage>(app.Phone.Top);
+            Assert.Equal(account, UserSession.phonenumber);
+            var login = new UserInfo().GetLoginInfo();
+            login.AutoLogin = false;
+            new UserInfo().SetLoginInfo(login);
+            ShowAgain();
+            Assert.True(app.Phone.WaitFor(() => app.Phone.Top is LoginPage));
+        }
+
+        [Fact]
+        public void UrlDiscoveryStoresTheAddressesAndConnects()
+        {
+            app.LogIn(app.NewAccount());
+            var settings = ApiSettings.Current;
+            settings.LoginTokenUrl = settings.WebSocketUrl = settings.DownloadUrl = "http://127.0.0.1:9/";
+            HeadlessPlatform.Invoke(() => ((App)Application.Current).SetUrl());
+            Assert.True(app.Phone.WaitFor(() => settings.WebSocketUrl == app.Server.SocketUrl && App._ws.GetWebSocketState() == 1));
+            Assert.StartsWith(app.Server.ApiUrl, settings.LoginTokenUrl);
+            Assert.Equal(app.Server.MediaUrl, settings.DownloadUrl);
+        }
+
+        [Fact]
+        public void ANewerBuildOffersTheUpdateAtStartAndFromAbout()
+        {
+            app.LogIn(app.NewAccount());
+            int Offers() => app.Phone.Dialogs.Count(d => d.Contains(AppResources.Language_VersionUpdateMessage));
+            app.Server.LatestBuild = "2";
+            try
+            {
+                HeadlessPlatform.Invoke(() => App.CheckNewVersion());
+                Assert.True(app.Phone.WaitFor(() => Offers() == 1));
+                Assert.Equal(app.Server.BaseAddress + "apps/install/<FIR_ANDROID_APP_ID>", Browser.LastAddress);
+                app.Phone.Tab(3);
+                app.Phone.Tap(AppResources.Language_About);
+                app.Phone.Tap(AppResources.Language_VersionUpdate);
+                Assert.True(app.Phone.WaitFor(() => Offers() == 2));
+                app.Server.LatestBuild = "1";
+                app.Phone.Tap(AppResources.Language_VersionUpdate);
+                Assert.Equal(2, Offers());
+            }
+            finally { app.Server.LatestBuild = "1"; }
+        }
+
+        [Fact]
+        public void ADeviceSilentForFiveMinutesIsShownOffline()
+        {
+            var account = app.NewAccount();
+            app.LogIn(account);
+            int dev = AccountTests.OwnDevice(app);
+            app.LogIn(account);
+            var home = AccountTests.Tab<HomePageViewModel>(app, 0);
+            Assert.True(app.Phone.WaitFor(() => home.OnLine == 1));
+            // The device leaves the account, so no state reaches the app any more; its last one is six minutes old.
+            AccountTests.Request(app, "DelDev", new ae<int>(dev));
+            app.Phone.Main(() => BaseDB.devList.First(d => d.id == dev).State.UpdateStateTime = DateTime.Now.AddMinutes(-6));
+            Assert.True(app.Phone.WaitFor(() => home.OnLine == 0, 25000));
+            Assert.Equal(Color.Gray, app.Phone.Main(() => AccountTests.Tab<ControlListViewModel>(app, 1).DataList.First(d => d.id == dev).OnLineColor));
+        }
+
+        [Fact]
+        public void LosingTheNetworkClosesTheSocketAndShowsTheBanner()
+        {
+            app.LogIn(app.NewAccount());
+            try
+            {
+                Connectivity.SetState(NetworkAccess.None);
+                Assert.True(app.Phone.WaitFor(() => App._ws.GetWebSocketState() != 1));
+                Assert.Contains(AppResources.Language_NetworkUnavailable, app.Phone.Screen());
+            }
+            finally { Connectivity.SetState(NetworkAccess.Internet); }
+            Assert.True(app.Phone.WaitFor(() => App._ws.GetWebSocketState() == 1, 25000));
+            Assert.DoesNotContain(AppResources.Language_NetworkUnavailable, app.Phone.Screen());
         }
     }
 }
