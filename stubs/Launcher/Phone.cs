@@ -212,14 +212,14 @@ namespace ZendeTix.Launcher
             return roots.SelectMany(Descendants);
         }
 
-        /// <summary>A view on the top page by x:Name, by its text or placeholder, or "#N" for the Nth entry.</summary>
+        /// <summary>A view on the top page by x:Name, by its text or placeholder, or "#N" for the Nth entry (the Nth T when T is not an entry).</summary>
         public T Find<T>(string target) where T : Element => Main(() => FindIn<T>(Everything(Top), target));
 
         static T FindIn<T>(IEnumerable<Element> elements, string target) where T : Element
         {
             var all = elements.OfType<T>().ToList();
             if (target.StartsWith("#") && int.TryParse(target.Substring(1), out int n))
-                return all.OfType<Entry>().Skip(n).FirstOrDefault() as T;
+                return (typeof(T).IsAssignableFrom(typeof(Entry)) ? all.OfType<Entry>().Cast<T>() : all).Skip(n).FirstOrDefault();
             return all.FirstOrDefault(e => e.StyleId == target)
                 ?? all.FirstOrDefault(e => Text(e) == target)
                 ?? all.FirstOrDefault(e => Text(e)?.Contains(target) == true);
@@ -328,12 +328,19 @@ namespace ZendeTix.Launcher
             Settle();
         }
 
+        /// <summary>Flips the switch inside row index of a list.</summary>
+        public void ToggleInItem(string list, int index)
+        {
+            Main(() => { var sw = Descendants(Cell(List(list), index)).OfType<Switch>().First(); sw.IsToggled = !sw.IsToggled; return 0; });
+            Settle();
+        }
+
         /// <summary>Picks option index of a radio group or picker.</summary>
         public void Pick(string target, int index)
         {
             Main(() =>
             {
-                var element = FindIn<View>(Everything(Top), target);
+                var element = (View)FindIn<Picker>(Everything(Top), target) ?? FindIn<RadioGroup>(Everything(Top), target);
                 if (element is RadioGroup radio) radio.SelectedItem = (radio.ItemsSource as IEnumerable).Cast<object>().ElementAt(index);
                 else if (element is Picker picker) picker.SelectedIndex = index;
                 else throw new ArgumentException("no radio group or picker " + target);

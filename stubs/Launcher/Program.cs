@@ -16,7 +16,8 @@ namespace ZendeTix.Launcher
   tapin <list> <n> [what]   tap a button or tappable view inside row n
   swipe <list> <n> <action> swipe row n and choose an action
   toggle <switch>           flip a switch
-  pick <radio or picker> <n>  choose option n
+  togglein <list> <n>       flip the switch inside row n
+  pick <radio or picker> <n>  choose option n (#N: the Nth picker or radio group)
   tab <n>                   choose tab n
   back                      the back key
   scan <text>               hold a code in front of the scanner
@@ -52,6 +53,7 @@ namespace ZendeTix.Launcher
                         case "tapin": phone.TapInItem(words[1], int.Parse(words[2]), words.Length > 3 ? Rest(3) : null); break;
                         case "swipe": phone.Swipe(words[1], int.Parse(words[2]), Rest(3)); break;
                         case "toggle": phone.Toggle(Rest(1)); break;
+                        case "togglein": phone.ToggleInItem(words[1], int.Parse(words[2])); break;
                         case "pick": phone.Pick(words[1], int.Parse(words[2])); break;
                         case "tab": phone.Tab(int.Parse(words[1])); break;
                         case "back": phone.Back(); break;

@@ -75,8 +75,8 @@ namespace ZendeTix.Shared.Page
             // and the full weekday set all match.
             foreach (var item in await ViewModel.GetPeriodTimeList(1, 999))
             {
-                // The comparison uses local times before the server-zone shift below.
-                if (item.starttime == beginTime && item.endtime == endTime && item.devsandweek.Count == listWeek.Count)
+                // The comparison uses local times of day before the server-zone shift below.
+                if (item.starttime.TimeOfDay == beginTime.TimeOfDay && item.endtime.TimeOfDay == endTime.TimeOfDay && item.devsandweek.Count == listWeek.Count)
                 {
                     bool ok = true;
                     item.devsandweek.ForEach(d =>

@@ -108,13 +108,11 @@ namespace ZendeTix.Shared.ViewModel
                             if (!(response.Message is ApiResult ar))
                             {
                                 var arr = response.Message as List<reDevsAndTimeApiModel>;
-                                // An empty result leaves the previous rows on screen, since Clear
-                                // only runs when rows came back.
+                                DataList.Clear();
                                 if (StringHelper.IsNotNullOrEmpty<List<reDevsAndTimeApiModel>>(arr))
                                 {
 
 
-                                    DataList.Clear();
                                     string TimeZoneStr = DateTime.Now.ToString("zzz");
                                     // Offset is read from the "zzz" format, e.g. "+05:30" gives
                                     // hours 5 and minutes +30; the minutes take the sign of the
