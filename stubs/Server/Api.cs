@@ -658,7 +658,7 @@ namespace ZendeTix.Server
             week = (string)null,
         };
 
-        /// <summary>reUserShares; username, phonenumber and email are those of the other party.</summary>
+        /// <summary>reUserShares; username, phonenumber (null when it has none) and email are those of the other party.</summary>
         object ShareJson(Share s, int otherId)
         {
             var o = S.UserById(otherId);
@@ -666,7 +666,7 @@ namespace ZendeTix.Server
             {
                 id = s.Id, userid = s.UserId, shareuserid = s.ShareUserId, createtime = s.Created, exprietime = s.Expire, enable = true,
                 sharehousesid = 0, sharemergesid = 0, sharedevsid = s.DevId,
-                username = o?.Nickname is { Length: > 0 } n ? n : o?.LoginName ?? "", phonenumber = o?.Phone ?? "", email = o?.Email ?? "",
+                username = o?.Nickname is { Length: > 0 } n ? n : o?.LoginName ?? "", phonenumber = o?.Phone is { Length: > 0 } p ? p : null, email = o?.Email ?? "",
             };
         }
     }
