@@ -1,0 +1,63 @@
+using System.Threading.Tasks;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xunit;
+using ZendeTix.Shared;
+using ZendeTix.Shared.Page;
+using ZendeTix.Shared.Resx;
+
+namespace ZendeTix.Tests
+{
+    [Collection("app")]
+    public class AboutTests
+    {
+        readonly AppFixture app;
+        public AboutTests(AppFixture app) => this.app = app;
+
+        AboutPage OpenAbout()
+        {
+            app.Phone.Main(() => Application.Current.MainPage.Navigation.PopToRootAsync(false));
+            app.Phone.Tab(3);
+            app.Phone.Tap(AppResources.Language_About);
+            return Assert.IsType<AboutPage>(app.Phone.Top);
+        }
+
+        bool DotShown(AboutPage page) => app.Phone.Main(() => page.FindByName<Label>("newVersion").IsVisible);
+
+        [Fact]
+        public void AboutShowsTheVersionAndTheDotThatRunsTheVersionCheck()
+        {
+            app.LogIn(app.NewAccount());
+            var page = OpenAbout();
+            Assert.Equal(VersionTracking.CurrentVersion, app.Phone.Main(() => page.FindByName<Label>("VersionName").Text));
+            Assert.False(DotShown(page));
+            int dialogs = app.Phone.Dialogs.Count;
+            app.Phone.Tap(AppResources.Language_VersionUpdate);
+            Assert.Equal(dialogs, app.Phone.Dialogs.Count);
+
+            var (answer, build) = (app.Phone.Answer, app.Server.LatestBuild);
+            try
+            {
+                // The start-up check finds a newer build; the user puts it off.
+                app.Server.LatestBuild = (int.Parse(VersionTracking.CurrentBuild) + 1).ToString();
+                app.Phone.Answer = _ => false;
+                Task.Run(App.CheckNewVersion).Wait();
+                app.Phone.Settle();
+                page = OpenAbout();
+                Assert.True(DotShown(page));
+
+                app.Phone.Answer = _ => true;
+                Browser.LastAddress = null;
+                app.Phone.Tap(AppResources.Language_VersionUpdate);
+                Assert.Contains(AppResources.Language_VersionUpdateMessage, app.Phone.Dialogs[^1]);
+                Assert.True(app.Phone.WaitFor(() => Browser.LastAddress == app.Server.BaseAddress + "apps/install/<FIR_ANDROID_APP_ID>"));
+            }
+            finally
+            {
+                app.Phone.Answer = answer;
+                app.Server.LatestBuild = build;
+                App.HasNewVersion = false;
+            }
+        }
+    }
+}
