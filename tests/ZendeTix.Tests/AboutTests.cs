@@ -25,32 +25,22 @@ namespace ZendeTix.Tests
         bool DotShown(AboutPage page) => app.Phone.Main(() => page.FindByName<Label>("newVersion").IsVisible);
 
         [Fact]
-        public void AboutShowsTheVersionAndTheDotThatRunsTheVersionCheck()
+        public void AboutShowsTheVersionAndTheNewVersionDot()
         {
             app.LogIn(app.NewAccount());
             var page = OpenAbout();
             Assert.Equal(VersionTracking.CurrentVersion, app.Phone.Main(() => page.FindByName<Label>("VersionName").Text));
             Assert.False(DotShown(page));
-            int dialogs = app.Phone.Dialogs.Count;
-            app.Phone.Tap(AppResources.Language_VersionUpdate);
-            Assert.Equal(dialogs, app.Phone.Dialogs.Count);
 
             var (answer, build) = (app.Phone.Answer, app.Server.LatestBuild);
             try
             {
-                // The start-up check finds a newer build; the user puts it off.
+                // A check finds a newer build; the user puts it off, and About shows the dot.
                 app.Server.LatestBuild = (int.Parse(VersionTracking.CurrentBuild) + 1).ToString();
                 app.Phone.Answer = _ => false;
                 Task.Run(App.CheckNewVersion).Wait();
                 app.Phone.Settle();
-                page = OpenAbout();
-                Assert.True(DotShown(page));
-
-                app.Phone.Answer = _ => true;
-                Browser.LastAddress = null;
-                app.Phone.Tap(AppResources.Language_VersionUpdate);
-                Assert.Contains(AppResources.Language_VersionUpdateMessage, app.Phone.Dialogs[^1]);
-                Assert.True(app.Phone.WaitFor(() => Browser.LastAddress == app.Server.BaseAddress + "apps/install/<FIR_ANDROID_APP_ID>"));
+                Assert.True(DotShown(OpenAbout()));
             }
             finally
             {

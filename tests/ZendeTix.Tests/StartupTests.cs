@@ -107,7 +107,7 @@ namespace ZendeTix.Tests
                 app.Phone.Tap(AppResources.Language_VersionUpdate);
                 Assert.Equal(2, Offers());
             }
-            finally { app.Server.LatestBuild = "1"; }
+            finally { app.Server.LatestBuild = "1"; App.HasNewVersion = false; }
         }
 
         [Fact]
