@@ -188,7 +188,7 @@ namespace ZendeTix.Launcher
             string.IsNullOrEmpty(path) ? o?.ToString() : o?.GetType().GetProperty(path)?.GetValue(o)?.ToString();
 
         static IEnumerable<string> Texts(Element element) =>
-            Descendants(element).Select(e => e is Label l ? l.Text : e is Button b ? b.Text : null).Where(t => !string.IsNullOrEmpty(t));
+            Descendants(element).Select(e => e is Label l ? l.Text : e is Button b ? b.Text : e is ImageButton ib ? Text(ib) : null).Where(t => !string.IsNullOrEmpty(t));
 
         static IEnumerable<Element> Descendants(Element element)
         {
@@ -229,6 +229,7 @@ namespace ZendeTix.Launcher
         {
             Entry entry => string.IsNullOrEmpty(entry.Placeholder) ? null : entry.Placeholder,
             Button b => b.Text,
+            ImageButton ib => (ib.Source as FileImageSource)?.File,
             Label l => l.Text,
             MenuItem m => m.Text,
             _ => null,
@@ -305,6 +306,13 @@ namespace ZendeTix.Launcher
         public void TapInItem(string list, int index, string target)
         {
             Main(() => { TapIn(Descendants(Cell(List(list), index)), target); return 0; });
+            Settle();
+        }
+
+        /// <summary>Pulls a list down to refresh it, as a finger does.</summary>
+        public void Pull(string list)
+        {
+            Main(() => { List(list).BeginRefresh(); return 0; });
             Settle();
         }
 

@@ -15,6 +15,7 @@ namespace ZendeTix.Launcher
   item <list> <n>           tap row n of a list
   tapin <list> <n> [what]   tap a button or tappable view inside row n
   swipe <list> <n> <action> swipe row n and choose an action
+  pull <list>               pull a list down to refresh it
   toggle <switch>           flip a switch
   pick <radio or picker> <n>  choose option n
   tab <n>                   choose tab n
@@ -50,6 +51,7 @@ namespace ZendeTix.Launcher
                         case "tap": phone.Tap(Rest(1)); break;
                         case "item": phone.TapItem(words[1], int.Parse(words[2])); break;
                         case "tapin": phone.TapInItem(words[1], int.Parse(words[2]), words.Length > 3 ? Rest(3) : null); break;
+                        case "pull": phone.Pull(Rest(1)); break;
                         case "swipe": phone.Swipe(words[1], int.Parse(words[2]), Rest(3)); break;
                         case "toggle": phone.Toggle(Rest(1)); break;
                         case "pick": phone.Pick(words[1], int.Parse(words[2])); break;
