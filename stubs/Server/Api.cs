@@ -535,6 +535,7 @@ namespace ZendeTix.Server
                 item = new PlayItem { Id = S.NewId(), FileId = f.Id, PlayOrder = S.Items.Count(i => Of(i, k, id)) + 1 };
                 if (k == 0) item.DevId = id; else if (k == 1) item.MergeId = id; else item.HouseId = id;
                 S.Items.Add(item);
+                foreach (var d in S.Targets(k, id)) H.Hub.Download(d);
             }
             item.PlayCount = Math.Max(1, a.Int("playcount"));
             if (a.Str("residencetime") != "") item.Residence = a.Str("residencetime");
@@ -643,7 +644,7 @@ namespace ZendeTix.Server
         /// <summary>reFileAndDevsApiModel.</summary>
         object ItemJson(PlayItem i) => new
         {
-            id = i.Id, devid = i.DevId, mergeid = i.MergeId, houseid = i.HouseId, fileid = i.FileId, percentage = 100,
+            id = i.Id, devid = i.DevId, mergeid = i.MergeId, houseid = i.HouseId, fileid = i.FileId, percentage = i.Percentage,
             playorder = i.PlayOrder, playcount = i.PlayCount, residencetime = i.Residence,
             file = FileJson(S.Files.First(f => f.Id == i.FileId)), state = true,
         };

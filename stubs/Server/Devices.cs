@@ -1,8 +1,9 @@
 // Stand-in of the ZendeTix backend and of the display devices it commands (not the real server):
 // the WebSocket at /api/WSChat in the app's binary frame format (004 Model/wsMessage.cs) and the
-// devices behind it. Each device keeps its state (power, brightness, playing file, online) and
-// answers a control frame (46) with a state frame (26), a Wi-Fi frame (47) with a feedback frame
-// (28), and a file-modify frame (49) with a feedback frame.
+// devices behind it. Each device keeps its state (power, brightness, playing file, online, memory
+// full) and answers a control frame (46) with a state frame (26), a Wi-Fi frame (47) with a
+// feedback frame (28), and a file-modify frame (49) with a feedback frame; it reports fetching
+// new playlist files with upload-progress frames (27).
 using System;
 using System.Buffers.Binary;
 using System.Collections.Generic;
@@ -32,7 +33,7 @@ namespace ZendeTix.Server
 
     internal sealed class Hub
     {
-        public const byte HeartBeat = 0, DevStats = 26, Feedback = 28, DevControl = 46, Wifi = 47, FileModify = 49;
+        public const byte HeartBeat = 0, DevStats = 26, UploadProgress = 27, Feedback = 28, DevControl = 46, Wifi = 47, FileModify = 49;
 
         sealed class Conn
         {
@@ -73,7 +74,7 @@ namespace ZendeTix.Server
             BinaryPrimitives.WriteInt32LittleEndian(body.AsSpan(1), d.Id);
             body[5] = (byte)((d.Open ? 1 : 0) | ((d.PlayStats & 0x03) << 1) | ((d.Brightness & 0x0F) << 4));
             body[6] = d.Brightness;                 // S
-            body[7] = d.Online ? (byte)0x00 : (byte)0xFF; // Parameter: 0xFF offline
+            body[7] = !d.Online ? (byte)0xFF : d.MemoryFull ? (byte)0xFE : (byte)0x00; // Parameter: 0xFF offline, 0xFE memory full
             body[8] = controlIndex;
             BinaryPrimitives.WriteInt32LittleEndian(body.AsSpan(9), d.FileId);
             BinaryPrimitives.WriteInt32LittleEndian(body.AsSpan(13), d.Open && d.Online ? 720 : 0);  // Speed
@@ -96,6 +97,34 @@ namespace ZendeTix.Server
             List<Conn> targets;
             lock (_conns) targets = _conns.Where(c => viewers.Contains(c.Uid)).ToList();
             foreach (var c in targets) Enqueue(c, StateFrame(d, controlIndex, c.Uid));
+        }
+
+        /// <summary>
+        /// An online device fetches the files of its playlists (its own, its walls', its group's)
+        /// that it has not fetched yet and reports each as done (wsMessage_UploadProgress: 100%).
+        /// </summary>
+        public void Download(Device d)
+        {
+            List<PlayItem> items;
+            lock (S.Sync)
+            {
+                if (!d.Online || d.OwnerId == 0) return;
+                var walls = S.Links.Where(l => l.DevId == d.Id).Select(l => l.MergeId).ToHashSet();
+                items = S.Items.Where(i => i.Percentage < 100 && (i.DevId == d.Id || walls.Contains(i.MergeId) || (d.HouseId != 0 && i.HouseId == d.HouseId))).ToList();
+                foreach (var i in items) i.Percentage = 100;
+            }
+            HashSet<int> viewers;
+            lock (S.Sync) viewers = S.ViewersOf(d);
+            List<Conn> targets;
+            lock (_conns) targets = _conns.Where(c => viewers.Contains(c.Uid)).ToList();
+            foreach (var i in items)
+            {
+                H.Log($"device {d.Udid} fetched file {i.FileId}");
+                var body = new byte[6];
+                body[0] = 100; // Percentage; body[1] PercentageType 0
+                BinaryPrimitives.WriteInt32LittleEndian(body.AsSpan(2), i.FileId);
+                foreach (var c in targets) Enqueue(c, Frame(UploadProgress, d.Id, c.Uid, body));
+            }
         }
 
         /// <summary>Devices report their state now and then; the app marks a device offline after 5 silent minutes.</summary>

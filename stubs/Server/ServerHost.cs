@@ -153,6 +153,21 @@ namespace ZendeTix.Server
                 d.Online = online;
             }
             Hub.PushState(d, 0);
+            if (online) Hub.Download(d);
+            return true;
+        }
+
+        /// <summary>Fills or frees a device's memory (as its files would) and tells the app.</summary>
+        public bool SetDeviceMemoryFull(string udid, bool full)
+        {
+            Device d;
+            lock (Store.Sync)
+            {
+                d = Store.Devices.FirstOrDefault(x => string.Equals(x.Udid, udid, StringComparison.OrdinalIgnoreCase));
+                if (d == null) return false;
+                d.MemoryFull = full;
+            }
+            Hub.PushState(d, 0);
             return true;
         }
 
