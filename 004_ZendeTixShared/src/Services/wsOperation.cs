@@ -264,6 +264,8 @@ namespace ZendeTix.Shared.Services
                 msg.head.Length = Convert.ToUInt16(msg.ToByte(true).Length);
                 byte[] msgBytes = msg.ToByte(true);
                 bool flag = App._ws.Send(msgBytes);
+                // The target's feedback is toasted only for ids listed here (App "FileModify").
+                if ( flag ) App.FileModifyWSList.Add(ID);
 
                 try {
                     if ( ApiSettings.Current.CurrentVersion == 0 ) {//高级版本
