@@ -383,7 +383,7 @@ namespace ZendeTix.Shared.ViewModel {
             // matching row in place.
             MessagingCenter.Subscribe<wsConnect, UploadProgress>(this, "a", (model, data) =>
             {
-                var id = DataModel.id;
+                var id = DataModel?.id;
                 if (id.ToString() != "" && DataModel.id != 0)
                 {
                     foreach (var item in DataList)
