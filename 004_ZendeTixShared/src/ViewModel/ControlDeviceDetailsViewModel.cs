@@ -491,9 +491,9 @@ namespace ZendeTix.Shared.ViewModel {
                             if (model == null)
                             {
                                 var _DataList = result.Message as List<reFileAndDevsApiModel>;
-                                // An empty or missing list leaves DataList and FileNumber
-                                // unchanged, so the last loaded files stay on screen.
-                                if (StringHelper.IsNotNullOrEmpty(_DataList))
+                                // A missing list leaves DataList and FileNumber unchanged;
+                                // an empty one empties them.
+                                if (_DataList != null)
                                 {
                                     foreach (var item in _DataList)
                                     {
@@ -550,7 +550,7 @@ namespace ZendeTix.Shared.ViewModel {
                             if (model == null)
                             {
                                 var _DataList = result.Message as List<reFileAndDevsApiModel>;
-                                if (StringHelper.IsNotNullOrEmpty(_DataList))
+                                if (_DataList != null)
                                 {
                                     // Unlike the device tab, merge items keep their filepath and
                                     // get no progress values.

@@ -237,10 +237,8 @@ namespace ZendeTix.Shared.ViewModel
                 return;
             }
             var backupInfo = response.Message as List<reFileAndDevsApiModel>;
-            if (backupInfo.IsNotNullOrEmpty())
+            if (backupInfo != null)
             {
-                // The list is cleared only when the server returns at least one file. An empty
-                // result keeps the old items, so a deleted last file stays on screen.
                 DataList.Clear();
                 foreach (var item in backupInfo)
                 {
