@@ -146,6 +146,7 @@ namespace ZendeTix.Launcher
             {
                 case ListView list:
                     var items = (list.ItemsSource as IEnumerable)?.Cast<object>().ToList() ?? new List<object>();
+                    if (list.HeaderElement != null) Describe(list.HeaderElement, sb, depth + 1);
                     sb.AppendLine($"{pad}[list {list.StyleId}] {items.Count} items");
                     for (int i = 0; i < items.Count; i++)
                         sb.AppendLine($"{pad}  {i}: {string.Join(" | ", Texts(Cell(list, i)))}");
@@ -173,7 +174,9 @@ namespace ZendeTix.Launcher
                     sb.AppendLine($"{pad}[qr code] {code.BarcodeValue}");
                     return;
                 case Label label when !string.IsNullOrEmpty(label.Text):
-                    sb.AppendLine($"{pad}{(Tappable(label) ? "[tap] " : "")}{Label(label, label.Text)}");
+                    // A sign with no letters (a status dot) says what it says by its colour.
+                    string colour = label.Text.Any(char.IsLetterOrDigit) ? "" : $" ({label.TextColor.ToHex()})";
+                    sb.AppendLine($"{pad}{(Tappable(label) ? "[tap] " : "")}{Label(label, label.Text)}{colour}");
                     return;
             }
             if (element is View view && view.GestureRecognizers.OfType<TapGestureRecognizer>().Any())
@@ -195,7 +198,9 @@ namespace ZendeTix.Launcher
             if (element == null) yield break;
             if (element is VisualElement ve && !ve.IsVisible) yield break;
             yield return element;
-            var children = element is ViewCell cell ? new Element[] { cell.View } : ((IElementController)element).LogicalChildren.ToArray();
+            var children = element is ViewCell cell ? new Element[] { cell.View }
+                : element is ListView list && list.HeaderElement != null ? new[] { list.HeaderElement }.Concat(((IElementController)list).LogicalChildren).ToArray()
+                : ((IElementController)element).LogicalChildren.ToArray();
             foreach (var child in children)
                 foreach (var d in Descendants(child))
                     yield return d;
@@ -212,14 +217,14 @@ namespace ZendeTix.Launcher
             return roots.SelectMany(Descendants);
         }
 
-        /// <summary>A view on the top page by x:Name, by its text or placeholder, or "#N" for the Nth entry.</summary>
+        /// <summary>A view on the top page by x:Name, by its text or placeholder, or "#N" for the Nth entry (the Nth list, when a list is wanted).</summary>
         public T Find<T>(string target) where T : Element => Main(() => FindIn<T>(Everything(Top), target));
 
         static T FindIn<T>(IEnumerable<Element> elements, string target) where T : Element
         {
             var all = elements.OfType<T>().ToList();
             if (target.StartsWith("#") && int.TryParse(target.Substring(1), out int n))
-                return all.OfType<Entry>().Skip(n).FirstOrDefault() as T;
+                return (typeof(T) == typeof(ListView) ? all.Cast<Element>() : all.OfType<Entry>()).Skip(n).FirstOrDefault() as T;
             return all.FirstOrDefault(e => e.StyleId == target)
                 ?? all.FirstOrDefault(e => Text(e) == target)
                 ?? all.FirstOrDefault(e => Text(e)?.Contains(target) == true);
@@ -231,6 +236,7 @@ namespace ZendeTix.Launcher
             Button b => b.Text,
             Label l => l.Text,
             MenuItem m => m.Text,
+            Image i => (i.Source as FileImageSource)?.File,
             _ => null,
         };
 
@@ -250,7 +256,7 @@ namespace ZendeTix.Launcher
             Settle();
         }
 
-        /// <summary>Taps a toolbar item, a button or a tappable view on the top page.</summary>
+        /// <summary>Taps a toolbar item, a button or a tappable view on the top page ("outside": beside a popup).</summary>
         public void Tap(string target)
         {
             Main(() =>
@@ -258,6 +264,7 @@ namespace ZendeTix.Launcher
                 var page = Top;
                 var tool = page.ToolbarItems.FirstOrDefault(t => t.StyleId == target || t.Text == target);
                 if (tool != null) { ((IMenuItemController)tool).Activate(); return 0; }
+                if (target == "outside" && page is Rg.Plugins.Popup.Pages.PopupPage popup) { popup.SendBackgroundClick(); return 0; }
                 TapIn(Everything(page), target);
                 return 0;
             });
@@ -268,6 +275,10 @@ namespace ZendeTix.Launcher
         {
             var list = elements.ToList();
             var element = target == null ? list.OfType<View>().FirstOrDefault(Tappable) : FindIn<Element>(list, target);
+            // "A > B": the B nearest to A (e.g. the delete icon of one tile among several).
+            int near = target?.IndexOf(" > ") ?? -1;
+            if (near > 0)
+                for (Element e = FindIn<Element>(list, target.Substring(0, near)); e != null && (element = FindIn<Element>(Descendants(e), target.Substring(near + 3))) == null; e = e.Parent) { }
             switch (element)
             {
                 case null: throw new ArgumentException("nothing to tap: " + target);
@@ -305,6 +316,13 @@ namespace ZendeTix.Launcher
         public void TapInItem(string list, int index, string target)
         {
             Main(() => { TapIn(Descendants(Cell(List(list), index)), target); return 0; });
+            Settle();
+        }
+
+        /// <summary>Pulls a list down to refresh it.</summary>
+        public void Pull(string list)
+        {
+            Main(() => { ((IListViewController)List(list)).SendRefreshing(); return 0; });
             Settle();
         }
 

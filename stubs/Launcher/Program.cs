@@ -11,10 +11,12 @@ namespace ZendeTix.Launcher
   show                      the page on top
   enter <entry> <text>      type text into an entry (x:Name, or #N for the Nth entry shown)
   done <entry>              the keyboard's action key on an entry
-  tap <name or text>        tap a button, toolbar item or tappable text
-  item <list> <n>           tap row n of a list
+  tap <name or text>        tap a button, toolbar item or tappable text (outside: beside a popup;
+                            A > B: the B nearest to A)
+  item <list> <n>           tap row n of a list (list: x:Name, or #N for the Nth list)
   tapin <list> <n> [what]   tap a button or tappable view inside row n
   swipe <list> <n> <action> swipe row n and choose an action
+  pull <list>               pull a list down to refresh it
   toggle <switch>           flip a switch
   pick <radio or picker> <n>  choose option n
   tab <n>                   choose tab n
@@ -51,6 +53,7 @@ namespace ZendeTix.Launcher
                         case "item": phone.TapItem(words[1], int.Parse(words[2])); break;
                         case "tapin": phone.TapInItem(words[1], int.Parse(words[2]), words.Length > 3 ? Rest(3) : null); break;
                         case "swipe": phone.Swipe(words[1], int.Parse(words[2]), Rest(3)); break;
+                        case "pull": phone.Pull(words[1]); break;
                         case "toggle": phone.Toggle(Rest(1)); break;
                         case "pick": phone.Pick(words[1], int.Parse(words[2])); break;
                         case "tab": phone.Tab(int.Parse(words[1])); break;
