@@ -217,9 +217,14 @@ namespace ZendeTix.Shared.ViewModel
                             if (StringHelper.IsNotNullOrEmpty(dev))
                             {
                                 // The device goes into both the bound list and the BaseDB cache so
-                                // both stay in step without another fetch.
+                                // both stay in step without another fetch. A state pushed before
+                                // this reply has already listed it under its id: that entry is
+                                // replaced and its state kept.
+                                reDevsApiModel pushed = BaseDB.devList.FirstOrDefault(x => x.id == dev.id);
+                                dev.State = pushed?.State;
                                 this.DataList.Add(dev);
                                 BaseDB.devList.Add(dev);
+                                BaseDB.devList.Remove(pushed);
 
                                 MessagingService.Current.SendMessage("RefreshDevList");
                                 UserDialogs.Instance.HideLoading();

@@ -323,7 +323,12 @@ namespace ZendeTix.Shared.ViewModel
                                 // success toast is shown for any device type.
                                 if (dev.type == 1)
                                 {
+                                    // A state pushed before this reply has already listed the
+                                    // device under its id: that entry is replaced, its state kept.
+                                    var pushed = ZendeTix.Shared.DB.BaseDB.devList.FirstOrDefault(x => x.id == dev.id);
+                                    dev.State = pushed?.State;
                                     ZendeTix.Shared.DB.BaseDB.devList.Add(dev);//添加已分享设备到本地
+                                    ZendeTix.Shared.DB.BaseDB.devList.Remove(pushed);
                                     MessagingService.Current.SendMessage("RefreshDevList");
                                 }
                                 Toast(AppResources.Language_AddSuccess);
