@@ -287,7 +287,7 @@ namespace ZendeTix.Shared.Page
                                     await ViewModel.ExecuteDeviceDeleteCommandAsync(model).ContinueWith(result =>
                                     {
                                         UserDialogs.Instance.HideLoading();
-                                        ViewModel.Toast(AppResources.Language_DeleteSuccess);
+                                        ViewModel.Toast(result.Result ? AppResources.Language_DeleteSuccess : AppResources.Language_DeleteFailed);
                                     });
                                 }
                                 catch (Exception)
