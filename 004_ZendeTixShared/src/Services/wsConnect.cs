@@ -69,10 +69,9 @@ namespace ZendeTix.Shared.Services
                     // when it is not in that state or Connect forces it.
                     if ( Connect || WSState != 1 ) {
                         try {
-                            // The handler is added on every attempt, including forced reconnects,
-                            // and only one subscription is removed in CloseWS. Repeated connects
-                            // without a close can deliver each frame to DataReceived more than
-                            // once.
+                            // A handler left from an earlier connect is taken off first, so each
+                            // frame reaches DataReceived once.
+                            App._ws.OnDataReceived -= DataReceived;
                             App._ws.OnDataReceived += DataReceived;
                             string uri = $"{ApiSettings.Current.WebSocketUrl}?uid={login.id}&type=1&secret=1&key={ApiSettings.Current.WebSocketKey}";
                             // Connection failures are swallowed here, so callers cannot tell a
