@@ -11,8 +11,9 @@ namespace ZendeTix.Launcher
   show                      the page on top
   enter <entry> <text>      type text into an entry (x:Name, or #N for the Nth entry shown)
   done <entry>              the keyboard's action key on an entry
-  tap <name or text>        tap a button, toolbar item or tappable text
-  item <list> <n>           tap row n of a list
+  tap <name or text>        tap a button, toolbar item or tappable text (outside: beside a popup;
+                            A > B: the B nearest to A)
+  item <list> <n>           tap row n of a list (list: x:Name, or #N for the Nth list)
   tapin <list> <n> [what]   tap a button or tappable view inside row n
   swipe <list> <n> <action> swipe row n and choose an action
   pull <list>               pull a list down to refresh it
