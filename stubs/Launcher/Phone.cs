@@ -152,7 +152,7 @@ namespace ZendeTix.Launcher
             var page = Top;
             var sb = new StringBuilder();
             sb.AppendLine($"=== {page.GetType().Name}: {page.Title}");
-            if (HeadlessPlatform.Application.MainPage is NavigationPage nav && Current(nav.RootPage) is Page && nav.RootPage is TabbedPage tabs && nav.CurrentPage == tabs && page == tabs.CurrentPage)
+            if (HeadlessPlatform.Application.MainPage is NavigationPage nav && nav.RootPage is TabbedPage tabs && nav.CurrentPage == tabs && page == tabs.CurrentPage)
                 sb.AppendLine("  tabs: " + string.Join(" | ", tabs.Children.Select((c, i) => (c == tabs.CurrentPage ? "*" : "") + i + " " + c.Title)));
             foreach (var item in page.ToolbarItems)
                 sb.AppendLine($"  [toolbar] {Label(item, item.Text)}");
@@ -438,7 +438,7 @@ namespace ZendeTix.Launcher
         /// <summary>Holds the text in front of the camera of the scanner on screen.</summary>
         public void Scan(string text)
         {
-            Main(() => (Find<ZXingScannerView>("") ?? Everything(Top).OfType<ZXingScannerView>().First()).RaiseScanResult(text));
+            Main(() => Everything(Top).OfType<ZXingScannerView>().First().RaiseScanResult(text));
             Settle();
         }
 
