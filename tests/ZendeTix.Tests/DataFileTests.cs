@@ -15,23 +15,32 @@ namespace ZendeTix.Tests
     /// </summary>
     public class DataFileTests
     {
-        [Fact]
-        public void EveryTextTheAppReadsHasAValue()
+        /// <summary>The text of the app's own files (004's src) of one kind.</summary>
+        static string[] Sources(string pattern)
         {
-            var missing = typeof(AppResources).GetProperties(BindingFlags.Public | BindingFlags.Static)
-                .Where(p => p.PropertyType == typeof(string) && string.IsNullOrEmpty((string)p.GetValue(null)))
-                .Select(p => p.Name).ToList();
-            Assert.Empty(missing);
+            var root = new DirectoryInfo(AppContext.BaseDirectory);
+            while (!File.Exists(Path.Combine(root.FullName, "ZendeTix.sln"))) root = root.Parent;
+            return Directory.EnumerateFiles(Path.Combine(root.FullName, "004_ZendeTixShared", "src"), pattern, SearchOption.AllDirectories).Select(File.ReadAllText).ToArray();
+        }
+
+        [Fact]
+        public void EveryTextTheAppReadsHasAValueAndEveryShownOneMoreThanItsKey()
+        {
+            var texts = typeof(AppResources).GetProperties(BindingFlags.Public | BindingFlags.Static)
+                .Where(p => p.PropertyType == typeof(string)).ToDictionary(p => p.Name, p => (string)p.GetValue(null));
+            Assert.Empty(texts.Where(t => string.IsNullOrEmpty(t.Value)).Select(t => t.Key));
+            var shown = Sources("*.cs").Concat(Sources("*.xaml"))
+                .SelectMany(s => Regex.Matches(s, @"(?:AppResources\.|Translate (?:Text=)?)(\w+)").Cast<Match>())
+                .Select(m => m.Groups[1].Value).Where(texts.ContainsKey).Distinct();
+            Assert.Empty(shown.Where(k => texts[k] == k));
         }
 
         [Fact]
         public void EveryRequestTheAppMakesHasAContract()
         {
             ConstantManager.Setup();
-            var root = new DirectoryInfo(AppContext.BaseDirectory);
-            while (!File.Exists(Path.Combine(root.FullName, "ZendeTix.sln"))) root = root.Parent;
-            var names = Directory.EnumerateFiles(Path.Combine(root.FullName, "004_ZendeTixShared", "src"), "*.cs", SearchOption.AllDirectories)
-                .SelectMany(f => Regex.Matches(File.ReadAllText(f), @"BusinessService\.Request\(\s*(?:""(\w+)""|nameof\(BusinessPageEnum\.(\w+)\))").Cast<Match>())
+            var names = Sources("*.cs")
+                .SelectMany(s => Regex.Matches(s, @"BusinessService\.Request\(\s*(?:""(\w+)""|nameof\(BusinessPageEnum\.(\w+)\))").Cast<Match>())
                 .Select(m => m.Groups[1].Success ? m.Groups[1].Value : m.Groups[2].Value)
                 .Distinct().ToList();
             Assert.True(names.Count >= 56, $"found {names.Count} request names");
