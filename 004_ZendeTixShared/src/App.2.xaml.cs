@@ -104,8 +104,8 @@ namespace ZendeTix.Shared
                 if (homeViewModel.IsNotNullOrEmpty())
                 {
                     properties.Add("HomePageViewModel", "IsNotNullOrEmpty");
-                    // With an empty or null cache, the home counts keep their previous values.
-                    if (BaseDB.devList.IsNotNullOrEmpty())
+                    // An empty cache gives 0 online of 0.
+                    if (BaseDB.devList != null)
                     {
                         int a = BaseDB.devList.Where(d => d.State.IsNotNullOrEmpty() && d.State.IsOnline).Count();
                         int b = BaseDB.devList.Count();

@@ -154,8 +154,10 @@ namespace ZendeTix.Tests
         [Fact]
         public void ChangePasswordChecksThenAsksForANewLogin()
         {
-            var account = app.NewAccount();
+            var account = app.NewAccount(region: "49");
+            UserSession.RegionNumber = "49";
             app.LogIn(account);
+            UserSession.RegionNumber = "86";   // as after a fresh start
             Profile();
             app.Phone.Tap(AppResources.Language_ChangePassword);
             void Change(string old, string pwd)
@@ -172,7 +174,20 @@ namespace ZendeTix.Tests
             Assert.IsType<ChangePasswordPage>(app.Phone.Top);
             Change("secret1", "newpass1");
             Assert.IsType<LoginPage>(app.Phone.Top);
-            app.LogIn(account, "newpass1");
+            try
+            {
+                // The stored number comes back with its own region, so it is sent once prefixed.
+                Assert.Contains(AppResources.Language_RGermany + "（+49）", app.Phone.Screen());
+                Assert.DoesNotContain("49_", app.Phone.Screen());
+                app.Phone.Enter("#1", "newpass1");
+                app.Phone.Tap("submit");
+                Assert.True(app.Phone.WaitFor(() => app.Phone.Top is HomePage));
+            }
+            finally
+            {
+                UserSession.RegionName = AppResources.Language_RChina;
+                UserSession.RegionNumber = "86";
+            }
         }
 
         [Fact]

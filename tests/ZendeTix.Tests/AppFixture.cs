@@ -44,9 +44,9 @@ namespace ZendeTix.Tests
         static int nextPhone;
 
         /// <summary>A new account registered through the app's own request, as the register job sends it.</summary>
-        public string NewAccount(string password = "secret1")
+        public string NewAccount(string password = "secret1", string region = "86")
         {
-            var phone = "86_139" + (++nextPhone).ToString("D8");
+            var phone = region + "_139" + (++nextPhone).ToString("D8");
             var userId = Phone.Main(() => Request("Register", new { Phone = phone, Email = "", Password = password, ConfirmPassword = password })).Message;
             Phone.Main(() => Request("RegisterVerifyCode", new { Phone = phone, Email = "", Code = ServerHost.LastCode(phone), UserId = userId }));
             return phone;

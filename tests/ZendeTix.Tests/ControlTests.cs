@@ -283,6 +283,7 @@ namespace ZendeTix.Tests
             int from = Count(Dialogs.Shown);
             app.Phone.Tap("save");
             Assert.True(Shown(Dialogs.Shown, from, "Toast: " + AppResources.Language_PleaseSelectFile));
+            lock (Dialogs.Shown) Assert.DoesNotContain("Loading: " + AppResources.Language_InTheSave, Dialogs.Shown.Skip(from));   // nothing sent
 
             var video = NewVideo();
             app.Phone.PickMedia(video);

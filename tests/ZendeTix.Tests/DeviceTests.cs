@@ -12,6 +12,7 @@ using ZendeTix.Shared.Model;
 using ZendeTix.Shared.Page;
 using ZendeTix.Shared.Resx;
 using ZendeTix.Shared.Services;
+using ZendeTix.Shared.ViewModel;
 
 namespace ZendeTix.Tests
 {
@@ -135,15 +136,22 @@ namespace ZendeTix.Tests
         }
 
         [Fact]
-        public void DeletingADeviceFreesIt()
+        public void DeletingADeviceFreesItAndEmptiesHome()
         {
-            Owned.Account(app, 1);
+            Owned.Account(app, 1, d => Owned.Request(app, "AddShortcut", new { Type = 0, DeviceId = d[0].id, Name = d[0].name }));
+            var home = AccountTests.Tab<HomePageViewModel>(app, 0);
+            Assert.True(Phone.WaitFor(() => home.DevSum == 1 && home.DeviceList.Count == 1));
             Manage(AppResources.Language_Device);
             Phone.Swipe("listDevice", 0, AppResources.Language_Delete);
 
             Assert.Contains(AppResources.Language_DeleteSuccess, Owned.Toasts());
             Assert.Contains("[list listDevice] 0 items", Phone.Screen());
             Assert.Empty(Owned.Devices(app));
+            Assert.True(Phone.WaitFor(() => home.DevSum == 0 && home.OnLine == 0), "counts follow the emptied list");
+            // The device's shortcut went with it: Home shows no tile, also after a pull.
+            Phone.Tab(0);
+            Phone.Pull("FlowListView");
+            Assert.Contains("[list FlowListView] 0 items", Phone.Screen());
         }
 
         [Fact]

@@ -117,10 +117,7 @@ namespace ZendeTix.Tests
                 Shortcut(0, d[0].id, d[0].name);
                 Shortcut(2, Owned.Group(app, "Hall", d), "Hall");
             });
-            // The app knows groups once a group list has been loaded.
-            Phone.Tab(2);
-            Phone.Tap(AppResources.Language_Clusters);
-            Phone.Pull("listHouse");
+            // Straight after the log-in: the group list was loaded with it.
             Phone.Tab(0);
 
             Phone.TapInItem("FlowListView", 0, devs[0].name);
@@ -130,6 +127,10 @@ namespace ZendeTix.Tests
             Phone.TapInItem("FlowListView", 0, "Hall");
             Assert.IsType<ControlHouseDetailsPage>(Phone.Top);
             Assert.EndsWith("Hall", Phone.Top.Title);
+            Phone.Tap(AppResources.Language_OFF);
+            Assert.True(Phone.WaitFor(() => devs.All(d => ControlRow(d.id)?.State?.Open == false)), "OFF reaches the group's devices");
+            Phone.Tap(AppResources.Language_ON);
+            Assert.True(Phone.WaitFor(() => devs.All(d => ControlRow(d.id)?.State?.Open == true)));
             Phone.Back();
         }
 

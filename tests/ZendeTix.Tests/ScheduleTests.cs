@@ -85,7 +85,7 @@ namespace ZendeTix.Tests
         [Fact]
         public void AddAndEditStoreTheLocalTimeAsUtcPlus8() => InZone("Pacific/Marquesas", () =>
         {
-            // -09:30: local 09:30 is 03:00 the next day at UTC+8.
+            // -09:30: local 09:30 is 03:00 the next day at UTC+8, so Mon and Wed are stored as Tue and Thu.
             OpenSchedules();
             app.Phone.Tap("toolbarShopList");
             Fill(9, 30, 18, 0, 0, 2);
@@ -93,13 +93,14 @@ namespace ZendeTix.Tests
             Assert.Contains("0: 09:30 | - | 18:00 | Mon,Wed", app.Phone.Screen());
             var stored = Stored().Single();
             Assert.Equal((new TimeSpan(3, 0, 0), new TimeSpan(11, 30, 0)), (stored.starttime.TimeOfDay, stored.endtime.TimeOfDay));
-            Assert.Equal(new byte[] { 1, 3 }, stored.devsandweek.Select(w => w.week));
+            Assert.Equal(new byte[] { 2, 4 }, stored.devsandweek.Select(w => w.week));
 
             app.Phone.TapItem("listPeriodTime", 0);
             Assert.Equal("Mon,Wed", app.Phone.Main(() => ((PeriodTimeDetailsViewModel)app.Phone.Top.BindingContext).Week));
             Fill(9, 30, 20, 15);
             Assert.Contains("0: 09:30 | - | 20:15 | Mon,Wed", app.Phone.Screen());
             Assert.Equal(new TimeSpan(13, 45, 0), Stored().Single().endtime.TimeOfDay);
+            Assert.Equal(new byte[] { 2, 4 }, Stored().Single().devsandweek.Select(w => w.week));
         });
 
         [Fact]

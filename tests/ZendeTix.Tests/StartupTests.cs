@@ -64,11 +64,15 @@ namespace ZendeTix.Tests
         {
             var account = app.NewAccount();
             app.LogIn(account);
+            Owned.Group(app, "Lobby", new reDevsApiModel[0]);
             UserSession.Clear();
+            app.Phone.Main(() => { BaseDB.houseList?.Clear(); return 0; });
             ShowAgain();
             app.Phone.Settle();
             Assert.IsType<HomePage>(app.Phone.Top);
             Assert.Equal(account, UserSession.phonenumber);
+            // Group shortcuts open groups from the list restored with the session.
+            Assert.True(app.Phone.WaitFor(() => BaseDB.houseList?.Any(h => h.name == "Lobby") == true));
             var login = new UserInfo().GetLoginInfo();
             login.AutoLogin = false;
             new UserInfo().SetLoginInfo(login);

@@ -18,10 +18,13 @@ namespace ZendeTix.Core.Util
         public static DayOfWeek GetDayOfWeek(this int week) => (DayOfWeek)(week % 7);
 
         /// <summary>
-        /// The first date on or after the given one that falls on that day, same time of day.
+        /// A slot on that day at <paramref name="from"/>, shifted to <paramref name="date"/> (the
+        /// same moment on another zone's clock): the first date on or after <paramref name="date"/>
+        /// whose weekday is that day moved by the days the shift crossed, same time of day. E.g.
+        /// Tue 21:15 at UTC is 05:15 the next day at UTC+8, so it falls on Wed.
         /// </summary>
-        public static DateTime GetNextDayOfWeek(this DateTime date, DayOfWeek day) =>
-            date.AddDays(((int)day - (int)date.DayOfWeek + 7) % 7);
+        public static DateTime GetNextDayOfWeek(this DateTime date, DayOfWeek day, DateTime from) =>
+            date.AddDays((((int)day + (date.Date - from.Date).Days - (int)date.DayOfWeek) % 7 + 7) % 7);
 
         /// <summary>
         /// Code "12" gives the time of day; anything else the full date and time.

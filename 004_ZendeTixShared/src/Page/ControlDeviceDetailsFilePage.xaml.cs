@@ -50,7 +50,7 @@ namespace ZendeTix.Shared.Page
         {
             if (ViewModel.IsBusy) return;
             // A new entry needs its video first; an existing one keeps its file.
-            if (fileModel.id <= 0 && !uploaded)
+            if (!(fileModel.id > 0) && !uploaded)
             {
                 ViewModel.Toast(AppResources.Language_PleaseSelectFile);
                 return;

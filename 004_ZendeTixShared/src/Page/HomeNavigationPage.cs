@@ -45,9 +45,8 @@ namespace ZendeTix.Shared.Page
                     }
                     else
                     {
-                        // Restores the saved login into the session without a network call; the
-                        // API token comes from the saved login, not the token setting checked
-                        // above.
+                        // Restores the saved login into the session; the API token comes from
+                        // the saved login, not the token setting checked above.
                         App.LoginStats = true;
                         UserSession.id = login.id.ToString();
                         UserSession.nickname = login.nickname;
@@ -60,6 +59,8 @@ namespace ZendeTix.Shared.Page
                         Constants.ApiToken = login.AccessToken;
                         UserSession.email = login.email;
                         UserSession.udid = login.udid;
+                        // Group shortcuts on Home open groups from this list, as after a log-in.
+                        await DB.BaseDB.GetHouseList(1, 999);
                     }
                 }
                 else

@@ -113,7 +113,7 @@ namespace ZendeTix.Shared.Page
             {
                 // The zone shift can move the slot across midnight, so each weekday is recomputed
                 // from the shifted begin time. Weeks are stored as 1-7 with Sunday as 7.
-                cTime = beginTime.GetNextDayOfWeek(((int)w.week).GetDayOfWeek());
+                cTime = beginTime.GetNextDayOfWeek(((int)w.week).GetDayOfWeek(), beginTime.AddHours(hour - 8).AddMinutes(minute));
                 int week = cTime.DayOfWeek == DayOfWeek.Sunday ? 7 : (int)cTime.DayOfWeek;
                 w.week = byte.Parse(week.ToString());
             }

@@ -166,9 +166,8 @@ namespace ZendeTix.Shared.ViewModel
                 {
                     await ZendeTix.Shared.DB.BaseDB.GetDevList(iPageIndex, iPageSize).ContinueWith((data) =>
                     {
-                        // The counts are updated only when the local device list has entries; an
-                        // empty list leaves the previous OnLine and DevSum as they were.
-                        if (StringHelper.IsNotNullOrEmpty(ZendeTix.Shared.DB.BaseDB.devList))
+                        // An empty device list gives 0 online of 0.
+                        if (ZendeTix.Shared.DB.BaseDB.devList != null)
                         {
                             // A device with no State is counted as offline.
                             int _onLine = ZendeTix.Shared.DB.BaseDB.devList.Where(d => StringHelper.IsNotNullOrEmpty(d.State) && d.State.IsOnline == true).Count();
@@ -196,11 +195,10 @@ namespace ZendeTix.Shared.ViewModel
                             if (apiResult == null)
                             {
                                 var result = web.Message as List<reShortCut>;
-                                if (StringHelper.IsNotNullOrEmpty(result))
+                                if (result != null)
                                 {
                                     // DeviceList is bound to the UI, so it is cleared and refilled
-                                    // on the main thread. An empty or null result leaves the old
-                                    // tiles in place.
+                                    // on the main thread. An empty result leaves no tiles.
                                     Device.BeginInvokeOnMainThread(() =>
                                     {
                                         DeviceList.Clear();

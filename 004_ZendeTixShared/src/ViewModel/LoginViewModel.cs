@@ -69,13 +69,25 @@ namespace ZendeTix.Shared.ViewModel
         public LoginViewModel()
         {
 
-            // Only the saved phone number is restored here; the saved auto-login flag is read into
-            // a local and not acted on.
+            // Only the saved phone number and its region are restored here; the saved auto-login
+            // flag is read into a local and not acted on.
             Login u = new UserInfo().GetLoginInfo();
 
             if (StringHelper.IsNotNullOrEmpty<Login>(u))
             {
                 this.PhoneNumber = u.phonenumber;
+                // The number is stored as "<region>_<number>": the region goes back to the
+                // session, so log-in prefixes it once.
+                var stored = u.phonenumber?.Split('_');
+                if (stored?.Length == 2)
+                {
+                    if (UserSession.RegionNumber != stored[0])
+                    {
+                        UserSession.RegionNumber = stored[0];
+                        UserSession.RegionName = new RegionViewModel().RegionList.Find(r => r.number == stored[0])?.name;
+                    }
+                    this.PhoneNumber = stored[1];
+                }
                 var Auto = u.AutoLogin;
             }
         }
@@ -265,6 +277,7 @@ namespace ZendeTix.Shared.ViewModel
                                     MessagingService.Current.SendMessage("RefreshDevList");
                                 }
                                 MessagingService.Current.SendMessage<bool>("RefreshMergeList", true);
+                                await BaseDB.GetHouseList(1, 999);
                                 MessagingService.Current.SendMessage("RefreshHouseList");
                                 Login u = new UserInfo().GetLoginInfo();
                                 // The record read just above is discarded; the saved login is

@@ -253,8 +253,10 @@ namespace ZendeTix.Shared.ViewModel
                                 reDevsAndWeekApiModel t = item.devsandweek[i];
 
                                 // Each weekday is re-derived from the shifted start time, so a
-                                // window that crosses midnight moves to the neighbouring day name.
-                                var weekTime = TimeHelper.GetNextDayOfWeek(starttime, TimeHelper.GetDayOfWeek(t.week));
+                                // window that crosses midnight moves to the neighbouring day, in
+                                // local days like the picks that the duplicate check compares.
+                                var weekTime = TimeHelper.GetNextDayOfWeek(starttime, TimeHelper.GetDayOfWeek(t.week), item.starttime);
+                                t.week = (byte)(((int)weekTime.DayOfWeek + 6) % 7 + 1);
                                 // Appends to any week text the item already had; the trailing
                                 // comma is trimmed below.
                                 item.week = item.week + TimeHelper._weekdays[((int)weekTime.DayOfWeek + 6) % 7] + ",";

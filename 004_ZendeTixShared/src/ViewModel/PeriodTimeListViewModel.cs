@@ -131,7 +131,7 @@ namespace ZendeTix.Shared.ViewModel
                                         for (int i = 0; i < s.devsandweek.Count; i++)
                                         {
                                             reDevsAndWeekApiModel week = s.devsandweek[i];
-                                            DateTime dt1 = TimeHelper.GetNextDayOfWeek(s.starttime, TimeHelper.GetDayOfWeek((int)week.week));
+                                            DateTime dt1 = TimeHelper.GetNextDayOfWeek(s.starttime, TimeHelper.GetDayOfWeek((int)week.week), s.starttime.AddHours(-Thour).AddMinutes(-Tmin).AddHours(8));
                                             var now = (int)dt1.DayOfWeek;
                                             // DayOfWeek puts Sunday at 0, so it is moved to 7 to
                                             // index the names as Monday 1 through Sunday 7, then
@@ -140,6 +140,9 @@ namespace ZendeTix.Shared.ViewModel
                                             {
                                                 now = 7;
                                             }
+                                            // The entry keeps the local day, so its edit page
+                                            // shows and saves the day as picked.
+                                            week.week = (byte)now;
                                             var str1 = (int)now - 1;
                                             // A non-null week from the server is appended to, not
                                             // replaced, so refreshing the same objects again would
