@@ -84,9 +84,12 @@ namespace ZendeTix.Launcher
             while (quiet < quietMs && DateTime.Now < end)
             {
                 Thread.Sleep(50);
-                quiet = HeadlessPlatform.WaitForIdle(TimeSpan.FromMilliseconds(5)) && !UserDialogs.IsLoading && Network.InFlight == 0 ? quiet + 50 : 0;
+                quiet = HeadlessPlatform.WaitForIdle(TimeSpan.FromMilliseconds(5)) && !UserDialogs.IsLoading && Network.InFlight == 0 && !Busy() ? quiet + 50 : 0;
             }
         }
+
+        /// <summary>The page on top is still at work (its refresh indicator shows), e.g. a playlist loading after a pause.</summary>
+        bool Busy() => Main(() => Top.BindingContext is ZendeTix.Core.Foundation.ViewModelBase vm && vm.IsBusy);
 
         /// <summary>Counts the app's HTTP requests still waiting for their reply, as the phone's network indicator does.</summary>
         sealed class Network : IObserver<DiagnosticListener>, IObserver<KeyValuePair<string, object>>
@@ -216,7 +219,20 @@ namespace ZendeTix.Launcher
             string.IsNullOrEmpty(path) ? o?.ToString() : o?.GetType().GetProperty(path)?.GetValue(o)?.ToString();
 
         static IEnumerable<string> Texts(Element element) =>
-            Descendants(element).Select(e => e is Label l ? l.Text : e is Button b ? b.Text : e is ImageButton ib ? Text(ib) : null).Where(t => !string.IsNullOrEmpty(t));
+            Descendants(element).Select(RowText).Where(t => !string.IsNullOrEmpty(t));
+
+        /// <summary>What a list row shows: texts (with the colour given them), switches, check boxes and coloured bars.</summary>
+        static string RowText(Element e) => e switch
+        {
+            Label l when !string.IsNullOrEmpty(l.Text) && l.IsSet(Xamarin.Forms.Label.TextColorProperty) => $"{l.Text} ({l.TextColor.ToHex()})",
+            Label l => l.Text,
+            Button b => b.Text,
+            ImageButton ib => Text(ib),
+            Switch sw => sw.IsToggled ? "[on]" : "[off]",
+            AsNum.XFControls.CheckBox box => box.Checked ? "[x]" : "[ ]",
+            Layout bar when ((IElementController)bar).LogicalChildren.Count == 0 && bar.IsSet(VisualElement.BackgroundColorProperty) => $"[bar {bar.BackgroundColor.ToHex()}]",
+            _ => null,
+        };
 
         static IEnumerable<Element> Descendants(Element element)
         {

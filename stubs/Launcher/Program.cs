@@ -25,7 +25,8 @@ namespace ZendeTix.Launcher
   scan <text>               hold a code in front of the scanner
   media <path>              the file the gallery picks next
   network <on|off>          the phone's network (Internet or none)
-  help, quit";
+  help, quit
+#N and row numbers n count from 0: #0 is the first entry, 0 the first row.";
 
         public static int Main(string[] args)
         {

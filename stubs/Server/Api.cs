@@ -209,6 +209,14 @@ namespace ZendeTix.Server
                     if (item == null) throw new ApiError("1004", "The file is not in this playlist");
                     if (a.Int("playcount") > 0) item.PlayCount = a.Int("playcount");
                     if (a.Str("residencetime") != "") item.Residence = a.Str("residencetime");
+                    // A new upload named in "file" replaces the entry's video; the devices fetch it.
+                    string path = Args.AsString(Args.Find(a.Obj("file"), "filepath")).Replace('\\', '/');
+                    var upload = S.Files.FirstOrDefault(f => f.Path == path && f.Id != item.FileId);
+                    if (upload != null)
+                    {
+                        item.FileId = upload.Id; item.Percentage = 0; item.FetchedBy.Clear();
+                        foreach (var d in S.Targets(k, id)) H.Hub.Download(d);
+                    }
                     string name = Args.AsString(Args.Find(a.Obj("file"), "filename"));
                     if (name != "") S.Files.First(f => f.Id == item.FileId).Name = name;
                     return ItemJson(item);

@@ -89,11 +89,11 @@ namespace ZendeTix.Server
         // ---------------------------------------------------------------- sending
         void Enqueue(Conn c, byte[] frame) => c.Out.Writer.TryWrite(frame);
 
-        /// <summary>Sends a device's state to every open socket of its owner and sharers.</summary>
+        /// <summary>Sends a device's state to every open socket of its owner and sharers (a silent device sends none).</summary>
         public void PushState(Device d, byte controlIndex)
         {
             HashSet<int> viewers;
-            lock (S.Sync) viewers = S.ViewersOf(d);
+            lock (S.Sync) viewers = d.Silent ? new HashSet<int>() : S.ViewersOf(d);
             List<Conn> targets;
             lock (_conns) targets = _conns.Where(c => viewers.Contains(c.Uid)).ToList();
             foreach (var c in targets) Enqueue(c, StateFrame(d, controlIndex, c.Uid));
@@ -110,8 +110,13 @@ namespace ZendeTix.Server
             {
                 if (!d.Online || d.OwnerId == 0) return;
                 var walls = S.Links.Where(l => l.DevId == d.Id).Select(l => l.MergeId).ToHashSet();
-                items = S.Items.Where(i => i.Percentage < 100 && (i.DevId == d.Id || walls.Contains(i.MergeId) || (d.HouseId != 0 && i.HouseId == d.HouseId))).ToList();
-                foreach (var i in items) i.Percentage = 100;
+                items = S.Items.Where(i => !i.FetchedBy.Contains(d.Id) && (i.DevId == d.Id || walls.Contains(i.MergeId) || (d.HouseId != 0 && i.HouseId == d.HouseId))).ToList();
+                foreach (var i in items)
+                {
+                    i.FetchedBy.Add(d.Id);
+                    var all = S.Targets(i.Target.Kind, i.Target.Id);
+                    i.Percentage = 100 * all.Count(t => i.FetchedBy.Contains(t.Id)) / Math.Max(1, all.Count);
+                }
             }
             HashSet<int> viewers;
             lock (S.Sync) viewers = S.ViewersOf(d);
@@ -149,7 +154,7 @@ namespace ZendeTix.Server
             lock (_conns) _conns.Add(c);
             var writer = WriteLoop(c);
             H.Log($"socket opened for user {uid}");
-            lock (S.Sync) foreach (var d in S.DevicesOf(uid)) Enqueue(c, StateFrame(d, 0, uid));
+            lock (S.Sync) foreach (var d in S.DevicesOf(uid).Where(d => !d.Silent)) Enqueue(c, StateFrame(d, 0, uid));
             try
             {
                 var buf = new byte[64 * 1024];

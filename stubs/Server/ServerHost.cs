@@ -95,6 +95,23 @@ namespace ZendeTix.Server
                 await ctx.Response.Body.WriteAsync(blob.Bytes);
             });
             _app.Map("/api/WSChat", ctx => Hub.RunAsync(ctx));
+            // By hand (README): a device goes off line, comes back, falls silent (stops reporting
+            // with no word to the app), or fills or frees its memory.
+            _app.MapPost("/stand-in/device/{udid}/{state}", ctx =>
+            {
+                string udid = (string)ctx.Request.RouteValues["udid"];
+                bool? found = (string)ctx.Request.RouteValues["state"] switch
+                {
+                    "online" => SetDeviceOnline(udid, true),
+                    "offline" => SetDeviceOnline(udid, false),
+                    "silent" => SetDeviceOnline(udid, false, silent: true),
+                    "memory-full" => SetDeviceMemoryFull(udid, true),
+                    "memory-free" => SetDeviceMemoryFull(udid, false),
+                    _ => null,
+                };
+                ctx.Response.StatusCode = found == null ? 400 : found.Value ? 200 : 404;
+                return ctx.Response.WriteAsync(found == null ? "state: online, offline, silent, memory-full or memory-free\n" : found.Value ? "ok\n" : "no such device\n");
+            });
 
             // Version check (fir.im shape, Android), iTunes lookup and forced update (iOS).
             _app.MapGet("/apps/latest/{appid}", ctx => WriteJson(ctx, new
@@ -142,8 +159,8 @@ namespace ZendeTix.Server
 
         public Task WaitForShutdownAsync() => _app.WaitForShutdownAsync();
 
-        /// <summary>Takes a device off or on line (as its power cable or network would) and tells the app.</summary>
-        public bool SetDeviceOnline(string udid, bool online)
+        /// <summary>Takes a device off or on line (as its power cable or network would) and tells the app, unless it goes silent.</summary>
+        public bool SetDeviceOnline(string udid, bool online, bool silent = false)
         {
             Device d;
             lock (Store.Sync)
@@ -151,7 +168,9 @@ namespace ZendeTix.Server
                 d = Store.Devices.FirstOrDefault(x => string.Equals(x.Udid, udid, StringComparison.OrdinalIgnoreCase));
                 if (d == null) return false;
                 d.Online = online;
+                d.Silent = silent;
             }
+            Log($"device {d.Udid} {(silent ? "fell silent" : online ? "online" : "offline")}");
             Hub.PushState(d, 0);
             if (online) Hub.Download(d);
             return true;
@@ -167,6 +186,7 @@ namespace ZendeTix.Server
                 if (d == null) return false;
                 d.MemoryFull = full;
             }
+            Log($"device {d.Udid} memory {(full ? "full" : "free")}");
             Hub.PushState(d, 0);
             return true;
         }

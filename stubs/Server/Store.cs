@@ -29,7 +29,7 @@ namespace ZendeTix.Server
         public int Id, OwnerId, HouseId, Type; public string Udid, Mac, Name;
         public DateTime Created = DateTime.Now; public DateTime? Added;
         // What the device itself reports over the socket.
-        public bool Open = true, Online = true, MemoryFull; public byte Brightness = 9, PlayStats; public int FileId; public string Ssid = "";
+        public bool Open = true, Online = true, MemoryFull, Silent; public byte Brightness = 9, PlayStats; public int FileId; public string Ssid = "";
     }
 
     internal sealed class House { public int Id, OwnerId; public string Name = "", Local = ""; }
@@ -42,8 +42,13 @@ namespace ZendeTix.Server
         public DateTime Created = DateTime.Now;
     }
 
-    /// <summary>Percentage: how much of the file the target's devices have fetched (they report it over the socket).</summary>
-    internal sealed class PlayItem { public int Id, DevId, MergeId, HouseId, FileId, PlayOrder, PlayCount = 1, Percentage; public string Residence = ""; }
+    /// <summary>Percentage: how many of the target's devices have fetched the file (FetchedBy; they report it over the socket).</summary>
+    internal sealed class PlayItem
+    {
+        public int Id, DevId, MergeId, HouseId, FileId, PlayOrder, PlayCount = 1, Percentage; public string Residence = "";
+        public readonly HashSet<int> FetchedBy = new();
+        public (int Kind, int Id) Target => DevId != 0 ? (0, DevId) : MergeId != 0 ? (1, MergeId) : (2, HouseId);
+    }
     internal sealed class Schedule { public int Id, DevId, MergeId, HouseId; public DateTime Start, End; public List<(int Id, byte Week)> Weeks = new(); }
     /// <summary>UserId shares with ShareUserId: the whole account when DevId is 0, else that one device.</summary>
     internal sealed class Share { public int Id, UserId, ShareUserId, DevId; public DateTime Created = DateTime.Now, Expire = DateTime.Now.AddYears(10); }

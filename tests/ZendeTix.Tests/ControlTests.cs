@@ -297,19 +297,31 @@ namespace ZendeTix.Tests
         }
 
         [Fact]
-        public void EditingAFileSavesItsParameters()
+        public void EditingAFileSavesItsParametersAndReplacesItsVideo()
         {
             var account = Account(1);
             app.LogIn(account);
             var vm = OpenDevice(0);
             AddVideo();
             Assert.True(app.Phone.WaitFor(() => vm.DataList.Count == 1));
+            var old = app.Phone.Main(() => vm.DataList[0].fileid);
             app.Phone.TapInItem("listFile", 0, null);
             Assert.IsType<ControlDeviceDetailsFilePage>(app.Phone.Top);
             int from = Count(Dialogs.Shown);
             app.Phone.Tap("save");
             Assert.True(Shown(Dialogs.Shown, from, "Toast: " + AppResources.Language_FileModifiedSuccessfully));
             Assert.IsType<ControlDeviceDetailsPage>(app.Phone.Top);
+
+            // Another video for the same entry: it plays the new upload, which the device fetches.
+            app.Phone.TapInItem("listFile", 0, null);
+            var video = NewVideo();
+            app.Phone.PickMedia(video);
+            app.Phone.Tap("selectVideo");
+            app.Phone.Tap("save");
+            Assert.True(app.Phone.WaitFor(() => vm.DataList.Count == 1 && vm.DataList[0].fileid != old));
+            var entry = ((List<reFileAndDevsApiModel>)Request("GetDevFileList", new { devid = devices[0].id, pageindex = 1, pagesize = 99 })).Single();
+            Assert.Equal((app.Phone.Main(() => vm.DataList[0].fileid), 100), (entry.fileid, entry.percentage));
+            Assert.Equal(File.ReadAllBytes(video), new HttpClient().GetByteArrayAsync(app.Phone.Main(() => vm.DataList[0].file.tempfileurl)).Result);
         }
 
         [Fact]

@@ -76,7 +76,7 @@ namespace ZendeTix.Tests
             Requests.Send(app, "AddPeriodTime", new { devid = device.id, mergeid = 0, houseid = 0, listWeek = new[] { new { week = 1 }, new { week = 7 } },
                 beginTime = "2024-03-04T11:30:00", endTime = "2024-03-04T20:30:00", id = 0 });
             OpenSchedules();
-            Assert.Contains("0: 09:00 | - | 18:00 | Mon,Sun", app.Phone.Screen());
+            Assert.Contains("0: 09:00 (#FF333333) | - | 18:00 (#FF333333) | Mon,Sun (#FF888888)", app.Phone.Screen());
             // The duplicate check reads the same list with the long names.
             var details = app.Phone.Main(() => new PeriodTimeDetailsViewModel(new reDevsAndTimeApiModel { devid = device.id }));
             Assert.Equal("Monday,Sunday", Task.Run(() => details.GetPeriodTimeList()).Result.Single().week);
@@ -90,7 +90,7 @@ namespace ZendeTix.Tests
             app.Phone.Tap("toolbarShopList");
             Fill(9, 30, 18, 0, 0, 2);
             Assert.Contains("Toast: " + AppResources.Language_AddSuccess, Acr.UserDialogs.UserDialogs.Shown);
-            Assert.Contains("0: 09:30 | - | 18:00 | Mon,Wed", app.Phone.Screen());
+            Assert.Contains("0: 09:30 (#FF333333) | - | 18:00 (#FF333333) | Mon,Wed (#FF888888)", app.Phone.Screen());
             var stored = Stored().Single();
             Assert.Equal((new TimeSpan(3, 0, 0), new TimeSpan(11, 30, 0)), (stored.starttime.TimeOfDay, stored.endtime.TimeOfDay));
             Assert.Equal(new byte[] { 2, 4 }, stored.devsandweek.Select(w => w.week));
@@ -98,7 +98,7 @@ namespace ZendeTix.Tests
             app.Phone.TapItem("listPeriodTime", 0);
             Assert.Equal("Mon,Wed", app.Phone.Main(() => ((PeriodTimeDetailsViewModel)app.Phone.Top.BindingContext).Week));
             Fill(9, 30, 20, 15);
-            Assert.Contains("0: 09:30 | - | 20:15 | Mon,Wed", app.Phone.Screen());
+            Assert.Contains("0: 09:30 (#FF333333) | - | 20:15 (#FF333333) | Mon,Wed (#FF888888)", app.Phone.Screen());
             Assert.Equal(new TimeSpan(13, 45, 0), Stored().Single().endtime.TimeOfDay);
             Assert.Equal(new byte[] { 2, 4 }, Stored().Single().devsandweek.Select(w => w.week));
         });
