@@ -383,7 +383,7 @@ namespace ZendeTix.Server
 
         // =============================== devices ===============================
         Device DeviceByUdidOrId(string udid, int id) =>
-            udid != "" ? S.Devices.FirstOrDefault(d => string.Equals(d.Udid, udid, StringComparison.OrdinalIgnoreCase))
+            udid != "" ? S.DeviceByUdid(udid)
                        : S.Devices.FirstOrDefault(d => d.Id == id && id != 0);
 
         Device VisibleDevice(User u, int id)

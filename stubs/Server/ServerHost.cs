@@ -165,7 +165,7 @@ namespace ZendeTix.Server
             Device d;
             lock (Store.Sync)
             {
-                d = Store.Devices.FirstOrDefault(x => string.Equals(x.Udid, udid, StringComparison.OrdinalIgnoreCase));
+                d = Store.DeviceByUdid(udid);
                 if (d == null) return false;
                 d.Online = online;
                 d.Silent = silent;
@@ -182,7 +182,7 @@ namespace ZendeTix.Server
             Device d;
             lock (Store.Sync)
             {
-                d = Store.Devices.FirstOrDefault(x => string.Equals(x.Udid, udid, StringComparison.OrdinalIgnoreCase));
+                d = Store.DeviceByUdid(udid);
                 if (d == null) return false;
                 d.MemoryFull = full;
             }

@@ -91,6 +91,7 @@ namespace ZendeTix.Server
         public string RandomDigits(int n) { lock (_rnd) return string.Concat(Enumerable.Range(0, n).Select(_ => _rnd.Next(10))); }
 
         public User UserById(int id) => Users.FirstOrDefault(u => u.Id == id);
+        public Device DeviceByUdid(string udid) => Devices.FirstOrDefault(d => string.Equals(d.Udid, udid, StringComparison.OrdinalIgnoreCase));
         public User UserByPhone(string phone) => string.IsNullOrEmpty(phone) ? null :
             Users.FirstOrDefault(u => u.Phone == phone) ?? (phone.Contains('_') ? null : Users.FirstOrDefault(u => u.Phone.EndsWith("_" + phone)));
         public User UserByEmail(string email) => string.IsNullOrEmpty(email) ? null : Users.FirstOrDefault(u => string.Equals(u.Email, email, StringComparison.OrdinalIgnoreCase));

@@ -259,7 +259,7 @@ namespace ZendeTix.Shared.ViewModel
                                 t.week = (byte)(((int)weekTime.DayOfWeek + 6) % 7 + 1);
                                 // Appends to any week text the item already had; the trailing
                                 // comma is trimmed below.
-                                item.week = item.week + TimeHelper._weekdays[((int)weekTime.DayOfWeek + 6) % 7] + ",";
+                                item.week = item.week + TimeHelper._weekdays[t.week - 1] + ",";
                             }
 
 
