@@ -180,20 +180,20 @@ namespace ZendeTix.Launcher
                         sb.AppendLine($"{pad}  {i}: {string.Join(" | ", Texts(Cell(list, i)))}");
                     return;
                 case Entry entry:
-                    sb.AppendLine($"{pad}[entry {entry.StyleId}] \"{entry.Text}\" ({entry.Placeholder})");
+                    sb.AppendLine($"{pad}[entry {entry.StyleId}]{Off(entry)} \"{entry.Text}\" ({entry.Placeholder})");
                     return;
                 case Button button:
-                    sb.AppendLine($"{pad}[button] {Label(button, button.Text)}");
+                    sb.AppendLine($"{pad}[button]{Off(button)} {Label(button, button.Text)}");
                     return;
                 case Switch sw:
-                    sb.AppendLine($"{pad}[switch {sw.StyleId}] {(sw.IsToggled ? "on" : "off")}");
+                    sb.AppendLine($"{pad}[switch {sw.StyleId}] {(sw.IsToggled ? "on" : "off")}{Off(sw)}");
                     return;
                 case RadioGroup radio:
                     var options = (radio.ItemsSource as IEnumerable)?.Cast<object>().ToList() ?? new List<object>();
-                    sb.AppendLine($"{pad}[radio {radio.StyleId}] " + string.Join(" | ", options.Select((o, i) => (Equals(o, radio.SelectedItem) ? "*" : "") + i + " " + Property(o, radio.DisplayPath))));
+                    sb.AppendLine($"{pad}[radio {radio.StyleId}]{Off(radio)} " + string.Join(" | ", options.Select((o, i) => (Equals(o, radio.SelectedItem) ? "*" : "") + i + " " + Property(o, radio.DisplayPath))));
                     return;
                 case Picker picker:
-                    sb.AppendLine($"{pad}[picker {picker.StyleId}] " + string.Join(" | ", Enumerable.Range(0, picker.Items.Count).Select(i => (i == picker.SelectedIndex ? "*" : "") + i + " " + picker.Items[i])));
+                    sb.AppendLine($"{pad}[picker {picker.StyleId}]{Off(picker)} " + string.Join(" | ", Enumerable.Range(0, picker.Items.Count).Select(i => (i == picker.SelectedIndex ? "*" : "") + i + " " + picker.Items[i])));
                     return;
                 case ZXingScannerView _:
                     sb.AppendLine($"{pad}[scanner] waiting for a code");
@@ -208,12 +208,25 @@ namespace ZendeTix.Launcher
                     return;
             }
             if (element is View view && view.GestureRecognizers.OfType<TapGestureRecognizer>().Any())
-                sb.AppendLine($"{pad}[tap {view.StyleId}] {string.Join(" | ", Texts(view))}");
+                sb.AppendLine($"{pad}[tap {view.StyleId}]{Off(view)} {string.Join(" | ", Texts(view))}");
             foreach (var child in ((IElementController)element).LogicalChildren)
                 Describe(child, sb, depth + 1);
         }
 
         static bool Tappable(View view) => view.GestureRecognizers.OfType<TapGestureRecognizer>().Any();
+
+        /// <summary>False when the element or a view around it is disabled: the screen ignores it.</summary>
+        static bool Enabled(Element e)
+        {
+            for (; e != null; e = e.Parent)
+                if (e is VisualElement v && !v.IsEnabled) return false;
+            return true;
+        }
+
+        static string Off(Element e) => Enabled(e) ? "" : " (disabled)";
+
+        static T Usable<T>(T e, string target) where T : Element =>
+            e == null || Enabled(e) ? e : throw new ArgumentException("disabled: " + target);
 
         static string Property(object o, string path) =>
             string.IsNullOrEmpty(path) ? o?.ToString() : o?.GetType().GetProperty(path)?.GetValue(o)?.ToString();
@@ -226,10 +239,10 @@ namespace ZendeTix.Launcher
         {
             Label l when !string.IsNullOrEmpty(l.Text) && l.IsSet(Xamarin.Forms.Label.TextColorProperty) => $"{l.Text} ({l.TextColor.ToHex()})",
             Label l => l.Text,
-            Button b => b.Text,
-            ImageButton ib => Text(ib),
-            Switch sw => sw.IsToggled ? "[on]" : "[off]",
-            AsNum.XFControls.CheckBox box => box.Checked ? "[x]" : "[ ]",
+            Button b => b.Text + Off(b),
+            ImageButton ib => Text(ib) + Off(ib),
+            Switch sw => (sw.IsToggled ? "[on]" : "[off]") + Off(sw),
+            AsNum.XFControls.CheckBox box => (box.Checked ? "[x]" : "[ ]") + Off(box),
             Layout bar when ((IElementController)bar).LogicalChildren.Count == 0 && bar.IsSet(VisualElement.BackgroundColorProperty) => $"[bar {bar.BackgroundColor.ToHex()}]",
             _ => null,
         };
@@ -321,7 +334,7 @@ namespace ZendeTix.Launcher
             int near = target?.IndexOf(" > ") ?? -1;
             if (near > 0)
                 for (Element e = FindIn<Element>(list, target.Substring(0, near)); e != null && (element = FindIn<Element>(Descendants(e), target.Substring(near + 3))) == null; e = e.Parent) { }
-            switch (element)
+            switch (Usable(element, target))
             {
                 case null: throw new ArgumentException("nothing to tap: " + target);
                 case Button button: ((IButtonController)button).SendClicked(); return;
@@ -384,14 +397,14 @@ namespace ZendeTix.Launcher
 
         public void Toggle(string target)
         {
-            Main(() => { var sw = FindIn<Switch>(Everything(Top), target); sw.IsToggled = !sw.IsToggled; return 0; });
+            Main(() => { var sw = Usable(FindIn<Switch>(Everything(Top), target), target); sw.IsToggled = !sw.IsToggled; return 0; });
             Settle();
         }
 
         /// <summary>Flips the switch inside row index of a list.</summary>
         public void ToggleInItem(string list, int index)
         {
-            Main(() => { var sw = Descendants(Cell(List(list), index)).OfType<Switch>().First(); sw.IsToggled = !sw.IsToggled; return 0; });
+            Main(() => { var sw = Usable(Descendants(Cell(List(list), index)).OfType<Switch>().First(), "switch"); sw.IsToggled = !sw.IsToggled; return 0; });
             Settle();
         }
 
@@ -400,7 +413,7 @@ namespace ZendeTix.Launcher
         {
             Main(() =>
             {
-                var element = (View)FindIn<Picker>(Everything(Top), target) ?? FindIn<RadioGroup>(Everything(Top), target);
+                var element = Usable((View)FindIn<Picker>(Everything(Top), target) ?? FindIn<RadioGroup>(Everything(Top), target), target);
                 if (element is RadioGroup radio) radio.SelectedItem = (radio.ItemsSource as IEnumerable).Cast<object>().ElementAt(index);
                 else if (element is Picker picker) picker.SelectedIndex = index;
                 else throw new ArgumentException("no radio group or picker " + target);

@@ -207,7 +207,10 @@ namespace ZendeTix.Tests
             app.Phone.Tap(AppResources.Language_Complete);
             Assert.IsType<LoginPage>(app.Phone.Top);
             Assert.False(new UserInfo().GetLoginInfo().AutoLogin);
-            app.LogIn(phone);
+            // The login page comes pre-filled with the new number.
+            app.Phone.Enter("#1", "secret1");
+            app.Phone.Tap("submit");
+            Assert.True(app.Phone.WaitFor(() => app.Phone.Top is HomePage));
         }
 
         [Fact]

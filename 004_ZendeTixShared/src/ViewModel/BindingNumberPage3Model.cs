@@ -72,11 +72,13 @@ namespace ZendeTix.Shared.ViewModel
 
                                 UserInfo UserInfoGetLogin = new UserInfo();
                                 var LoginData = UserInfoGetLogin.GetLoginInfo();
-                                // Auto-login is switched off before the session is cleared, so the
-                                // next start asks for credentials tied to the new number.
+                                // Auto-login is switched off and the new number stored before the
+                                // session is cleared, so the login page asks for the new number's
+                                // credentials.
                                 if (Core.Util.StringHelper.IsNotNullOrEmpty(LoginData))
                                 {
                                     LoginData.AutoLogin = false;
+                                    LoginData.phonenumber = UserSession.inputPhoneNumber;
                                     UserInfoGetLogin.SetLoginInfo(LoginData);
                                 }
 
