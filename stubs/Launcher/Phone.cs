@@ -207,7 +207,7 @@ namespace ZendeTix.Launcher
                     sb.AppendLine($"{pad}{(Tappable(label) ? "[tap] " : "")}{Label(label, label.Text)}{colour}");
                     return;
             }
-            if (element is View view && view.GestureRecognizers.OfType<TapGestureRecognizer>().Any())
+            if (element is View view && Tappable(view))
                 sb.AppendLine($"{pad}[tap {view.StyleId}]{Off(view)} {string.Join(" | ", Texts(view))}");
             foreach (var child in ((IElementController)element).LogicalChildren)
                 Describe(child, sb, depth + 1);
