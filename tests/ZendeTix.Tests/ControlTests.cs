@@ -168,6 +168,10 @@ namespace ZendeTix.Tests
             Assert.True(app.Phone.Main(() => power.IsToggled && power.IsEnabled));
             Assert.Contains("*0 " + AppResources.Language_Daytime, app.Phone.Screen());
 
+            app.Phone.Toggle("Switch");
+            app.Phone.Pick("DayAndNight", 1);
+            Assert.True(app.Phone.WaitFor(() => State(devices[0]) is DevStateModel s && !s.Open && s.Brightness == 7), "the switch and Night reach the device");
+
             app.Server.SetDeviceOnline(devices[1].udid, false);
             Assert.True(app.Phone.WaitFor(() => State(devices[1]).IsOnline == false));
             Assert.True(app.Phone.Main(() => power.IsEnabled));
