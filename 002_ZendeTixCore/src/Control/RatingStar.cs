@@ -11,8 +11,8 @@ namespace ZendeTix.Core.Control
     /// </summary>
     public class RatingStar : StackLayout
     {
-        private static ImageSource imageDefault = ImageSource.FromResource("RatingStarDefault");
-        private static ImageSource imageActive = ImageSource.FromResource("RatingStarActive");
+        private static ImageSource imageDefault = ImageSource.FromFile("RatingStarDefault");
+        private static ImageSource imageActive = ImageSource.FromFile("RatingStarActive");
 
         public static readonly BindableProperty StarsProperty =
             BindableProperty.Create("Stars", typeof(int), typeof(RatingStar), default(int), BindingMode.TwoWay, propertyChanged: (bindable, oldValue, newValue) =>
@@ -37,9 +37,9 @@ namespace ZendeTix.Core.Control
                         }
                         _stars[i].Source = (ImageSource)"RatingStarDefault";
                     }
-                    // selectIndex is static, so the one callback last passed to CallBack hears
-                    // changes from every RatingStar.
-                    selectIndex?.Invoke(_count);
+                    // Each RatingStar reports changes to the callback last passed to its own
+                    // CallBack.
+                    _star.selectIndex?.Invoke(_count);
                 }
                 else
                 {
@@ -53,7 +53,7 @@ namespace ZendeTix.Core.Control
                         }
                         _btns[i].Image = (FileImageSource)"RatingStarDefault";
                     }
-                    selectIndex?.Invoke(_count);
+                    _star.selectIndex?.Invoke(_count);
                 }
 
             });
@@ -62,8 +62,7 @@ namespace ZendeTix.Core.Control
              BindableProperty.Create("StarsCount", typeof(int), typeof(RatingStar), 5, BindingMode.TwoWay, propertyChanged: (bindable, oldValue, newValue) =>
              {
                  var _star = bindable as RatingStar;
-                 // Rebuilding creates fresh unlit stars and does not reapply Stars, so all stay
-                 // unlit until Stars changes again.
+                 // Rebuilding creates fresh stars lit according to the current Stars value.
                  _star.InitStar(_star.StarsCount);
              });
 
@@ -78,7 +77,7 @@ namespace ZendeTix.Core.Control
 
         List<Image> images = new List<Image>();
         List<Button> buttons = new List<Button>();
-        static Action<int> selectIndex;
+        Action<int> selectIndex;
 
         public RatingStar()
         {
@@ -129,7 +128,7 @@ namespace ZendeTix.Core.Control
                 {
                     var _image = new Image
                     {
-                        Source = imageDefault,
+                        Source = i < Stars ? imageActive : imageDefault,
                         WidthRequest = 24,
                         HeightRequest = 24,
                         Margin = new Thickness(2),
@@ -157,7 +156,7 @@ namespace ZendeTix.Core.Control
                 {
                     var _btn = new Button
                     {
-                        Image = (FileImageSource)"RatingStarDefault",
+                        Image = i < Stars ? (FileImageSource)"RatingStarActive" : (FileImageSource)"RatingStarDefault",
                         WidthRequest = 24,
                         HeightRequest = 24,
                         Margin = new Thickness(2),
