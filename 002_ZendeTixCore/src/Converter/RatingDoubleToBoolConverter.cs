@@ -29,9 +29,8 @@ namespace ZendeTix.Core.Converter
             {
                 if ((bool)value)
                 {
-                    // Unboxing needs a double parameter. A string parameter falls to the catch and
-                    // returns int 0.
-                    return (double)parameter;
+                    // The parameter may be a double or numeric text, as markup supplies it.
+                    return System.Convert.ToDouble(parameter);
                 }
             }
             catch { }
