@@ -21,8 +21,8 @@ namespace ZendeTix.Core.Helper
             if (navigating) return;
 
             navigating = true;
-            await navigation.PushAsync(page, animate);
-            navigating = false;
+            try { await navigation.PushAsync(page, animate); }
+            finally { navigating = false; }
         }
 
         public async static Task PushPopupAsync(INavigation navigation, PopupPage page, bool animate = false)
@@ -30,8 +30,8 @@ namespace ZendeTix.Core.Helper
             if (navigating) return;
 
             navigating = true;
-            await navigation.PushPopupAsync(page, animate);
-            navigating = false;
+            try { await navigation.PushPopupAsync(page, animate); }
+            finally { navigating = false; }
         }
 
 		public async static Task PushModalAsync(INavigation navigation, Xamarin.Forms.Page page, bool animate = false)
@@ -39,8 +39,8 @@ namespace ZendeTix.Core.Helper
 			if (navigating) return;
 
 			navigating = true;
-			await navigation.PushModalAsync(page, animate);
-			navigating = false;
+			try { await navigation.PushModalAsync(page, animate); }
+			finally { navigating = false; }
 		}
     }
 }
