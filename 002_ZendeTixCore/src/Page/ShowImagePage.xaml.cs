@@ -81,7 +81,12 @@ namespace ZendeTix.Core.Page
                 RestoreScaleValues ();
             else
             {
-                MainImg.AnchorX = MainImg.AnchorY = 0.5; // Use the image center as the anchor
+                // Top-left anchor, as pinch and pan use; the translation keeps the center in place
+                MainImg.AnchorX = MainImg.AnchorY = 0;
+                currentScale = MAX_SCALE;
+                xOffset = -MainImg.Width * (MAX_SCALE - 1) / 2;
+                yOffset = -MainImg.Height * (MAX_SCALE - 1) / 2;
+                MainImg.TranslateTo(xOffset, yOffset, 250, Easing.CubicInOut);
                 MainImg.ScaleTo(MAX_SCALE, 250, Easing.CubicInOut);
             }
         }
