@@ -220,15 +220,19 @@ namespace ZendeTix.Droid.Service
         {
             try
             {
-                // A socket in state None is left in place. Otherwise the socket is disposed and
-                // the field cleared only after the close completes.
+                // A socket in state None is left in place. Otherwise the socket is disposed after
+                // the close completes, and the field cleared if it still holds that socket.
                 if (socket != null && socket.State != WebSocket4Net.WebSocketState.None)
                 {
                     hasClose = true;
-                    await socket.CloseAsync().ContinueWith(sender =>
+                    var closingSocket = socket;
+                    await closingSocket.CloseAsync().ContinueWith(sender =>
                     {
-                        socket.Dispose();
-                        socket = null;
+                        closingSocket.Dispose();
+                        if (socket == closingSocket)
+                        {
+                            socket = null;
+                        }
                     });
                 }
             }
