@@ -31,8 +31,8 @@ namespace ZendeTix.Shared
             if (!registered || LoginStats)
             {
                 registered = true;
-                // Each attach adds another subscription, and a doubled subscription runs the
-                // handler twice for one change.
+                // Any earlier attach is removed first, so the handler runs once for one change.
+                Connectivity.ConnectivityChanged -= HandleConnectivityChanged;
                 Connectivity.ConnectivityChanged += HandleConnectivityChanged;
             }
         }
@@ -290,12 +290,12 @@ namespace ZendeTix.Shared
                                     // The colour is set on both the list item and the matching
                                     // entry in BaseDB.devList, so a later RefreshDevList copy
                                     // keeps the same colour.
-                                    dataDev.OnLineColor = Color.FromHex("#333333");
+                                    if (dataDev != null) dataDev.OnLineColor = Color.FromHex("#333333");
                                 }
                                 else
                                 {
                                     controlDev.OnLineColor = Color.Gray;
-                                    dataDev.OnLineColor = Color.Gray;
+                                    if (dataDev != null) dataDev.OnLineColor = Color.Gray;
                                 }
                             }
                         }
@@ -496,9 +496,13 @@ namespace ZendeTix.Shared
                 {
                     float CurrentVersion = 0;
                     float NewVersion = 0;
-                    // Dots are stripped before parsing, so "1.2.10" becomes 1210 and "1.3" becomes
-                    // 13; versions with different segment widths compare by digit count, not by
-                    // segment. A string that fails to parse stays at 0.
+                    // Versions are compared segment by segment when both parse as Version.
+                    if (Version.TryParse(VersionTracking.CurrentVersion, out Version currentParsed) && Version.TryParse(newVersion, out Version newParsed))
+                    {
+                        return newParsed > currentParsed;
+                    }
+                    // Otherwise dots are stripped before parsing, so "1.2.10" becomes 1210 and
+                    // "1.3" becomes 13. A string that fails to parse stays at 0.
                     float.TryParse(VersionTracking.CurrentVersion.Replace(".", ""), out CurrentVersion);
                     float.TryParse(newVersion.Replace(".", ""), out NewVersion);
                     // Only a strictly greater number counts as newer; equal values return false.
