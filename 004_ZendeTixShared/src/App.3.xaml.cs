@@ -132,11 +132,14 @@ namespace ZendeTix.Shared
                                     // The stored id only moves forward after the server confirms
                                     // an item, so a failed upload leaves the id unchanged and the
                                     // next tick starts from there again. Items after a failure in
-                                    // the same batch can still advance it past the failed one.
+                                    // the same batch wait, since a failure ends the batch.
                                     Preferences.Set("lastSendId", item.Id);
+                                    log.Clear();
+                                    continue;
                                 }
                             }
                             log.Clear();
+                            break;
                         }
                     }
                 });
@@ -177,9 +180,12 @@ namespace ZendeTix.Shared
                                 if (StringHelper.IsNotNullOrEmpty(result) && result.data.ObjToBool())
                                 {
                                     Preferences.Set("lastReceivedId", item.Id);
+                                    log.Clear();
+                                    continue;
                                 }
                             }
                             log.Clear();
+                            break;
                         }
                     }
                 });
