@@ -120,9 +120,8 @@ namespace ZendeTix.Shared
         /// <returns></returns>
         public async Task SetUrl()
         {
-            // The outer await finishes once the continuation returns its inner task, so a caller
-            // of SetUrl may resume before the address requests, assignments and socket connect
-            // have completed.
+            // The continuation's inner task is unwrapped, so a caller of SetUrl resumes only after
+            // the address requests, assignments and socket connect have completed.
             await BusinessService.Request(nameof(BusinessPageEnum.GetIpUrl)).ContinueWith(async result =>
             {
                 // Reading Result here does not block, because the continuation only runs after the
@@ -155,7 +154,7 @@ namespace ZendeTix.Shared
                         }
                     }
                 }
-            });
+            }).Unwrap();
         }
     }
 }

@@ -86,8 +86,10 @@ namespace ZendeTix.Tests
             app.LogIn(app.NewAccount());
             var settings = ApiSettings.Current;
             settings.LoginTokenUrl = settings.WebSocketUrl = settings.DownloadUrl = "http://127.0.0.1:9/";
+            // SetUrl ends only once the addresses are stored and the socket is up, as the start's next steps need.
             HeadlessPlatform.Invoke(() => ((App)Application.Current).SetUrl());
-            Assert.True(app.Phone.WaitFor(() => settings.WebSocketUrl == app.Server.SocketUrl && App._ws.GetWebSocketState() == 1));
+            Assert.Equal(app.Server.SocketUrl, settings.WebSocketUrl);
+            Assert.Equal(1, App._ws.GetWebSocketState());
             Assert.StartsWith(app.Server.ApiUrl, settings.LoginTokenUrl);
             Assert.Equal(app.Server.MediaUrl, settings.DownloadUrl);
         }
