@@ -233,10 +233,10 @@ namespace ZendeTix.Shared.Model
             {
                 Alt = new byte[len];
                 Array.Copy(buf, index, Alt, 0, Alt.Length);
+                index += Alt.Length;
             }
 
-            // index is not moved past Alt, so Index and the tail are read from where Alt starts
-            // whenever Alt is non-empty.
+            // index is moved past Alt, so Index and the tail are read after the Alt bytes.
             Index= buf[index]; index += 1;
             base.TailFromByte(buf, index);
 
@@ -702,7 +702,7 @@ public static class wsConvert
         private static readonly double BRIGHTNESS_COEFFICIENT = 0.06666667;
 
         /// <summary>
-        /// Inputs 1-14 are scaled by about 1/15, so 15 maps to 15 while 14 maps to about 0.93.
+        /// Inputs 1-14 are scaled by about 1/15, so 15 and above map to about 1.0 while 14 maps to about 0.93.
         /// </summary>
         public static double BrightnessToValue(this byte Bright)
         {
@@ -712,7 +712,7 @@ public static class wsConvert
             }
             else if (Bright >= 15)
             {
-                return 15;
+                return 15 * BRIGHTNESS_COEFFICIENT;
             }
             else
             {
