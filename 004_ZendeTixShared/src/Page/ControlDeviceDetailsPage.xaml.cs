@@ -565,7 +565,7 @@ namespace ZendeTix.Shared.Page
         {
             // adjustType -1 turns the angle one step to the left. The tab index chooses which id
             // is sent, using the same 0/1/2 mapping as restart.
-            wsConnect.Instance.ConnectionWS();
+            await wsConnect.Instance.ConnectionWS();
             switch (ViewModel.SelectedTabIndex)
             {
                 case 0:
@@ -603,7 +603,7 @@ namespace ZendeTix.Shared.Page
         {
             // adjustType +1 turns the angle one step to the right. Apart from this sign the
             // handler mirrors LeftBtn_Clicked case for case.
-            wsConnect.Instance.ConnectionWS();
+            await wsConnect.Instance.ConnectionWS();
             switch (ViewModel.SelectedTabIndex)
             {
                 case 0:
