@@ -36,7 +36,6 @@ namespace ZendeTix.Shared.Page
             // This replaces the ForgotPasswordViewModel that the XAML created, so bindings to
             // PhoneNumber and VerificationCode resolve against the passed model instead.
             BindingContext = vm;
-            InitViews();
         }
 
         private void InitViews()
