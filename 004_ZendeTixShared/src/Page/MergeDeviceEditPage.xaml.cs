@@ -102,6 +102,10 @@ namespace ZendeTix.Shared.Page
                                         action?.Invoke(devModel);
                                         await App.Navigation.PopAsync();
                                     }
+                                    else
+                                    {
+                                        UserDialogs.Instance.HideLoading();
+                                    }
                                 }
                                 catch (Exception)
                                 {
