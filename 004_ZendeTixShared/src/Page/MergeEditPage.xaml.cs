@@ -66,7 +66,7 @@ namespace ZendeTix.Shared.Page
                         this.ViewModel.Toast(AppResources.Language_WideNotNull);
                         return;
                     }
-                    var width = Double.Parse(kuan.Text);
+                    Double.TryParse(kuan.Text, out var width);
                     // Width and height are in metres and must lie strictly between 0 and 6, the
                     // same range the grid generator enforces.
                     if (width <= 0 || width >= 6)
@@ -79,7 +79,7 @@ namespace ZendeTix.Shared.Page
                         this.ViewModel.Toast(AppResources.Language_HighNotNull);
                         return;
                     }
-                    var height = Double.Parse(gao.Text);
+                    Double.TryParse(gao.Text, out var height);
                     if (height <= 0 || height >= 6)
                     {
                         this.ViewModel.Toast("高度最大6米");
@@ -193,7 +193,7 @@ namespace ZendeTix.Shared.Page
                 this.ViewModel.Toast(AppResources.Language_WideNotNull);
                 return;
             }
-            var width = Double.Parse(kuan.Text);
+            Double.TryParse(kuan.Text, out var width);
             if (width <= 0 || width >= 6)
             {
                 this.ViewModel.Toast("宽度最大6米");
@@ -204,7 +204,7 @@ namespace ZendeTix.Shared.Page
                 this.ViewModel.Toast(AppResources.Language_HighNotNull);
                 return;
             }
-            var height = Double.Parse(gao.Text);
+            Double.TryParse(gao.Text, out var height);
             if (height <= 0 || height >= 6)
             {
                 this.ViewModel.Toast("高度最大6米");
@@ -302,7 +302,7 @@ namespace ZendeTix.Shared.Page
                 {
                     try
                     {
-                        grid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(适配大小) });
+                        if (i == 1) grid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(适配大小) });
                         MergeButton button = new MergeButton {
                             Text = this.GetABC(j - 1) + i.ToString(),
                             Style = buttonStyle
