@@ -64,16 +64,24 @@ namespace ZendeTix.Shared.Page
                             var weekToggle = httchToggle.BindingContext as SelectableData<Week>;
                             if (StringHelper.IsNotNullOrEmpty(weekToggle))
                             {
-                                // A day is only ever added to ListWeek, matched by Id; switching
-                                // it off does not remove it, and toggling it again adds no
+                                // A day is added to ListWeek, matched by Id, when switched on;
+                                // switching it off removes it, and toggling it again adds no
                                 // duplicate.
-                                if (StringHelper.IsNullOrEmpty(vm.ParentVM.ListWeek.FirstOrDefault(x => x.Id == weekToggle.Data.Id)))
+                                var existing = vm.ParentVM.ListWeek.FirstOrDefault(x => x.Id == weekToggle.Data.Id);
+                                if (weekToggle.Selected)
                                 {
-                                    vm.ParentVM.ListWeek.Add(new Week
+                                    if (StringHelper.IsNullOrEmpty(existing))
                                     {
-                                        Id = weekToggle.Data.Id,
-                                        Name = weekToggle.Data.Name
-                                    });
+                                        vm.ParentVM.ListWeek.Add(new Week
+                                        {
+                                            Id = weekToggle.Data.Id,
+                                            Name = weekToggle.Data.Name
+                                        });
+                                    }
+                                }
+                                else if (StringHelper.IsNotNullOrEmpty(existing))
+                                {
+                                    vm.ParentVM.ListWeek.Remove(existing);
                                 }
                             }
                         }
