@@ -45,6 +45,7 @@ namespace ZendeTix.Shared.Page
         List<string> CooeeSendReceivedList = new List<string>();
         int CooeeSendCount = 0;
         Timer CooeeTimer;
+        UdpSocketReceiver CooeeUdpReceiver;
 
         public SetNetworkConfigListPage()
         {
@@ -512,7 +513,9 @@ namespace ZendeTix.Shared.Page
         public async void UDPReceived()
         {
             int cooeeUDPport = 1096;//1024 -49151  Recommend Port: 1096
+            var previousReceiver = CooeeUdpReceiver;
             UdpSocketReceiver udpReceiver = new Sockets.Plugin.UdpSocketReceiver();
+            CooeeUdpReceiver = udpReceiver;
             // Every datagram on the port counts as one reply. Content and sender are not checked,
             // so a device that answers twice is counted twice.
             udpReceiver.MessageReceived += (object sender, Sockets.Plugin.Abstractions.UdpSocketMessageReceivedEventArgs args) =>
@@ -533,6 +536,8 @@ namespace ZendeTix.Shared.Page
                     }
                 });
             };
+            if (previousReceiver != null)
+                await previousReceiver.StopListeningAsync();
             await udpReceiver.StartListeningAsync(cooeeUDPport);
         }
         private async void ChangeWifi_Clicked(object sender, EventArgs e)
