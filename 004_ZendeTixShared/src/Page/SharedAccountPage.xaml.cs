@@ -46,7 +46,7 @@ namespace ZendeTix.Shared.Page
                 {
                     List<reUserShares> listinfos = response.Message as List<reUserShares>;
                     // A null list, including a failed cast, also leaves visibility untouched.
-                    if (StringHelper.IsNotNullOrEmpty(listinfos))
+                    if (listinfos != null)
                     {
                         // The list and grid2 share grid row 2, so exactly one of them is shown.
                         if (listinfos.Count== 0)
