@@ -104,6 +104,11 @@ namespace ZendeTix.Shared.ViewModel
                     }
 
                 }
+                else
+                {
+                    Toast(AppResources.Language_AddFailed);
+                    await App.Navigation.PopAsync();
+                }
 
             });
         }
