@@ -231,12 +231,18 @@ namespace ZendeTix.Shared.ViewModel
                             }
                             else
                             {
+                                IsVerificationIng = true;
                                 Toast(msg.errmsg);
                             }
+                        }
+                        else
+                        {
+                            IsVerificationIng = true;
                         }
                     }
                     catch (Exception)
                     {
+                        IsVerificationIng = true;
                     }
                     // End runs whether or not the request succeeded.
                     End();
