@@ -164,8 +164,7 @@ namespace ZendeTix.Shared.ViewModel
                     return;
                 }
 
-                // Disables the send button until the countdown ends, and also if the request
-                // fails.
+                // Disables the send button until the countdown ends or the request fails.
                 IsVerificationIng = false;
 
                 var mBinding = new { Email = PhoneNumber };
@@ -216,12 +215,19 @@ namespace ZendeTix.Shared.ViewModel
                         else
                         {
 
+                            IsVerificationIng = true;
                             Toast(ApiResult.errmsg);
                         }
+                    }
+                    else
+                    {
+                        IsVerificationIng = true;
+                        Toast(AppResources.Language_YZMFSSB);
                     }
                 }
                 catch (Exception ex)
                 {
+                    IsVerificationIng = true;
                 }
 
                 // Runs on every path, including errors and caught exceptions.
