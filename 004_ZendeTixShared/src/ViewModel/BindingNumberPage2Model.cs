@@ -131,6 +131,11 @@ namespace ZendeTix.Shared.ViewModel
                                         End();
                                     }
                                 }
+                                else
+                                {
+                                    End();
+                                    Alert(AppResources.Language_YZMFSSB, AppResources.Language_TheSystemPrompt, AppResources.Language_Confirm);
+                                }
                             }
                             catch (Exception ex)
                             {
