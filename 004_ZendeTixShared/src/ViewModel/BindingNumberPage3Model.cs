@@ -115,6 +115,8 @@ namespace ZendeTix.Shared.ViewModel
                     }
                     catch (Exception)
                     {
+                        End();
+                        Toast(AppResources.Language_BindingFailure);
                     }
                 }));
             }
