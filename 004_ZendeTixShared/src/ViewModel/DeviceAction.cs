@@ -189,8 +189,8 @@ namespace ZendeTix.Shared.ViewModel
                     // third names joined by one comma after the trailing comma is trimmed.
                     Week += name + ",";
                 }
-                // If devsandweek is empty, Week stays null here and TrimEnd throws.
-                Week = Week.TrimEnd(',');
+                // If devsandweek is empty, Week stays null here and is left null.
+                Week = Week?.TrimEnd(',');
             }
             else
             {
