@@ -343,7 +343,7 @@ namespace ZendeTix.Shared.ViewModel
                     // The message is serialised to text and deserialised back to the room model.
                     reHouseApiModel dev = JsonHelper.Deserialize<reHouseApiModel>(ConvertHelper.ObjToStr(response1.Message));
                     
-                    foreach(reDevsBaseApiModel tmpD in dev.devs)
+                    foreach(reDevsBaseApiModel tmpD in dev?.devs ?? Enumerable.Empty<reDevsBaseApiModel>())
                     {
                         ac<int, int, int> reqFile = new ac<int, int, int>(ID, 1, 99999);
                         ServiceResponse responseFile = await BusinessService.Request("GetHouseFileList", reqFile);
@@ -351,7 +351,7 @@ namespace ZendeTix.Shared.ViewModel
                         // Failures are counted per device, so one toast can appear for each device
                         // that had any failed file instruction.
                         int wsResultFailed = 0;
-                        foreach (reFileAndDevsApiModel tmpF in lstFiles)
+                        foreach (reFileAndDevsApiModel tmpF in lstFiles ?? new List<reFileAndDevsApiModel>())
                         {
                             // The socket connection is requested before each file instruction is
                             // sent.
