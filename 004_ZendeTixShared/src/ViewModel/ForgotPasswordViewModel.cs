@@ -359,6 +359,10 @@ namespace ZendeTix.Shared.ViewModel
             catch (Exception e)
             {
             }
+            if (!isEnd)
+            {
+                IsVerificationIng = true;
+            }
             // End runs after both success and failure, so the sending indicator is always
             // dismissed once the request returns.
             End();
