@@ -54,9 +54,12 @@ namespace ZendeTix.Shared.ViewModel
                 switch (index)
                 {
                     case 0:
-                        // Only the send tab's page counter is reset here. Page 1 then clears the
+                        // The selected tab's page counter is reset here. Page 1 then clears the
                         // list before the reload.
                         sendPageIndex = 1;
+                        break;
+                    case 1:
+                        receivedPageIndex = 1;
                         break;
                 }
                 // Records 15 minutes from now. Nothing in this class reads the value.
