@@ -144,17 +144,18 @@ namespace ZendeTix.Shared.ViewModel
                             // depends on this one.
                             if (mergeBaseModel.IsNotNullOrEmpty() && mergeBaseModel.id != 0)
                             {
+                                mergeModel.id = mergeBaseModel.id;
                                 var par1 = new
                                 {
                                     mergeId = mergeBaseModel.id,
                                     data = mergeModel.mergeanddev
                                 };
                                 result = await BusinessService.Request("AddDevListToMerge", par1);
-                                if (result.Exception == null)
+                                if (result.Exception == null && !(result.Message is ApiResult))
                                 {
                                     // Success is only reported when the device request returns a
-                                    // non-empty list; an empty list or an error leaves the page
-                                    // open with no toast.
+                                    // non-empty list; an empty list or an error shows the failure
+                                    // toast and leaves the page open.
                                     var model = JsonHelper.Deserialize<List<reDevsApiModel>>(ConvertHelper.ObjToStr(result.Message));
 
                                     if (model.IsNotNullOrEmpty())
@@ -163,6 +164,14 @@ namespace ZendeTix.Shared.ViewModel
                                         Toast(AppResources.Language_AddSplicingSuccessful);
                                         await App.Navigation.PopAsync();
                                     }
+                                    else
+                                    {
+                                        Toast(AppResources.Language_AddSplicingFailure);
+                                    }
+                                }
+                                else
+                                {
+                                    Toast(AppResources.Language_AddSplicingFailure);
                                 }
                             }
                             else
