@@ -230,7 +230,7 @@ namespace ZendeTix.Shared.ViewModel
             DataList.Add(new RegionModel { name = AppResources.Language_RMalawi, number = "265" });
             DataList.Add(new RegionModel { name = AppResources.Language_RMali, number = "223" });
             DataList.Add(new RegionModel { name = AppResources.Language_RMauritius, number = "230" });
-            DataList.Add(new RegionModel { name = AppResources.Language_RMauritania, number = "22" });
+            DataList.Add(new RegionModel { name = AppResources.Language_RMauritania, number = "222" });
             DataList.Add(new RegionModel { name = AppResources.Language_RMacedonia, number = "389" });
             DataList.Add(new RegionModel { name = AppResources.Language_RMarshallIslands, number = "692" });
             DataList.Add(new RegionModel { name = AppResources.Language_RMartinique, number = "596" });
