@@ -331,8 +331,9 @@ namespace ZendeTix.Shared.ViewModel
                 {
                     Alert(AppResources.Language_RegistrationFailed, AppResources.Language_TheSystemPrompt, AppResources.Language_Confirm);
 
-                    // Returning here skips End(), unlike PhoneCodeAsync, which calls End() on both
+                    // End() is called before returning, as PhoneCodeAsync calls End() on both
                     // branches.
+                    End();
                     return;
                 }
                 End();
@@ -509,6 +510,10 @@ namespace ZendeTix.Shared.ViewModel
             {
             }
 
+            if (!isEnd)
+            {
+                IsVerificationIng = true;
+            }
             End();
 
         }
