@@ -50,6 +50,7 @@ namespace ZendeTix.Shared.ViewModel
         {
             this.id = id;
             InitData();
+            SelectDevList.AddRange(DataList);
         }
 
         public List<reDevsApiModel> SelectDevList = new List<reDevsApiModel>();
@@ -57,13 +58,14 @@ namespace ZendeTix.Shared.ViewModel
         {
             parentVM = vm;
             InitData();
+            SelectDevList.AddRange(DataList);
         }
         public SelectDeviceViewModel(HouseEditViewModel vm)
         {
             houseParentVM = vm;
             InitData();
-            // Search filters SelectDevList, so a snapshot of the loaded devices is kept here; the
-            // other constructors leave it empty, which makes search there return no results.
+            // Search filters SelectDevList, so a snapshot of the loaded devices is kept here, as in
+            // the other constructors.
             SelectDevList.AddRange(DataList);
         }
 
