@@ -43,6 +43,11 @@ namespace Pay.Helper.Droid.wxapi
                 // Finishes both helper screens, returning to the caller.
                 ActivityStackManager.INSTANCE.clearPage();
             }
+            else
+            {
+                // A cancelled or refused sign-in also closes both helper screens.
+                ActivityStackManager.INSTANCE.clearPage();
+            }
 
         }
     }
