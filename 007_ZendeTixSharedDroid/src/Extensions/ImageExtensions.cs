@@ -82,6 +82,8 @@ namespace ZendeTix.Shared.Droid.Extensions
                 InSampleSize = 2
             };
             Bitmap bitmap = BitmapFactory.DecodeFile(fileName, options);
+            if (bitmap == null)
+                return null;
 
 
             return ImageCompressL(bitmap, maxSize.Value);
@@ -99,9 +101,9 @@ namespace ZendeTix.Shared.Droid.Extensions
             {
                 Matrix matrix = new Matrix();
 
-                // Max picks the larger of the two ratios, so the shorter side lands at about 548
-                // while the longer one stays above it. A 2000×1000 bitmap becomes about 1095×548.
-                double s = Math.Max(scale / bitmap.Width, scale / bitmap.Height);
+                // Min picks the smaller of the two ratios, so the longer side lands at about 548
+                // while the shorter one goes below it. A 2000×1000 bitmap becomes about 548×274.
+                double s = Math.Min(scale / bitmap.Width, scale / bitmap.Height);
 
                 matrix.PostScale((float)s, (float)s);
 
