@@ -42,9 +42,9 @@ namespace ZendeTix.Shared.Droid.Extensions
 
         internal static Drawable GetDrawableFromImageSource(this ImageSource source)
         {
-            // Blocks on the async load with Result; called on the UI thread, this waits for the
-            // load to finish.
-            var bitmap = GetImageFromImageSource(source).Result;
+            // Runs the async load on the thread pool and blocks on Result; called on the UI thread,
+            // this waits for the load to finish.
+            var bitmap = Task.Run(() => GetImageFromImageSource(source)).Result;
             var drawable = new BitmapDrawable(bitmap);
 
             return drawable;
