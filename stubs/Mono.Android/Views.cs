@@ -21,7 +21,7 @@ namespace Android.Views
 
         public Context Context { get; }
         public IViewParent Parent { get; internal set; }
-        public int Right { get; set; }
+        public int Width { get; set; }
         public bool VerticalScrollBarEnabled { get; set; } = true;
         public bool IsFocused { get; private set; }
 
@@ -66,11 +66,12 @@ namespace Android.Views
 
     public sealed class MotionEvent : Java.Lang.Object
     {
-        MotionEvent(MotionEventActions action, float x, float y) { Action = action; RawX = x; RawY = y; }
+        readonly float x;
+        MotionEvent(MotionEventActions action, float x, float y) { Action = action; this.x = x; }
         public static MotionEvent Obtain(long downTime, long eventTime, MotionEventActions action, float x, float y, int metaState) => new MotionEvent(action, x, y);
         public MotionEventActions Action { get; }
-        public float RawX { get; }
-        public float RawY { get; }
+        /// <summary>Relative to the touched view.</summary>
+        public float GetX() => x;
     }
 
     public enum MotionEventActions { Down = 0, Up = 1, Move = 2, Cancel = 3, PointerDown = 5, PointerUp = 6 }
@@ -172,6 +173,7 @@ namespace Android.Widget
         {
             readonly string value;
             public CharSequence(string value) { this.value = value; }
+            public int Length() => value.Length;
             public override string ToString() => value;
         }
     }

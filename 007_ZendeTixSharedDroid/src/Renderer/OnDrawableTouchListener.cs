@@ -21,10 +21,9 @@ namespace ZendeTix.Shared.Droid.Renderer
                 {
                     editText.SetCompoundDrawablesRelativeWithIntrinsicBounds(0, 0, Resource.Drawable.icon_closed, 0);
                 }
-                // Index 2 of the compound drawables is the right slot. RawX is in screen
-                // coordinates while Right is relative to the parent, so the hit test matches only
-                // when the parent starts at screen x 0.
-                if (editText.GetCompoundDrawables()[2] != null && e.RawX >= (editText.Right - editText.GetCompoundDrawables()[2].Bounds.Width()))
+                // Index 2 of the compound drawables is the right slot. GetX is relative to the
+                // view itself, so it is compared with the view's own width.
+                if (editText.GetCompoundDrawables()[2] != null && e.GetX() >= (editText.Width - editText.GetCompoundDrawables()[2].Bounds.Width()))
                 {
                     editText.Text = string.Empty;
 
