@@ -45,7 +45,10 @@ namespace Java.Lang
         }
     }
 
-    public interface ICharSequence : IJavaObject { }
+    public interface ICharSequence : IJavaObject
+    {
+        int Length();
+    }
 }
 
 namespace Java.Lang.Reflect

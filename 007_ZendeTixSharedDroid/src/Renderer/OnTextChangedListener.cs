@@ -13,8 +13,8 @@ using Xamarin.Forms.Platform.Android;
 namespace ZendeTix.Shared.Droid.Renderer
 {
     /// <summary>
-    /// Text watcher that shows the clear icon in the end drawable slot while an edit inserts
-    /// characters.
+    /// Text watcher that shows the clear icon in the end drawable slot while the field holds
+    /// text.
     /// </summary>
     public class OnTextChangedListener : Java.Lang.Object, ITextWatcher
     {
@@ -37,9 +37,8 @@ namespace ZendeTix.Shared.Droid.Renderer
 
         public void OnTextChanged(Java.Lang.ICharSequence s, int start, int before, int count)
         {
-            // Count is the number of characters just inserted, not the total length, so a deletion
-            // that leaves text behind still removes the icon.
-            if (count != 0)
+            // The total length decides, so a deletion that leaves text behind keeps the icon.
+            if (s != null && s.Length() != 0)
             {
                 _editText.SetCompoundDrawablesRelativeWithIntrinsicBounds(0, 0, Resource.Drawable.icon_closed, 0);
                 // A new touch listener replaces any earlier one on every non-empty change.
