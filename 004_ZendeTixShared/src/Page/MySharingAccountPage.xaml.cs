@@ -53,7 +53,7 @@ namespace ZendeTix.Shared.Page
                 if (!(response.Message is ApiResult))
                 {
                     List<reUserShares> ListSharesModel = response.Message as List<reUserShares>;
-                    if (StringHelper.IsNotNullOrEmpty(ListSharesModel))
+                    if (ListSharesModel != null)
                     {
                         // The list and grid2 share Grid.Row 2, so exactly one of them is shown:
                         // the "no data" picture when the list is empty.
