@@ -80,8 +80,7 @@ namespace AsNum.XFControls
                 row.Children.Add(image);
                 row.Children.Add(label);
                 var tap = new TapGestureRecognizer();
-                var tapped = item;
-                tap.Tapped += (s, e) => Select(tapped);
+                tap.Tapped += (s, e) => Select(item);
                 row.GestureRecognizers.Add(tap);
                 Children.Add(row);
                 rows.Add(new KeyValuePair<object, Image>(item, image));

@@ -3,7 +3,6 @@
 // real tap, text input or back press raises. Dialogs are answered by Answer (the console, or a
 // test's queue).
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using DiagnosticListener = System.Diagnostics.DiagnosticListener;
 using System.Linq;
@@ -173,7 +172,7 @@ namespace ZendeTix.Launcher
             switch (element)
             {
                 case ListView list:
-                    var items = (list.ItemsSource as IEnumerable)?.Cast<object>().ToList() ?? new List<object>();
+                    var items = list.ItemsSource?.Cast<object>().ToList() ?? new List<object>();
                     if (list.HeaderElement != null) Describe(list.HeaderElement, sb, depth + 1);
                     sb.AppendLine($"{pad}[list {list.StyleId}] {items.Count} items");
                     for (int i = 0; i < items.Count; i++)
@@ -189,7 +188,7 @@ namespace ZendeTix.Launcher
                     sb.AppendLine($"{pad}[switch {sw.StyleId}] {(sw.IsToggled ? "on" : "off")}{Off(sw)}");
                     return;
                 case RadioGroup radio:
-                    var options = (radio.ItemsSource as IEnumerable)?.Cast<object>().ToList() ?? new List<object>();
+                    var options = radio.ItemsSource?.Cast<object>().ToList() ?? new List<object>();
                     sb.AppendLine($"{pad}[radio {radio.StyleId}]{Off(radio)} " + string.Join(" | ", options.Select((o, i) => (Equals(o, radio.SelectedItem) ? "*" : "") + i + " " + Property(o, radio.DisplayPath))));
                     return;
                 case Picker picker:
@@ -414,7 +413,7 @@ namespace ZendeTix.Launcher
             Main(() =>
             {
                 var element = Usable((View)FindIn<Picker>(Everything(Top), target) ?? FindIn<RadioGroup>(Everything(Top), target), target);
-                if (element is RadioGroup radio) radio.SelectedItem = (radio.ItemsSource as IEnumerable).Cast<object>().ElementAt(index);
+                if (element is RadioGroup radio) radio.SelectedItem = radio.ItemsSource.Cast<object>().ElementAt(index);
                 else if (element is Picker picker) picker.SelectedIndex = index;
                 else throw new ArgumentException("no radio group or picker " + target);
                 return 0;

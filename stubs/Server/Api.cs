@@ -18,12 +18,12 @@ namespace ZendeTix.Server
 
         readonly Store S;
         readonly ServerHost H;
-        readonly Dictionary<string, Func<Args, User, object>> _h;
+        readonly Dictionary<string, Func<Args, User, object>> _handlers;
 
         public Api(Store store, ServerHost host)
         {
             S = store; H = host;
-            _h = new Dictionary<string, Func<Args, User, object>>
+            _handlers = new Dictionary<string, Func<Args, User, object>>
             {
                 // ---- account ----
                 ["GetUserInfo"] = (a, u) => UserInfo(u),
@@ -257,8 +257,8 @@ namespace ZendeTix.Server
             };
         }
 
-        public bool Knows(string name) => _h.ContainsKey(name);
-        public object Invoke(string name, Args a, User u) => _h[name](a, u);
+        public bool Knows(string name) => _handlers.ContainsKey(name);
+        public object Invoke(string name, Args a, User u) => _handlers[name](a, u);
 
         // =============================== account ===============================
         static readonly Regex PhoneRx = new(@"^\d{1,4}_\d{5,15}$");
@@ -414,7 +414,7 @@ namespace ZendeTix.Server
 
         object ScanShare(Args a, User u)
         {
-            // H5: the QR is a device's code (DeviceEditPage shows it); the scanner becomes a
+            // The QR is a device's code (DeviceEditPage shows it); the scanner becomes a
             // sharer of that one device.
             var d = DeviceByUdidOrId(a.Str("ShareCode", "udid", "code"), 0);
             if (d == null || d.OwnerId == 0) throw new ApiError("1064", "No shared device has this code");

@@ -87,11 +87,11 @@ namespace ZendeTix.Server
             _app.MapPost("/Token", TokenAsync);
             _app.MapGet("/media/{**path}", async ctx =>
             {
-                (byte[] Bytes, string Type) blob;
+                (byte[] Bytes, string ContentType) blob;
                 bool found;
                 lock (Store.Sync) found = Store.Blobs.TryGetValue("media/" + ctx.Request.RouteValues["path"], out blob);
                 if (!found) { ctx.Response.StatusCode = 404; return; }
-                ctx.Response.ContentType = blob.Type;
+                ctx.Response.ContentType = blob.ContentType;
                 await ctx.Response.Body.WriteAsync(blob.Bytes);
             });
             _app.Map("/api/WSChat", ctx => Hub.RunAsync(ctx));

@@ -43,7 +43,7 @@ namespace ZendeTix.Tests
 
         static int nextPhone;
 
-        /// <summary>A new account registered through the app's own request, as the register job sends it.</summary>
+        /// <summary>A new account registered through the app's own request, as RegisterViewModel sends it.</summary>
         public string NewAccount(string password = "secret1", string region = "86")
         {
             var phone = region + "_139" + (++nextPhone).ToString("D8");

@@ -136,7 +136,7 @@ namespace ZendeTix.Tests
             app.Phone.TapInItem("listFile", row, "delete11");
         }
 
-        // ---- the jobs ----
+        // ---- control, playlists and walls ----
 
         [Fact]
         public void ControlTabListsDevicesAndGroupsInTheirOnlineColour()
@@ -409,7 +409,7 @@ namespace ZendeTix.Tests
             Assert.True(app.Phone.WaitFor(() => vm.DataList.Count == 0 && vm.FileNumber == "0"));
         }
 
-        // ---- faults the jobs rest on ----
+        // ---- regressions ----
 
         [Fact]
         public void FetchProgressStillReachesADevicePageWhileAWallPageLives()
