@@ -29,7 +29,7 @@ namespace ZendeTix.Core.Control
         /// <summary>
         /// Index of the selected tab. It starts at 0, so the first tab is selected when built.
         /// </summary>
-        int defaultIndex;
+        int selectedIndex;
         DefaultBottomColor labColor;
 
         double margin_iPhoneX = 20;
@@ -39,7 +39,7 @@ namespace ZendeTix.Core.Control
         /// Button currently showing its selected image. It gets the unselected image back when
         /// another tab is chosen.
         /// </summary>
-        DefaultButton TempSelectBtn;
+        DefaultButton selectedButton;
 
         public DefaultBottomBarView(List<DefaultBottomBarModel> list, DefaultBottomColor color)
         {
@@ -85,7 +85,7 @@ namespace ZendeTix.Core.Control
         {
             // Gap between icons, with one more gap than icons. Example: width 375 and 4 tabs give
             // (375 - 136) / 5 = 47.8, so tab 1 sits at x = 34 + 47.8 * 2 = 129.6.
-            double dis = (DefaultConfig.ScreenWidth - ImgWidth * list.Count) / ((double)(list.Count + 1));
+            double gap = (DefaultConfig.ScreenWidth - ImgWidth * list.Count) / ((double)(list.Count + 1));
             var lab = new Label()
             {
                 Text = model.Name,
@@ -101,7 +101,7 @@ namespace ZendeTix.Core.Control
             // The caption starts at y = 29, overlapping the icon's bottom 5, and is 48 - 34 = 14
             // high.
             this.relative.Children.Add(lab,
-                               Constraint.Constant(ImgWidth * i + dis * (i + 1)),
+                               Constraint.Constant(ImgWidth * i + gap * (i + 1)),
                                Constraint.Constant(ImgWidth - 5)
                              );
             // TagT carries the tab index. The handlers read it instead of capturing the loop
@@ -114,7 +114,7 @@ namespace ZendeTix.Core.Control
                 TagT = i
             };
             this.relative.Children.Add(btn,
-                               Constraint.Constant((ImgWidth) * i + dis * (i + 1)),
+                               Constraint.Constant((ImgWidth) * i + gap * (i + 1)),
                                Constraint.Constant(0)
                              );
             ListBtn.Add(btn);
@@ -125,9 +125,9 @@ namespace ZendeTix.Core.Control
                 btn.Scale = 1.3;
             }
             ListName.Add(lab);
-            if (defaultIndex == i)
+            if (selectedIndex == i)
             {
-                TempSelectBtn = btn;
+                selectedButton = btn;
                 btn.Image = model.ImgSelect;
                 lab.TextColor = labColor.SelectColor;
             }
@@ -141,27 +141,27 @@ namespace ZendeTix.Core.Control
             btn.Clicked += delegate
             {
                 // Tapping the selected tab does nothing and raises no event.
-                if (defaultIndex == (btn.TagT))
+                if (selectedIndex == (btn.TagT))
                 {
                     return;
                 }
-                // The visual swap is queued to the main thread, and defaultIndex only changes when
+                // The visual swap is queued to the main thread, and selectedIndex only changes when
                 // it runs.
                 Device.BeginInvokeOnMainThread(() =>
                 {
                     try
                     {
-                        TempSelectBtn.Image = list[defaultIndex].ImgUnSelect;
+                        selectedButton.Image = list[selectedIndex].ImgUnSelect;
                         btn.Image = list[btn.TagT].ImgSelect;
                     }
                     catch (Exception ex)
                     {
 
                     }
-                    ListName[defaultIndex].TextColor = labColor.UnSelectColor;
+                    ListName[selectedIndex].TextColor = labColor.UnSelectColor;
                     ListName[btn.TagT].TextColor = labColor.SelectColor;
-                    defaultIndex = btn.TagT;
-                    TempSelectBtn = btn;
+                    selectedIndex = btn.TagT;
+                    selectedButton = btn;
                 });
                 // Raised before the queued swap has run. The sender is the boxed tab index, not
                 // the view.
@@ -169,19 +169,19 @@ namespace ZendeTix.Core.Control
             };
             tapGestureRecognize.Tapped += delegate 
             {
-                if (defaultIndex == (btn.TagT))
+                if (selectedIndex == (btn.TagT))
                 {
                     return;
                 }
                 Device.BeginInvokeOnMainThread(() =>
                 {
-                    TempSelectBtn.Image = list[defaultIndex].ImgUnSelect;
+                    selectedButton.Image = list[selectedIndex].ImgUnSelect;
                     btn.Image = list[btn.TagT].ImgSelect;
 
-                    ListName[defaultIndex].TextColor = Color.Silver;
+                    ListName[selectedIndex].TextColor = Color.Silver;
                     ListName[btn.TagT].TextColor = labColor.SelectColor;
-                    defaultIndex = btn.TagT;
-                    TempSelectBtn = btn;
+                    selectedIndex = btn.TagT;
+                    selectedButton = btn;
                 });
                 ButtonClick?.Invoke(btn.TagT, new EventArgs());
             };
@@ -198,19 +198,19 @@ namespace ZendeTix.Core.Control
             {
                 return;
             }
-            if (defaultIndex == index)
+            if (selectedIndex == index)
             {
                 return;
             }
             Device.BeginInvokeOnMainThread(() =>
             {
-                TempSelectBtn.Image = list[defaultIndex].ImgUnSelect;
+                selectedButton.Image = list[selectedIndex].ImgUnSelect;
                 ListBtn[index].Image = list[ListBtn[index].TagT].ImgSelect;
 
-                ListName[defaultIndex].TextColor = Color.Silver;
+                ListName[selectedIndex].TextColor = Color.Silver;
                 ListName[ListBtn[index].TagT].TextColor = labColor.SelectColor;
-                defaultIndex = ListBtn[index].TagT;
-                TempSelectBtn = ListBtn[index];
+                selectedIndex = ListBtn[index].TagT;
+                selectedButton = ListBtn[index];
             });
             // Programmatic selection also raises ButtonClick, so handlers also run for changes
             // made from code.

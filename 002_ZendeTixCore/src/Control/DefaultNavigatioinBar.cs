@@ -14,10 +14,10 @@ namespace ZendeTix.Core.Control
     {
         private double padding = 10;
         private double BWidth = 40;
-        private int labFount = 16;
+        private int titleFontSize = 16;
         RelativeLayout relative = new RelativeLayout();
         private double iosTop = 0;
-        private double YY = 2;
+        private double buttonTop = 2;
         /// <summary>
         /// 左边按钮
         /// </summary>
@@ -77,7 +77,7 @@ namespace ZendeTix.Core.Control
             BWidth = btnWidth;
             // Vertical offset that centres a BWidth square in the 44-high bar. The default 40
             // gives 2, and widths over 44 give a negative offset.
-            YY = (44 - BWidth) / 2;
+            buttonTop = (44 - BWidth) / 2;
             InitViews();
         }
 
@@ -98,7 +98,7 @@ namespace ZendeTix.Core.Control
                 };
                 this.relative.Children.Add(LeftBtn,
                                Constraint.Constant(padding),
-                               Constraint.Constant(YY + iosTop),null,null);
+                               Constraint.Constant(buttonTop + iosTop),null,null);
 
                 RightBtn = new DefaultButton()
                 {
@@ -109,7 +109,7 @@ namespace ZendeTix.Core.Control
                 // Mirrors the left button. With a 375 width it starts at 325.
                 this.relative.Children.Add(RightBtn,
                                Constraint.Constant(this.WidthRequest - padding - BWidth),
-                               Constraint.Constant(YY + iosTop),null,null);
+                               Constraint.Constant(buttonTop + iosTop),null,null);
             }
             else if (Device.RuntimePlatform == Device.Android)
             {
@@ -123,7 +123,7 @@ namespace ZendeTix.Core.Control
                 };
                 this.relative.Children.Add(LeftImg,
                                Constraint.Constant(padding),
-                               Constraint.Constant(YY + iosTop),null,null);
+                               Constraint.Constant(buttonTop + iosTop),null,null);
 
                 RightImg = new Image()
                 {
@@ -135,7 +135,7 @@ namespace ZendeTix.Core.Control
                 };
                 this.relative.Children.Add(RightImg,
                                Constraint.Constant(this.WidthRequest - padding - BWidth),
-                               Constraint.Constant(YY + iosTop),null,null);
+                               Constraint.Constant(buttonTop + iosTop),null,null);
             }
 
             // Takes the space between the buttons with padding on both sides. Example: 375 - 40 -
@@ -146,22 +146,22 @@ namespace ZendeTix.Core.Control
                 HeightRequest = BWidth,
                 VerticalTextAlignment = TextAlignment.Center,
                 HorizontalTextAlignment = TextAlignment.Center,
-                FontSize = labFount
+                FontSize = titleFontSize
             };
             this.relative.Children.Add(TitleLab,
                                Constraint.Constant(2*padding+BWidth),
-                               Constraint.Constant(YY + iosTop),null,null);
+                               Constraint.Constant(buttonTop + iosTop),null,null);
 
-            var lin = new Label()
+            var divider = new Label()
             {
                 WidthRequest = this.WidthRequest,
                 HeightRequest = 0.5,
                 BackgroundColor = Color.Silver,
             };
             // Divider sits on the bar's bottom edge, at its height minus 0.5.
-            this.relative.Children.Add(lin,
+            this.relative.Children.Add(divider,
                                Constraint.Constant(0),
-                               Constraint.Constant(this.HeightRequest - lin.HeightRequest), null, null);
+                               Constraint.Constant(this.HeightRequest - divider.HeightRequest), null, null);
 
         }
 
@@ -211,7 +211,7 @@ namespace ZendeTix.Core.Control
         {
             // A bar built with a title string has no right button or image, so the image is
             // ignored.
-            if (leftLab != null)
+            if (rightLabel != null)
             {
                 return;
             }
@@ -235,18 +235,18 @@ namespace ZendeTix.Core.Control
             }
         }
 
-        string leftTitle = "";
+        string rightTitle = "";
 
         /// <summary>
         /// 默认导航栏
         /// </summary>
         /// <param name="leftTitle">右侧显示的文字</param>
         /// <param name="btnWidth"></param>
-        public DefaultNavigatioinBar(string leftTitle, double btnWidth = 40)
+        public DefaultNavigatioinBar(string rightTitle, double btnWidth = 40)
         {
             // Same height and centring rules as the other constructor, but the right side shows
             // this text instead of an image.
-            this.leftTitle = leftTitle;
+            this.rightTitle = rightTitle;
             switch (Device.RuntimePlatform)
             {
                 case Device.iOS:
@@ -265,7 +265,7 @@ namespace ZendeTix.Core.Control
             this.WidthRequest = DefaultConfig.ScreenWidth;
             this.Content = relative;
             BWidth = btnWidth;
-            YY = (44 - BWidth) / 2;
+            buttonTop = (44 - BWidth) / 2;
             InitViewsTwo();
         }
 
@@ -284,7 +284,7 @@ namespace ZendeTix.Core.Control
                 };
                 this.relative.Children.Add(LeftBtn,
                                Constraint.Constant(padding),
-                               Constraint.Constant(YY + iosTop),null,null);
+                               Constraint.Constant(buttonTop + iosTop),null,null);
             }
             else if (Device.RuntimePlatform == Device.Android)
             {
@@ -298,7 +298,7 @@ namespace ZendeTix.Core.Control
                 };
                 this.relative.Children.Add(LeftImg,
                                Constraint.Constant(padding),
-                               Constraint.Constant(YY + iosTop),null,null);
+                               Constraint.Constant(buttonTop + iosTop),null,null);
             }
             // No FontSize is set here, unlike the 16 used by InitViews.
             TitleLab = new Label()
@@ -310,7 +310,7 @@ namespace ZendeTix.Core.Control
             };
             this.relative.Children.Add(TitleLab,
                                Constraint.Constant(2 * padding + BWidth),
-                               Constraint.Constant(YY + iosTop),null,null);
+                               Constraint.Constant(buttonTop + iosTop),null,null);
 
 
 
@@ -329,19 +329,19 @@ namespace ZendeTix.Core.Control
             // 375.
             this.relative.Children.Add(rightView,
                                Constraint.Constant(DefaultConfig.ScreenWidth - padding * 2-rightView.WidthRequest),
-                               Constraint.Constant(YY + iosTop), null, null);
+                               Constraint.Constant(buttonTop + iosTop), null, null);
 
-            // Empty label that expands to take the spare width, which pushes leftLab to the end of
+            // Empty label that expands to take the spare width, which pushes rightLabel to the end of
             // the row.
-            var BackIamge = new Label()
+            var spacer = new Label()
             {
                 HorizontalOptions = LayoutOptions.StartAndExpand
             };
-            rightView.Children.Add(BackIamge);
+            rightView.Children.Add(spacer);
 
-            leftLab = new Label()
+            rightLabel = new Label()
             {
-                Text = leftTitle,
+                Text = rightTitle,
                 TextColor = Color.White,
                 HorizontalTextAlignment = TextAlignment.Start,
                 VerticalTextAlignment = TextAlignment.Center,
@@ -349,10 +349,10 @@ namespace ZendeTix.Core.Control
                 FontSize = 14,
                 HorizontalOptions = LayoutOptions.End
             };
-            rightView.Children.Add(leftLab);
+            rightView.Children.Add(rightLabel);
 
             TapGestureRecognizer tapGestureRecognize = new TapGestureRecognizer();
-            leftLab.GestureRecognizers.Add(tapGestureRecognize);
+            rightLabel.GestureRecognizers.Add(tapGestureRecognize);
             // Tapping the text raises RightButtonClick with the bar itself as sender.
             tapGestureRecognize.Tapped += delegate
             {
@@ -364,7 +364,7 @@ namespace ZendeTix.Core.Control
         /// <summary>
         /// Set only by the text constructor. SetRightBtn checks it to tell which layout was built.
         /// </summary>
-        Label leftLab;
+        Label rightLabel;
 
     }
 }

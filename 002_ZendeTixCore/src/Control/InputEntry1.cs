@@ -16,7 +16,7 @@ namespace ZendeTix.Core.Control
         InputType type;
         public DefaultEntry input;
         Timer timer;
-        double SizeF = 13;
+        double fontSize = 13;
         double margin = 10;
         /// <summary>
         /// Seconds left in the countdown; the reset at zero sets it back to 60, so both values must
@@ -72,18 +72,18 @@ namespace ZendeTix.Core.Control
             double height = HeightRequest - (margin * 2);
             double defaultWidth = HeightRequest;
             double btnWidth = 80;
-            input = new DefaultEntry { WidthRequest = WidthRequest - defaultWidth - btnWidth - margin * 2, HeightRequest = HeightRequest, HorizontalTextAlignment = TextAlignment.Start, Placeholder = placehold, BackgroundColor = Color.Transparent, Keyboard = Keyboard.Telephone, FontSize = SizeF };
+            input = new DefaultEntry { WidthRequest = WidthRequest - defaultWidth - btnWidth - margin * 2, HeightRequest = HeightRequest, HorizontalTextAlignment = TextAlignment.Start, Placeholder = placehold, BackgroundColor = Color.Transparent, Keyboard = Keyboard.Telephone, FontSize = fontSize };
             relative.Children.Add(input, Constraint.Constant(defaultWidth), Constraint.Constant(0));
 
             // The button is disabled and only draws the border; taps go to the label over it.
-            DefaultButton btn = new DefaultButton { BorderColor = Constants.LOGIN_COLOR, BorderWidth = 1, BorderRadius= ((int)height)/2, HeightRequest = height, WidthRequest = btnWidth, FontSize = SizeF, BackgroundColor = Color.Transparent, IsEnabled = false };
+            DefaultButton btn = new DefaultButton { BorderColor = Constants.LOGIN_COLOR, BorderWidth = 1, BorderRadius= ((int)height)/2, HeightRequest = height, WidthRequest = btnWidth, FontSize = fontSize, BackgroundColor = Color.Transparent, IsEnabled = false };
             relative.Children.Add(btn, Constraint.Constant((WidthRequest - btn.WidthRequest) - 1), Constraint.Constant(margin));
 
             Label lab = new Label
             {
                 ClassId = "lab",
                 BackgroundColor = Color.Transparent,
-                FontSize=SizeF,
+                FontSize=fontSize,
                 Text=AppResources.Language_GetCode,
                 TextColor=Constants.LOGIN_COLOR, HeightRequest = btn.HeightRequest, WidthRequest = btn.WidthRequest,HorizontalTextAlignment=TextAlignment.Center,VerticalTextAlignment=TextAlignment.Center
             };
@@ -115,14 +115,14 @@ namespace ZendeTix.Core.Control
             {
                 // The address is read from an Entry named EntryPhoneNumber found through the
                 // label's grandparent, not from this control's input.
-                string entry = (((sender as Label).Parent.Parent).FindByName<Entry>("EntryPhoneNumber").Text);
-                if (StringHelper.IsNullOrEmpty(entry))
+                string address = (((sender as Label).Parent.Parent).FindByName<Entry>("EntryPhoneNumber").Text);
+                if (StringHelper.IsNullOrEmpty(address))
                 {
                     // An empty address shows a toast and sends nothing.
                     Toast("邮箱不能为空");
                     return;
                 }
-                if (ValidateHelper.IsEmail(entry))
+                if (ValidateHelper.IsEmail(address))
                 {
                     // While the countdown shows seconds, the text differs from Language_GetCode,
                     // so repeated taps send nothing.
@@ -155,7 +155,7 @@ namespace ZendeTix.Core.Control
         private void PhoneType(string placehold)
         {
             double defaultWidth = HeightRequest;
-            input = new DefaultEntry { WidthRequest = WidthRequest - defaultWidth, HeightRequest = HeightRequest, HorizontalTextAlignment = TextAlignment.Start, Placeholder = placehold,BackgroundColor=Color.Transparent,FontSize=SizeF};
+            input = new DefaultEntry { WidthRequest = WidthRequest - defaultWidth, HeightRequest = HeightRequest, HorizontalTextAlignment = TextAlignment.Start, Placeholder = placehold,BackgroundColor=Color.Transparent,FontSize=fontSize};
             relative.Children.Add(input, Constraint.Constant(defaultWidth), Constraint.Constant(0));
         }
         /// <summary>
@@ -165,7 +165,7 @@ namespace ZendeTix.Core.Control
         private void NomalType(string placehold)
         {
             double defaultWidth = HeightRequest;
-            input = new DefaultEntry { WidthRequest = WidthRequest - defaultWidth, HeightRequest = HeightRequest, HorizontalTextAlignment = TextAlignment.Start, Placeholder = placehold,BackgroundColor=Color.Transparent,Keyboard=Keyboard.Text,FontSize=SizeF };
+            input = new DefaultEntry { WidthRequest = WidthRequest - defaultWidth, HeightRequest = HeightRequest, HorizontalTextAlignment = TextAlignment.Start, Placeholder = placehold,BackgroundColor=Color.Transparent,Keyboard=Keyboard.Text,FontSize=fontSize };
             relative.Children.Add(input, Constraint.Constant(defaultWidth), Constraint.Constant(0));
         }
 
@@ -176,7 +176,7 @@ namespace ZendeTix.Core.Control
         private void PasswrodType(string placehold)
         {
             double defaultWidth = HeightRequest;
-            input = new DefaultEntry { WidthRequest = WidthRequest - defaultWidth, HeightRequest = HeightRequest, HorizontalTextAlignment = TextAlignment.Start, Placeholder = placehold, BackgroundColor = Color.Transparent, Keyboard = Keyboard.Text, FontSize = SizeF,IsPassword=true };
+            input = new DefaultEntry { WidthRequest = WidthRequest - defaultWidth, HeightRequest = HeightRequest, HorizontalTextAlignment = TextAlignment.Start, Placeholder = placehold, BackgroundColor = Color.Transparent, Keyboard = Keyboard.Text, FontSize = fontSize,IsPassword=true };
             relative.Children.Add(input, Constraint.Constant(defaultWidth), Constraint.Constant(0));
         }
     }

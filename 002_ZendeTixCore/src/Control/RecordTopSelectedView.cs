@@ -25,9 +25,9 @@ namespace ZendeTix.Core.Control
         Color UnSelectedColor = Color.FromHex("#333333");
         double margin = 10;
         List<string> types = new List<string>();
-        DefaultButton tmp;
+        DefaultButton selectedButton;
         RelativeLayout relative = new RelativeLayout();
-        Label tmpLab;
+        Label selectedUnderline;
         List<Label> listLabLine = new List<Label>();
 
         public EventHandler SelectedEvent;
@@ -62,19 +62,19 @@ namespace ZendeTix.Core.Control
             }
             // One unit per gap is kept for separators. For example, a 362-wide screen with 3
             // titles gives 120-wide tabs at 0, 121 and 242.
-            double width1 = (DefaultConfig.ScreenWidth - (types.Count - 1)) / types.Count;
+            double tabWidth = (DefaultConfig.ScreenWidth - (types.Count - 1)) / types.Count;
             for (var i = 0; i < types.Count; i++)
             {
                 var btn = new DefaultButton
                 {
                     Text = types[i],
                     TextColor = UnSelectedColor,
-                    WidthRequest = width1,
+                    WidthRequest = tabWidth,
                     HeightRequest = 30,
                     BackgroundColor = Color.Transparent,
                     TagT = i
                 };
-                double left = (width1 + 1) * i;
+                double left = (tabWidth + 1) * i;
                 // iOS places the 30-high button 10 down; other platforms stretch it to the strip's
                 // 50 height.
                 if (Device.RuntimePlatform == Device.iOS)
@@ -88,15 +88,15 @@ namespace ZendeTix.Core.Control
                 }
 
 
-                var lab1 = new Label()
+                var separator = new Label()
                 {
                     BackgroundColor = Color.Silver,
                     HeightRequest = 20,
                     WidthRequest = 1
                 };
-                relative.Children.Add(lab1, Constraint.Constant(left + 1), Constraint.Constant((relative.HeightRequest - lab1.HeightRequest) / 2));
+                relative.Children.Add(separator, Constraint.Constant(left + 1), Constraint.Constant((relative.HeightRequest - separator.HeightRequest) / 2));
 
-                var lab = new Label()
+                var underline = new Label()
                 {
                     WidthRequest=50,
                     HeightRequest=2,
@@ -104,34 +104,34 @@ namespace ZendeTix.Core.Control
                 };
                 // Centres the 50-wide underline in the tab. For a 120 tab at left 121 this gives x
                 // 156, with y 40.
-                var width = (width1 - lab.WidthRequest) / 2 + left;
-                relative.Children.Add(lab, Constraint.Constant(width), Constraint.Constant(relative.HeightRequest - margin));
+                var underlineX = (tabWidth - underline.WidthRequest) / 2 + left;
+                relative.Children.Add(underline, Constraint.Constant(underlineX), Constraint.Constant(relative.HeightRequest - margin));
                 // The first tab begins selected, and its leading separator is dropped.
                 if (i == 0)
                 {
-                    relative.Children.Remove(lab1);
+                    relative.Children.Remove(separator);
                     btn.TextColor = SelectedColor;
-                    lab.BackgroundColor = SelectedColor;
-                    tmp = btn;
-                    tmpLab = lab;
+                    underline.BackgroundColor = SelectedColor;
+                    selectedButton = btn;
+                    selectedUnderline = underline;
                 }
-                listLabLine.Add(lab);
+                listLabLine.Add(underline);
                 btn.Clicked += (sender, e) =>
                 {
                     // Tapping the tab already selected is ignored, so no event is raised.
-                    if (sender == tmp)
+                    if (sender == selectedButton)
                     {
                         return;
                     }
-                    var btn2 = sender as DefaultButton;
-                    tmp.TextColor = UnSelectedColor;
-                    btn2.TextColor = SelectedColor;
-                    tmp = btn2;
+                    var tappedButton = sender as DefaultButton;
+                    selectedButton.TextColor = UnSelectedColor;
+                    tappedButton.TextColor = SelectedColor;
+                    selectedButton = tappedButton;
                     // Underlines are added in TagT order, so the index selects the matching one.
-                    listLabLine[btn2.TagT].BackgroundColor = SelectedColor;
-                    tmpLab.BackgroundColor = Color.Transparent;
-                    tmpLab = listLabLine[btn2.TagT];
-                    SelectedEvent?.Invoke(btn2.TagT,new EventArgs());
+                    listLabLine[tappedButton.TagT].BackgroundColor = SelectedColor;
+                    selectedUnderline.BackgroundColor = Color.Transparent;
+                    selectedUnderline = listLabLine[tappedButton.TagT];
+                    SelectedEvent?.Invoke(tappedButton.TagT,new EventArgs());
                 };
             }
         }

@@ -15,8 +15,8 @@ namespace ZendeTix.Core.Views
         /// Currently selected button and its underline. Both stay null until a non-empty Titles
         /// list is built.
         /// </summary>
-        DefaultButton tmp;
-        Label tmpLab;
+        DefaultButton selectedButton;
+        Label selectedUnderline;
         public EventHandler SelectedEvent;
 
         Color SelectedColor = ColorConfig.LoginColor;
@@ -113,8 +113,8 @@ namespace ZendeTix.Core.Views
                     BackgroundColor = Color.White
                 };
                 // Centres the 35-wide underline under its tab, at y = 50 - 10 = 40.
-                double Xofx = (itemW - linHor.WidthRequest) / 2 + offx;
-                relative.Children.Add(linHor, Constraint.Constant(Xofx), Constraint.Constant((relative.HeightRequest - margin)));
+                double underlineX = (itemW - linHor.WidthRequest) / 2 + offx;
+                relative.Children.Add(linHor, Constraint.Constant(underlineX), Constraint.Constant((relative.HeightRequest - margin)));
 
                 if (i == 0)
                 {
@@ -124,8 +124,8 @@ namespace ZendeTix.Core.Views
                     button.TextColor = SelectedColor;
                     linHor.BackgroundColor = SelectedColor;
 
-                    tmp = button;
-                    tmpLab = linHor;
+                    selectedButton = button;
+                    selectedUnderline = linHor;
                 }
 
                 listLabLine.Add(linHor);
@@ -133,23 +133,23 @@ namespace ZendeTix.Core.Views
                 button.Clicked += (sender, e) =>
                 {
                     // Tapping the tab that is already selected raises no event.
-                    if (sender == tmp)
+                    if (sender == selectedButton)
                     {
                         return;
                     }
-                    DefaultButton sd = sender as DefaultButton;
-                    tmp.TextColor = UnSelectedColor;
+                    DefaultButton tappedButton = sender as DefaultButton;
+                    selectedButton.TextColor = UnSelectedColor;
 
-                    sd.TextColor = SelectedColor;
-                    tmp = sd;
+                    tappedButton.TextColor = SelectedColor;
+                    selectedButton = tappedButton;
 
-                    listLabLine[sd.TagT].BackgroundColor = SelectedColor;
-                    tmpLab.BackgroundColor = Color.Transparent;
+                    listLabLine[tappedButton.TagT].BackgroundColor = SelectedColor;
+                    selectedUnderline.BackgroundColor = Color.Transparent;
 
-                    tmpLab = listLabLine[sd.TagT];
+                    selectedUnderline = listLabLine[tappedButton.TagT];
 
                     // The sender is the tab index, not the button.
-                    SelectedEvent?.Invoke(sd.TagT, new EventArgs());
+                    SelectedEvent?.Invoke(tappedButton.TagT, new EventArgs());
                 };
             }
         }

@@ -79,8 +79,8 @@ namespace ZendeTix.Droid.Receivers
                         if (scanResult.Ssid.IsNotNullOrEmpty())
                         {
                             string str = scanResult.Ssid + " " + scanResult.Capabilities;
-                            bool possible = !dic.ContainsKey(str);
-                            if (possible)
+                            bool isNew = !dic.ContainsKey(str);
+                            if (isNew)
                             {
                                 dic.Add(str, i);
                                 WifiScanResult resultData = new WifiScanResult()

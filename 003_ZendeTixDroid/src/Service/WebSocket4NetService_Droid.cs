@@ -226,7 +226,7 @@ namespace ZendeTix.Droid.Service
                 {
                     hasClose = true;
                     var closingSocket = socket;
-                    await closingSocket.CloseAsync().ContinueWith(sender =>
+                    await closingSocket.CloseAsync().ContinueWith(closeTask =>
                     {
                         closingSocket.Dispose();
                         if (socket == closingSocket)

@@ -95,8 +95,8 @@ namespace ZendeTix.Droid.Service
                     if (scanResult.Ssid != null && scanResult.Ssid != "")
                     {
                         string str = scanResult.Ssid + " " + scanResult.Capabilities;
-                        bool possible = !dic.ContainsKey(str);
-                        if (possible)
+                        bool isNew = !dic.ContainsKey(str);
+                        if (isNew)
                         {
                             dic.Add(str, i);
                             WifiScanResult resultData = new WifiScanResult()
@@ -134,12 +134,12 @@ namespace ZendeTix.Droid.Service
             }
             // The connected network is moved to the top and the rest are sorted by descending
             // level. When nothing is connected, Remove(null) leaves the list unchanged.
-            var currentSSID = list.FirstOrDefault(w => w.State.IsNotNullOrEmpty());
-            list.Remove(currentSSID);
+            var connectedNetwork = list.FirstOrDefault(w => w.State.IsNotNullOrEmpty());
+            list.Remove(connectedNetwork);
             list = list.OrderByDescending(w => w.Level).ToList();
-            if (currentSSID.IsNotNullOrEmpty())
+            if (connectedNetwork.IsNotNullOrEmpty())
             {
-                list.Insert(0, currentSSID);
+                list.Insert(0, connectedNetwork);
             }
             return list;
         }
@@ -160,7 +160,7 @@ namespace ZendeTix.Droid.Service
             if (wifiScanResult.State.IsNullOrEmpty() || wifiScanResult.State == "已连接")
             {
                 var capabilities = wifiScanResult.Capabilities;
-                var netWork = IsExsits(wifiScanResult.Ssid);
+                var netWork = FindSavedNetwork(wifiScanResult.Ssid);
                 // Open networks get a new configuration when none is saved. Secured networks here
                 // only reuse a saved one.
                 if (GetWifiCipher(capabilities) == WifiCipherType.WIFICIPHER_NOPASS)
@@ -222,7 +222,7 @@ namespace ZendeTix.Droid.Service
         {
             if (wifiScanResult.State.IsNullOrEmpty() || wifiScanResult.State == "已连接")
             {
-                var netWork = IsExsits(wifiScanResult.Ssid);
+                var netWork = FindSavedNetwork(wifiScanResult.Ssid);
                 if (netWork == null)
                 {
                     WifiConfiguration config = CreateWifiConfig(wifiScanResult.Ssid, password, GetWifiCipher(wifiScanResult.Capabilities));
@@ -257,7 +257,7 @@ namespace ZendeTix.Droid.Service
         /// </summary>
         /// <param name="ssid"></param>
         /// <returns></returns>
-        public WifiConfiguration IsExsits(string ssid)
+        public WifiConfiguration FindSavedNetwork(string ssid)
         {
             WifiManager wifiManager = (WifiManager)Android.App.Application.Context.GetSystemService(Context.WifiService);
             IList<WifiConfiguration> existingNetworks = wifiManager.ConfiguredNetworks?.ToList() ?? new List<WifiConfiguration>();

@@ -95,17 +95,17 @@ namespace ZendeTix.Shared.Droid.Extensions
         /// </summary>
         public static Bitmap ImageCompressL(Bitmap bitmap, int maxSize)
         {
-            double scale = Math.Sqrt(maxSize * 1000);
+            double maxSide = Math.Sqrt(maxSize * 1000);
 
-            if (bitmap.Width > scale || bitmap.Height > scale)
+            if (bitmap.Width > maxSide || bitmap.Height > maxSide)
             {
                 Matrix matrix = new Matrix();
 
                 // Min picks the smaller of the two ratios, so the longer side lands at about 548
                 // while the shorter one goes below it. A 2000×1000 bitmap becomes about 548×274.
-                double s = Math.Min(scale / bitmap.Width, scale / bitmap.Height);
+                double scale = Math.Min(maxSide / bitmap.Width, maxSide / bitmap.Height);
 
-                matrix.PostScale((float)s, (float)s);
+                matrix.PostScale((float)scale, (float)scale);
 
                 bitmap = Bitmap.CreateBitmap(bitmap, 0, 0, bitmap.Width, bitmap.Height,
                  matrix, true);//建立新的位图，其内容是对原始位图以矩阵矩阵的描述进行变换后的结果。

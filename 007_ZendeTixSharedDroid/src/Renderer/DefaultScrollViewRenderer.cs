@@ -17,7 +17,7 @@ namespace ZendeTix.Shared.Droid.Renderer
     /// </summary>
     public class DefaultScrollViewRenderer : ScrollViewRenderer
     {
-        private DefaultScrollView scro;
+        private DefaultScrollView scrollView;
         private bool IsStart = false;
 
         protected override void OnElementChanged(VisualElementChangedEventArgs e)
@@ -37,7 +37,7 @@ namespace ZendeTix.Shared.Droid.Renderer
             }
 
             e.NewElement.PropertyChanged += OnElementPropertyChanged;
-            scro = e.NewElement as DefaultScrollView;
+            scrollView = e.NewElement as DefaultScrollView;
         }
 
         /// <summary>
