@@ -1,5 +1,6 @@
 using System;
 using Xamarin.Forms;
+using ZendeTix.Core.Configuration;
 using ZendeTix.Core.Util;
 using ZendeTix.Core.Resx;
 
@@ -14,7 +15,7 @@ namespace ZendeTix.Core.Control
         InputType type;
         public DefaultEntry input;
         Timer timer;
-        double SizeF = 15;
+        double fontSize = 15;
         double margin = 10;
         /// <summary>
         /// Seconds left in the countdown; the timer resets it to 60 at zero, so the start value and
@@ -73,20 +74,20 @@ namespace ZendeTix.Core.Control
             double height = HeightRequest - (margin * 2);
             double defaultWidth = HeightRequest;
             double btnWidth = 80;
-            input = new DefaultEntry { WidthRequest = WidthRequest - defaultWidth - btnWidth - margin * 2, HeightRequest = HeightRequest, HorizontalTextAlignment = TextAlignment.Start, Placeholder = placehold, BackgroundColor = Color.Transparent, Keyboard = Keyboard.Telephone, FontSize = SizeF };
+            input = new DefaultEntry { WidthRequest = WidthRequest - defaultWidth - btnWidth - margin * 2, HeightRequest = HeightRequest, HorizontalTextAlignment = TextAlignment.Start, Placeholder = placehold, BackgroundColor = Color.Transparent, Keyboard = Keyboard.Telephone, FontSize = fontSize };
             relative.Children.Add(input, Constraint.Constant(defaultWidth), Constraint.Constant(0));
 
             // The button is disabled and only draws the rounded border; taps go to the label laid
             // over it.
-            DefaultButton btn = new DefaultButton { BorderColor = Color.FromHex("#02c158"), BorderWidth = 1, BorderRadius = ((int)height) / 2, HeightRequest = height, WidthRequest = btnWidth, FontSize = SizeF, BackgroundColor = Color.Transparent,IsEnabled=false};
+            DefaultButton btn = new DefaultButton { BorderColor = Constants.LOGIN_COLOR, BorderWidth = 1, BorderRadius = ((int)height) / 2, HeightRequest = height, WidthRequest = btnWidth, FontSize = fontSize, BackgroundColor = Color.Transparent,IsEnabled=false};
             relative.Children.Add(btn, Constraint.Constant((WidthRequest - btn.WidthRequest) - 1), Constraint.Constant(margin));
             Label lab = new Label
             {
                 ClassId = "lab",
                 BackgroundColor = Color.Transparent,
-                FontSize = SizeF,
+                FontSize = fontSize,
                 Text = AppResources.Language_GetCode,
-                TextColor = Color.FromHex("#02c158"), HeightRequest = btn.HeightRequest, WidthRequest = btn.WidthRequest, HorizontalTextAlignment = TextAlignment.Center, VerticalTextAlignment = TextAlignment.Center
+                TextColor = Constants.LOGIN_COLOR, HeightRequest = btn.HeightRequest, WidthRequest = btn.WidthRequest, HorizontalTextAlignment = TextAlignment.Center, VerticalTextAlignment = TextAlignment.Center
             };
             // Added after the button so the label sits on top and receives the taps.
             relative.Children.Add(lab, Constraint.Constant((WidthRequest - lab.WidthRequest) - 1), Constraint.Constant(margin));
@@ -118,13 +119,13 @@ namespace ZendeTix.Core.Control
                 // The address comes from an Entry named EntryPhoneNumber, looked up through the
                 // label's grandparent rather than from this control's own input, so that name must
                 // be findable from there.
-                string entry = (((sender as Label).Parent.Parent).FindByName<Entry>("EntryPhoneNumber").Text);
+                string address = (((sender as Label).Parent.Parent).FindByName<Entry>("EntryPhoneNumber").Text);
                 // Nothing is sent for an empty address.
-                if (StringHelper.IsNullOrEmpty(entry))
+                if (StringHelper.IsNullOrEmpty(address))
                     return;
                 // Both branches do the same; the sendMsg handler decides between an e-mail and an
                 // SMS request.
-                if (ValidateHelper.IsEmail(entry))
+                if (ValidateHelper.IsEmail(address))
                 {
                     // The label text acts as the lock: during the countdown it shows the seconds,
                     // so taps are ignored until it reads Language_GetCode again.
@@ -154,7 +155,7 @@ namespace ZendeTix.Core.Control
         private void PhoneType(string placehold)
         {
             double defaultWidth = HeightRequest;
-            input = new DefaultEntry { WidthRequest = WidthRequest - defaultWidth, HeightRequest = HeightRequest, HorizontalTextAlignment = TextAlignment.Start, Placeholder = placehold, BackgroundColor = Color.Transparent, FontSize = SizeF };
+            input = new DefaultEntry { WidthRequest = WidthRequest - defaultWidth, HeightRequest = HeightRequest, HorizontalTextAlignment = TextAlignment.Start, Placeholder = placehold, BackgroundColor = Color.Transparent, FontSize = fontSize };
             relative.Children.Add(input, Constraint.Constant(defaultWidth), Constraint.Constant(0));
         }
         /// <summary>
@@ -164,7 +165,7 @@ namespace ZendeTix.Core.Control
         private void NomalType(string placehold)
         {
             double defaultWidth = HeightRequest;
-            input = new DefaultEntry { WidthRequest = WidthRequest - defaultWidth, HeightRequest = HeightRequest, HorizontalTextAlignment = TextAlignment.Start, Placeholder = placehold, BackgroundColor = Color.Transparent, Keyboard = Keyboard.Text, FontSize = SizeF };
+            input = new DefaultEntry { WidthRequest = WidthRequest - defaultWidth, HeightRequest = HeightRequest, HorizontalTextAlignment = TextAlignment.Start, Placeholder = placehold, BackgroundColor = Color.Transparent, Keyboard = Keyboard.Text, FontSize = fontSize };
             relative.Children.Add(input, Constraint.Constant(defaultWidth), Constraint.Constant(0));
         }
 
@@ -175,7 +176,7 @@ namespace ZendeTix.Core.Control
         private void PasswrodType(string placehold)
         {
             double defaultWidth = HeightRequest;
-            input = new DefaultEntry { WidthRequest = WidthRequest - defaultWidth, HeightRequest = HeightRequest, HorizontalTextAlignment = TextAlignment.Start, Placeholder = placehold, BackgroundColor = Color.Transparent, Keyboard = Keyboard.Text, FontSize = SizeF, IsPassword = true };
+            input = new DefaultEntry { WidthRequest = WidthRequest - defaultWidth, HeightRequest = HeightRequest, HorizontalTextAlignment = TextAlignment.Start, Placeholder = placehold, BackgroundColor = Color.Transparent, Keyboard = Keyboard.Text, FontSize = fontSize, IsPassword = true };
             relative.Children.Add(input, Constraint.Constant(defaultWidth), Constraint.Constant(0));
         }
     }

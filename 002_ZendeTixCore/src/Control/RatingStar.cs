@@ -141,7 +141,7 @@ namespace ZendeTix.Core.Control
                         // callback fires.
                         _image.GestureRecognizers.Add(new TapGestureRecognizer
                         {
-                            Command = new Command((o) => { Stars = ((Element)_image).ClassId.ToInt() + 1; })
+                            Command = new Command((o) => { Stars = _image.ClassId.ToInt() + 1; })
                         });
                     }
 
@@ -164,7 +164,7 @@ namespace ZendeTix.Core.Control
                     };
                     if (IsEnable)
                     {
-                        _btn.Command = new Command((o) => { Stars = ((Element)_btn).ClassId.ToInt() + 1; });
+                        _btn.Command = new Command((o) => { Stars = _btn.ClassId.ToInt() + 1; });
                     }
                     buttons.Add(_btn);
                     Children.Add(_btn);

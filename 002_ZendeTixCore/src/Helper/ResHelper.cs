@@ -52,17 +52,15 @@ namespace ZendeTix.Core.Helper
         }
 
         /// <summary>
-        /// Runs synchronously despite its name. It returns null for an unknown resource, and the
-        /// caller owns and disposes the stream.
+        /// Returns null for an unknown resource; the caller owns and disposes the stream.
         /// </summary>
-        public static Stream ReadResourceStreamAsync(string path)
+        public static Stream ReadResourceStream(string path)
         {
             var nameArr = path.Split(';');
             var assemblyName = new AssemblyName(nameArr[0]);
             Assembly assembly = Assembly.Load(assemblyName);
             var fileName = nameArr[1];
-            var stream = assembly.GetManifestResourceStream(fileName);
-            return stream;
+            return assembly.GetManifestResourceStream(fileName);
         }
 
 		/// <summary>

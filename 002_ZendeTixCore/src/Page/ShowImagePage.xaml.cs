@@ -77,7 +77,7 @@ namespace ZendeTix.Core.Page
         {
             // A double-tap on a zoomed image returns it to normal size; otherwise it zooms to
             // MAX_SCALE around the center over 250 ms.
-            if (MainImg.Scale > 1)
+            if (MainImg.Scale > MIN_SCALE)
                 RestoreScaleValues ();
             else
             {

@@ -46,7 +46,6 @@ namespace ZendeTix.Core.Service
         /// <returns></returns>
         public async Task<ServiceResponse> Request(ServiceContract contract, string hostServer, object requestObject, Stream binaryData = null, string fileType = ".jpg", string authToken = "")
         {
-            dynamic ret;
 
             string paramString = string.Empty;
             HttpContent content = null;
@@ -173,8 +172,7 @@ namespace ZendeTix.Core.Service
 
             // The body is read and parsed only after a successful send.
             var jsonResponse = await respMsg.Content.ReadAsStringAsync();
-            ret = ServiceClient.GetResponse(contract, jsonResponse);
-            return ret;
+            return GetResponse(contract, jsonResponse);
         }
 
         /// <summary>

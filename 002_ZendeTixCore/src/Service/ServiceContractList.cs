@@ -16,7 +16,7 @@ namespace ZendeTix.Core.Service
 
         private static void LoadContract()
         {
-            using (var reader = new System.IO.StreamReader(ResHelper.ReadResourceStreamAsync(Constants.ServiceContractFile)))
+            using (var reader = new System.IO.StreamReader(ResHelper.ReadResourceStream(Constants.ServiceContractFile)))
                 _appContract = JsonHelper.Deserialize<List<ServiceContract>>(reader.ReadToEnd());
         }
 

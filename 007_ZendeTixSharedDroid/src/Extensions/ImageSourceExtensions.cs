@@ -36,8 +36,7 @@ namespace ZendeTix.Shared.Droid.Extensions
                 throw new NotImplementedException();
             }
 
-            var returnValue = await handler.LoadImageAsync(imageSource, Forms.Context);
-            return returnValue;
+            return await handler.LoadImageAsync(imageSource, Forms.Context);
         }
 
         internal static Drawable GetDrawableFromImageSource(this ImageSource source)
@@ -45,9 +44,7 @@ namespace ZendeTix.Shared.Droid.Extensions
             // Runs the async load on the thread pool and blocks on Result; called on the UI thread,
             // this waits for the load to finish.
             var bitmap = Task.Run(() => GetImageFromImageSource(source)).Result;
-            var drawable = new BitmapDrawable(bitmap);
-
-            return drawable;
+            return new BitmapDrawable(bitmap);
         }
     }
 }
