@@ -276,7 +276,7 @@ namespace ZendeTix.Shared
                                 // Only brightness values 9 and 7 map to a DayAndNight entry. Any
                                 // other value leaves the previous selection unchanged instead of
                                 // setting it to null.
-                                if (devState.Brightness == 9 || devState.Brightness == 7)
+                                if (devState.Brightness == (int)eBrightness.Light || devState.Brightness == (int)eBrightness.Dark)
                                     viewModel.DayNight = viewModel.DayAndNight.FirstOrDefault(x => x.ID == devState.Brightness);
                             }
                         }
@@ -648,8 +648,8 @@ namespace ZendeTix.Shared
             //判断是否含有设备是在线的
             await CheckOnLineDev();
 
-            // Log files are uploaded only when CurrentVersion converts to 0.
-            if ((int)ApiSettings.Current.CurrentVersion == 0)
+            // Log files are uploaded only in the Beta version.
+            if (ApiSettings.Current.CurrentVersion == ApiVersion.Beta)
                 await UploadLogFile();
         }
     }

@@ -1,4 +1,5 @@
 using ZendeTix.Core.Config;
+using ZendeTix.Core.Configuration;
 using ZendeTix.Core.Control;
 using ZendeTix.Shared.Page;
 using ZendeTix.Shared.ViewModel;
@@ -25,7 +26,7 @@ namespace ZendeTix.Shared.Page
             // (410-50)/1.2 = 300.
             quit.WidthRequest =(DefaultConfig.ScreenWidth-50)/1.2;
             quit.HeightRequest = 42;
-            quit.BackgroundColor = Color.FromHex("#02c158");
+            quit.BackgroundColor = Constants.LOGIN_COLOR;
             quit.BorderRadius = 6;
         }
     }

@@ -536,7 +536,7 @@ namespace ZendeTix.Shared.Page
             }
             // Only files whose filetype is 2 open the detail page on an image tap. Taps on any
             // other type are ignored. fileModel.file must be non-null here.
-            if (fileModel.file.filetype != 2)
+            if (fileModel.file.filetype != (int)FileType.模板)
             {
                 return;
             }

@@ -1,4 +1,5 @@
 using ZendeTix.Core.Config;
+using ZendeTix.Core.Configuration;
 using ZendeTix.Shared.ViewModel;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -35,7 +36,7 @@ namespace ZendeTix.Shared.Page
             submit.TextColor = Color.White;
             submit.WidthRequest = (DefaultConfig.ScreenWidth - 100) / 1.2;
             submit.HeightRequest = 50;
-            submit.BackgroundColor = Color.FromHex("#02c158");
+            submit.BackgroundColor = Constants.LOGIN_COLOR;
             submit.BorderRadius = 25;
             if (Device.RuntimePlatform == Device.Android)
             {

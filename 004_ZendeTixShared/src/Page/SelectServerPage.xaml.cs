@@ -1,5 +1,6 @@
 using ZendeTix.Shared.ViewModel;
 using ZendeTix.Core.Config;
+using ZendeTix.Core.Configuration;
 using ZendeTix.Core.Control;
 using FormsToolkit;
 using Xamarin.Essentials;
@@ -27,7 +28,7 @@ namespace ZendeTix.Shared.Page
             submit.WidthRequest = (DefaultConfig.ScreenWidth - 50) / 1.2;
             submit.HeightRequest = 35;
 
-            submit.BackgroundColor = Color.FromHex("#02c158");
+            submit.BackgroundColor = Constants.LOGIN_COLOR;
             submit.BorderRadius = 17;
 
         }

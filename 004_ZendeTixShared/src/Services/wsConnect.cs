@@ -142,13 +142,13 @@ namespace ZendeTix.Shared.Services
                             // Receive logs are written only when CurrentVersion is 0. int.Parse
                             // throws if UserSession.id is not numeric, and the inner catch then
                             // drops just the log entry.
-                            if ( ApiSettings.Current.CurrentVersion == 0 ) {//高级版本
+                            if ( ApiSettings.Current.CurrentVersion == ApiVersion.Beta ) {//高级版本
                                 LogReceivedModel logModel = new LogReceivedModel();
                                 logModel.UserId=int.Parse(UserSession.id);
                                 logModel.Type="设备状态";
                                 // Brightness 7 is logged as night and any other value as day;
                                 // MemoryFull 0 means enough space.
-                                logModel.Log="开机："+message.Open+",白天/黑夜："+(message.Brightness==7?"黑夜":"白天")+",设备空间："+(message.MemoryFull==0?"足":"不足")+",操作次序："+message.Index+",返回控制索引："+message.ControlIndex;
+                                logModel.Log="开机："+message.Open+",白天/黑夜："+(message.Brightness==(int)eBrightness.Dark?"黑夜":"白天")+",设备空间："+(message.MemoryFull==0?"足":"不足")+",操作次序："+message.Index+",返回控制索引："+message.ControlIndex;
                                 logModel.ControlId=message.id.ToString();
                                 logModel.ControlType=message.Type;
                                 logModel.CreateTime=DateTime.Now;
@@ -171,7 +171,7 @@ namespace ZendeTix.Shared.Services
                         MessagingCenter.Send<wsConnect, Model.ws.UploadProgress>(this, "a", UploadModel);
 
                         try {
-                            if ( ApiSettings.Current.CurrentVersion == 0 ) {//高级版本
+                            if ( ApiSettings.Current.CurrentVersion == ApiVersion.Beta ) {//高级版本
                                 LogReceivedModel logModel = new LogReceivedModel();
                                 logModel.UserId=int.Parse(UserSession.id);
                                 logModel.Type="文件处理进度";
@@ -195,7 +195,7 @@ namespace ZendeTix.Shared.Services
                             case eFeedback.SetWifi:
                                 MessagingCenter.Send<wsConnect, wsMessage_Feedback>(this, "SetWIFI", wsFeedback);
                                 try {
-                                    if ( ApiSettings.Current.CurrentVersion == 0 ) {//高级版本
+                                    if ( ApiSettings.Current.CurrentVersion == ApiVersion.Beta ) {//高级版本
                                         LogReceivedModel logModel = new LogReceivedModel();
                                         logModel.UserId=int.Parse(UserSession.id);
                                         logModel.Type="下发WIFI反馈";
@@ -215,7 +215,7 @@ namespace ZendeTix.Shared.Services
                             case eFeedback.FileModify:
                                 MessagingCenter.Send<wsConnect, wsMessage_Feedback>(this, "FileModify", wsFeedback);
                                 try {
-                                    if ( ApiSettings.Current.CurrentVersion == 0 ) {//高级版本
+                                    if ( ApiSettings.Current.CurrentVersion == ApiVersion.Beta ) {//高级版本
                                         LogReceivedModel logModel = new LogReceivedModel();
                                         logModel.UserId=int.Parse(UserSession.id);
                                         logModel.Type="修改文件反馈";

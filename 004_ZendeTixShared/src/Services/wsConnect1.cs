@@ -219,12 +219,12 @@ namespace ZendeTix.Shared.Services
                         // dropped.
                         switch (feedback.CMD)
                         {
-                            case 47:
+                            case eFeedback.SetWifi:
                                 Xamarin.Forms.MessagingCenter.Send<wsConnect1, wsMessage_Feedback>(this, "SetWIFI", feedback);
                                 break;
 
 
-                            case 49:
+                            case eFeedback.FileModify:
                                 Xamarin.Forms.MessagingCenter.Send<wsConnect1, wsMessage_Feedback>(this, "FileModify", feedback);
                                 break;
 

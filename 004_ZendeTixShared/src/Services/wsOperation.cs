@@ -182,7 +182,7 @@ namespace ZendeTix.Shared.Services
                 }
 
                 try {
-                    if ( ApiSettings.Current.CurrentVersion == 0 ) {//高级版本
+                    if ( ApiSettings.Current.CurrentVersion == ApiVersion.Beta ) {//高级版本
                         LogSendModel logModel = new LogSendModel();
                         logModel.UserId=UserID;
                         if ( Value==Convert.ToByte((int)eControl.Off) ) {
@@ -268,7 +268,7 @@ namespace ZendeTix.Shared.Services
                 if ( flag ) App.FileModifyWSList.Add(ID);
 
                 try {
-                    if ( ApiSettings.Current.CurrentVersion == 0 ) {//高级版本
+                    if ( ApiSettings.Current.CurrentVersion == ApiVersion.Beta ) {//高级版本
                         LogSendModel logModel = new LogSendModel();
                         logModel.UserId=UserID;
                         logModel.Type="文件修改";
@@ -334,7 +334,7 @@ namespace ZendeTix.Shared.Services
                 byte[] msgBytes = msg.ToByte(true);
                 bool flag = App._ws.Send(msgBytes);
                 try {
-                    if ( ApiSettings.Current.CurrentVersion == 0 ) {//高级版本
+                    if ( ApiSettings.Current.CurrentVersion == ApiVersion.Beta ) {//高级版本
                         LogSendModel logModel = new LogSendModel();
                         logModel.UserId=UserID;
                         logModel.Type="下发WIFI帐号密码";
