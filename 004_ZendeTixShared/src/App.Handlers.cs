@@ -46,7 +46,7 @@ namespace ZendeTix.Shared
             {
                 // The tab order is fixed: 0 Home, 1 Control, 2 Device, 3 My. Reordering the tabs
                 // breaks every lookup in this file.
-                HomePageViewModel homeViewModel = ((TabbedPage)homeTabbedPage)?.Children[0]?.BindingContext as HomePageViewModel;
+                HomePageViewModel homeViewModel = homeTabbedPage?.Children[0]?.BindingContext as HomePageViewModel;
                 if (homeViewModel.IsNotNullOrEmpty())
                 {
                     properties?.Add("HomePageViewModel", "IsNotNullOrEmpty");
@@ -59,7 +59,7 @@ namespace ZendeTix.Shared
                         homeViewModel.OnLine = BaseDB.devList.Where(d => d.State.IsNotNullOrEmpty() && d.State.IsOnline).Count();
                     });
                 }
-                ControlListViewModel controlViewModel = ((TabbedPage)homeTabbedPage)?.Children[1]?.BindingContext as ControlListViewModel;
+                ControlListViewModel controlViewModel = homeTabbedPage?.Children[1]?.BindingContext as ControlListViewModel;
                 if (controlViewModel.IsNotNullOrEmpty())
                 {
                     properties?.Add("ControlListViewModel", "IsNotNullOrEmpty");
@@ -69,7 +69,7 @@ namespace ZendeTix.Shared
                     await controlViewModel.ExecuteRefreshCommandAsync(1, 1, 999);
                     await controlViewModel.ExecuteRefreshCommandAsync(2, 1, 999);
                 }
-                DeviceListViewModel deviceViewModel = ((TabbedPage)homeTabbedPage)?.Children[2]?.BindingContext as DeviceListViewModel;
+                DeviceListViewModel deviceViewModel = homeTabbedPage?.Children[2]?.BindingContext as DeviceListViewModel;
                 if (deviceViewModel.IsNotNullOrEmpty())
                 {
                     properties?.Add("DeviceListViewModel", "IsNotNullOrEmpty");
@@ -100,7 +100,7 @@ namespace ZendeTix.Shared
             };
             try
             {
-                HomePageViewModel homeViewModel = ((TabbedPage)homeTabbedPage)?.Children[0]?.BindingContext as HomePageViewModel;
+                HomePageViewModel homeViewModel = homeTabbedPage?.Children[0]?.BindingContext as HomePageViewModel;
                 if (homeViewModel.IsNotNullOrEmpty())
                 {
                     properties.Add("HomePageViewModel", "IsNotNullOrEmpty");
@@ -116,7 +116,7 @@ namespace ZendeTix.Shared
                         homeViewModel.DevSum = b > a ? b : a;
                     }
                 }
-                ControlListViewModel controlViewModel = ((TabbedPage)homeTabbedPage)?.Children[1]?.BindingContext as ControlListViewModel;
+                ControlListViewModel controlViewModel = homeTabbedPage?.Children[1]?.BindingContext as ControlListViewModel;
                 if (controlViewModel.IsNotNullOrEmpty())
                 {
                     properties.Add("ControlListViewModel", "IsNotNullOrEmpty");
@@ -128,7 +128,7 @@ namespace ZendeTix.Shared
                         controlViewModel.DataList.AddRange(BaseDB.devList);
                     }
                 }
-                DeviceListViewModel deviceViewModel = ((TabbedPage)homeTabbedPage)?.Children[2]?.BindingContext as DeviceListViewModel;
+                DeviceListViewModel deviceViewModel = homeTabbedPage?.Children[2]?.BindingContext as DeviceListViewModel;
                 if (deviceViewModel.IsNotNullOrEmpty())
                 {
                     properties.Add("DeviceListViewModel", "IsNotNullOrEmpty");
@@ -157,7 +157,7 @@ namespace ZendeTix.Shared
             };
             try
             {
-                ControlListViewModel controlViewModel = ((TabbedPage)homeTabbedPage)?.Children[1]?.BindingContext as ControlListViewModel;
+                ControlListViewModel controlViewModel = homeTabbedPage?.Children[1]?.BindingContext as ControlListViewModel;
                 if (controlViewModel.IsNotNullOrEmpty())
                 {
                     properties.Add("ControlListViewModel", "IsNotNullOrEmpty");
@@ -178,7 +178,7 @@ namespace ZendeTix.Shared
                         }
                     }
                 }
-                DeviceListViewModel deviceViewModel = ((TabbedPage)homeTabbedPage)?.Children[2]?.BindingContext as DeviceListViewModel;
+                DeviceListViewModel deviceViewModel = homeTabbedPage?.Children[2]?.BindingContext as DeviceListViewModel;
                 if (deviceViewModel.IsNotNullOrEmpty())
                 {
                     properties.Add("DeviceListViewModel", "IsNotNullOrEmpty");
@@ -214,7 +214,7 @@ namespace ZendeTix.Shared
             };
             try
             {
-                ControlListViewModel controlViewModel = ((TabbedPage)homeTabbedPage)?.Children[1]?.BindingContext as ControlListViewModel;
+                ControlListViewModel controlViewModel = homeTabbedPage?.Children[1]?.BindingContext as ControlListViewModel;
                 if (controlViewModel.IsNotNullOrEmpty())
                 {
                     properties.Add("ControlListViewModel", "IsNotNullOrEmpty");
@@ -226,7 +226,7 @@ namespace ZendeTix.Shared
                         controlViewModel.HouseList.AddRange(BaseDB.houseList);
                     }
                 }
-                DeviceListViewModel deviceViewModel = ((TabbedPage)homeTabbedPage)?.Children[2]?.BindingContext as DeviceListViewModel;
+                DeviceListViewModel deviceViewModel = homeTabbedPage?.Children[2]?.BindingContext as DeviceListViewModel;
                 if (deviceViewModel.IsNotNullOrEmpty())
                 {
                     properties.Add("DeviceListViewModel", "IsNotNullOrEmpty");
@@ -255,7 +255,7 @@ namespace ZendeTix.Shared
                 // delegate, not failures inside it.
                 Device.BeginInvokeOnMainThread(() =>
                 {
-                    HomePageViewModel homeViewModel = ((TabbedPage)homeTabbedPage)?.Children[0]?.BindingContext as HomePageViewModel;
+                    HomePageViewModel homeViewModel = homeTabbedPage?.Children[0]?.BindingContext as HomePageViewModel;
                     if (homeViewModel.IsNotNullOrEmpty())
                     {
                         // properties may be null; entries are added only when a caller supplied a
@@ -269,7 +269,7 @@ namespace ZendeTix.Shared
                             homeViewModel.DevSum = b > a ? b : a;
                         }
                     }
-                    ControlListViewModel controlViewModel = ((TabbedPage)homeTabbedPage)?.Children[1]?.BindingContext as ControlListViewModel;
+                    ControlListViewModel controlViewModel = homeTabbedPage?.Children[1]?.BindingContext as ControlListViewModel;
                     if (controlViewModel.IsNotNullOrEmpty())
                     {
                         properties?.Add("ControlListViewModel", "IsNotNullOrEmpty");
@@ -319,22 +319,22 @@ namespace ZendeTix.Shared
                     // The socket reconnects before the tabs are flagged online, so the flags clear
                     // only after ConnectionWS finishes.
                     await wsConnect.Instance.ConnectionWS(false);
-                    HomePageViewModel homeViewModel = ((TabbedPage)homeTabbedPage)?.Children[0]?.BindingContext as HomePageViewModel;
+                    HomePageViewModel homeViewModel = homeTabbedPage?.Children[0]?.BindingContext as HomePageViewModel;
                     if (homeViewModel.IsNotNullOrEmpty())
                     {
                         homeViewModel.NetworkUnavailable = false;
                     }
-                    ControlListViewModel controlViewModel = ((TabbedPage)homeTabbedPage)?.Children[1]?.BindingContext as ControlListViewModel;
+                    ControlListViewModel controlViewModel = homeTabbedPage?.Children[1]?.BindingContext as ControlListViewModel;
                     if (controlViewModel.IsNotNullOrEmpty())
                     {
                         controlViewModel.NetworkUnavailable = false;
                     }
-                    DeviceListViewModel deviceViewModel = ((TabbedPage)homeTabbedPage)?.Children[2]?.BindingContext as DeviceListViewModel;
+                    DeviceListViewModel deviceViewModel = homeTabbedPage?.Children[2]?.BindingContext as DeviceListViewModel;
                     if (deviceViewModel.IsNotNullOrEmpty())
                     {
                         deviceViewModel.NetworkUnavailable = false;
                     }
-                    MyViewModel myViewModel = ((TabbedPage)homeTabbedPage)?.Children[3]?.BindingContext as MyViewModel;
+                    MyViewModel myViewModel = homeTabbedPage?.Children[3]?.BindingContext as MyViewModel;
                     if (myViewModel.IsNotNullOrEmpty())
                     {
                         myViewModel.NetworkUnavailable = false;
@@ -359,22 +359,22 @@ namespace ZendeTix.Shared
                     // The socket is closed whenever the access level is not Internet, including
                     // constrained or local-only access.
                     wsConnect.Instance.CloseWS();
-                    HomePageViewModel homeViewModel = ((TabbedPage)homeTabbedPage)?.Children[0]?.BindingContext as HomePageViewModel;
+                    HomePageViewModel homeViewModel = homeTabbedPage?.Children[0]?.BindingContext as HomePageViewModel;
                     if (homeViewModel.IsNotNullOrEmpty())
                     {
                         homeViewModel.NetworkUnavailable = true;
                     }
-                    ControlListViewModel controlViewModel = ((TabbedPage)homeTabbedPage)?.Children[1]?.BindingContext as ControlListViewModel;
+                    ControlListViewModel controlViewModel = homeTabbedPage?.Children[1]?.BindingContext as ControlListViewModel;
                     if (controlViewModel.IsNotNullOrEmpty())
                     {
                         controlViewModel.NetworkUnavailable = true;
                     }
-                    DeviceListViewModel deviceViewModel = ((TabbedPage)homeTabbedPage)?.Children[2]?.BindingContext as DeviceListViewModel;
+                    DeviceListViewModel deviceViewModel = homeTabbedPage?.Children[2]?.BindingContext as DeviceListViewModel;
                     if (deviceViewModel.IsNotNullOrEmpty())
                     {
                         deviceViewModel.NetworkUnavailable = true;
                     }
-                    MyViewModel myViewModel = ((TabbedPage)homeTabbedPage)?.Children[3]?.BindingContext as MyViewModel;
+                    MyViewModel myViewModel = homeTabbedPage?.Children[3]?.BindingContext as MyViewModel;
                     if (myViewModel.IsNotNullOrEmpty())
                     {
                         myViewModel.NetworkUnavailable = true;

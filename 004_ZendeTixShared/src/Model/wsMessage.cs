@@ -84,7 +84,7 @@ namespace ZendeTix.Shared.Model
                 // Set first so a frame shorter than 13 bytes leaves the command reading as a
                 // heartbeat.
                 head.cmd = eMsgCmd.HeatBeat;
-                if ((buf.Length) >= (13))
+                if (buf.Length >= headSize)
                 {
                     head.Head1 = buf[index]; index += 1;
 
@@ -521,8 +521,7 @@ namespace ZendeTix.Shared.Model
         public override void FromByte(byte[] buf)
         {
             base.FromByte(buf);
-            int headLen = base.headSize;
-            var index = headLen;
+            int index = headSize;
             id = BitConverter.ToInt32(buf, index); index += 4;
 
             // Data length is declared length minus header, the 4-byte id and the 2 tail bytes.
@@ -716,8 +715,7 @@ public static class wsConvert
             }
             else
             {
-                Double value = Bright * BRIGHTNESS_COEFFICIENT;
-                return value;
+                return Bright * BRIGHTNESS_COEFFICIENT;
             }
         }
 

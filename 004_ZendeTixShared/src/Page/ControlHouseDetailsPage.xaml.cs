@@ -101,7 +101,7 @@ namespace ZendeTix.Shared.Page
             // The new entry starts as a single play with a residence time of "1", tied to no
             // device or merge. Its file name is the current local time, for example
             // 20240101_093000.
-            var cfddp = new ControlDeviceDetailsFilePage(new reFileAndDevsApiModel()
+            var filePage = new ControlDeviceDetailsFilePage(new reFileAndDevsApiModel()
             {
                 file = new reFileApiModel()
                 {
@@ -114,7 +114,7 @@ namespace ZendeTix.Shared.Page
                 houseid = ViewModel.HouseModel?.id
             }, AddFileAction);
 
-            await NavigationHelper.PushAsync(Navigation, cfddp, false);
+            await NavigationHelper.PushAsync(Navigation, filePage, false);
         }
         /// <summary>
         /// Media page callback
@@ -283,7 +283,7 @@ namespace ZendeTix.Shared.Page
                 return;
             }
             // Only files of type 2 open the file page; a tap on any other type does nothing.
-            if (reDevsAndFileModel.file.filetype != 2)
+            if (reDevsAndFileModel.file.filetype != (int)FileType.模板)
             {
                 return;
             }

@@ -26,16 +26,16 @@ namespace ZendeTix.Shared.Page
 
         private Action updateListAction = null;
 
-        public PeriodTimeDetailsPage(ZendeTix.Shared.Model.reDevsAndTimeApiModel mode, Action updateListAction)
+        public PeriodTimeDetailsPage(ZendeTix.Shared.Model.reDevsAndTimeApiModel model, Action updateListAction)
         {
             InitializeComponent();
 
-            reDevsTimeModel = mode;
+            reDevsTimeModel = model;
 
             this.updateListAction = updateListAction;
 
             Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page.SetUseSafeArea(this, true);
-            BindingContext = new PeriodTimeDetailsViewModel(mode);
+            BindingContext = new PeriodTimeDetailsViewModel(model);
         }
 
         private async void Week_Tapped(object sender, EventArgs e)

@@ -58,10 +58,10 @@ namespace ZendeTix.Shared.Page
                             }
                         }
 
-                        var httchToggle = sender as Switch;
-                        if (StringHelper.IsNotNullOrEmpty(httchToggle))
+                        var toggledSwitch = sender as Switch;
+                        if (StringHelper.IsNotNullOrEmpty(toggledSwitch))
                         {
-                            var weekToggle = httchToggle.BindingContext as SelectableData<Week>;
+                            var weekToggle = toggledSwitch.BindingContext as SelectableData<Week>;
                             if (StringHelper.IsNotNullOrEmpty(weekToggle))
                             {
                                 // A day is added to ListWeek, matched by Id, when switched on;

@@ -23,12 +23,12 @@ namespace ZendeTix.Shared.Page
         PeriodTimeListViewModel ViewModel => vm ?? (vm = BindingContext as PeriodTimeListViewModel);
         #endregion
         #region 构造函数
-        public PeriodTimeListPage(reDevsApiModel mode)
+        public PeriodTimeListPage(reDevsApiModel model)
         {
             InitializeComponent();
-            dataModel = mode;
+            dataModel = model;
             // The view model is built here, so the lazy ViewModel getter caches this instance; a
-            // null mode gives a null devid rather than throwing.
+            // null model gives a null devid rather than throwing.
             this.BindingContext = new PeriodTimeListViewModel(new reFileAndDevsApiModel() { devid = dataModel?.id });
             InitViews();
         }
@@ -82,7 +82,7 @@ namespace ZendeTix.Shared.Page
         private async void ToolbarItemClicked(object sender, EventArgs e)
         {
             // Unlike the constructor, this dereferences dataModel directly, so a page built with a
-            // null mode throws here.
+            // null model throws here.
             var page = new PeriodTimeDetailsPage(new reDevsAndTimeApiModel { devid = dataModel.id }, UpdateList);
             await NavigationHelper.PushAsync(Navigation, page, false);
         }

@@ -51,31 +51,30 @@ namespace ZendeTix.Shared.Page
             String password = PasswordEntry.Text;
 
 
-            var sTest = string.Empty;
+            var ssidPattern = string.Empty;
 
             // The network name may use only letters, digits, '_', '-', whitespace, '+' and '.',
             // and needs at least one character.
-            sTest = @"^[0-9a-zA-Z_\-\s+\.]{1,}$";
-            var b = StringHelper.IsNullOrEmpty(username) || StringHelper.IsNullOrEmpty(password);
-            if (b)
+            ssidPattern = @"^[0-9a-zA-Z_\-\s+\.]{1,}$";
+            if (StringHelper.IsNullOrEmpty(username) || StringHelper.IsNullOrEmpty(password))
             {
 
                 Toast(AppResources.Language_NetworkNameOrWIFIPasswordCannotBeEmpty);
                 return;
             }
-            else if (!System.Text.RegularExpressions.Regex.IsMatch(username, sTest))
+            else if (!System.Text.RegularExpressions.Regex.IsMatch(username, ssidPattern))
             {
                 Toast(AppResources.Language_henchang123);
                 return;
             }
           
-            string sTest1 = string.Empty;
+            string pwdPattern = string.Empty;
             // The password must start with an ASCII letter or digit, followed by at least one
             // character that is not '/' or in U+FF00–U+FFFF. So it needs two or more characters:
             // "a1" passes, while "1" and "_abc" fail.
-            sTest1 = "^[a-zA-Z0-9][^//\\\uFF00-\uFFFF]+$";
+            pwdPattern = "^[a-zA-Z0-9][^//\\\uFF00-\uFFFF]+$";
 
-            if (!System.Text.RegularExpressions.Regex.IsMatch(password, sTest1))
+            if (!System.Text.RegularExpressions.Regex.IsMatch(password, pwdPattern))
             {
                 Toast(AppResources.Language_henchanga);
                 return;

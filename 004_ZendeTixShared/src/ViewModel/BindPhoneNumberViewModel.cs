@@ -93,8 +93,8 @@ namespace ZendeTix.Shared.ViewModel
                         Toast(AppResources.Language_PhoneNumbersAndEmailNotNull);
                         return;
                     }
-                    var emailvale1 = Core.Util.ValidateHelper.IsEmail(PhoneNumber);
-                    if (emailvale1)
+                    var isEmail = Core.Util.ValidateHelper.IsEmail(PhoneNumber);
+                    if (isEmail)
                     {
                         Toast(AppResources.Language_PleaseDoNotEnterEmail);
                         return;
@@ -182,8 +182,8 @@ namespace ZendeTix.Shared.ViewModel
                         Toast(AppResources.Language_PhoneNumbersNotNull);
                         return;
                     }
-                    var emailvale = Core.Util.ValidateHelper.IsEmail(PhoneNumber);
-                    if (emailvale)
+                    var isEmail = Core.Util.ValidateHelper.IsEmail(PhoneNumber);
+                    if (isEmail)
                     {
                         Toast(AppResources.Language_PleaseDoNotEnterEmail);
                         return;

@@ -38,8 +38,8 @@ namespace ZendeTix.Shared.ViewModel
                 }
                 Begin("loading...");
 
-                BindingEmailPage2 BindingNumberPage2 = new BindingEmailPage2();
-                await App.Navigation.PushAsync(BindingNumberPage2);
+                BindingEmailPage2 bindingEmailPage2 = new BindingEmailPage2();
+                await App.Navigation.PushAsync(bindingEmailPage2);
 
                 End();
             }));

@@ -80,8 +80,8 @@ namespace ZendeTix.Shared.ViewModel
                                             // this address with the code.
                                             UserSession.inputEmail = this.Email;
 
-                                            BindingEmailPage3 BindingNumberPage3 = new BindingEmailPage3();
-                                            await App.Navigation.PushAsync(BindingNumberPage3);
+                                            BindingEmailPage3 bindingEmailPage3 = new BindingEmailPage3();
+                                            await App.Navigation.PushAsync(bindingEmailPage3);
 
                                             // End is called only on success; on error, on a
                                             // transport failure or on an exception the loading

@@ -75,13 +75,13 @@ namespace ZendeTix.Shared.ViewModel
                             MyInfoListPage MyInfoListPage = new MyInfoListPage();
 
                             UserInfo userInfo = new UserInfo();
-                            Login LoginName = userInfo.GetLoginInfo();
-                            if (StringHelper.IsNotNullOrEmpty(LoginName))
+                            Login loginInfo = userInfo.GetLoginInfo();
+                            if (StringHelper.IsNotNullOrEmpty(loginInfo))
                             {
                                 // Turns off auto-login so the next start asks for credentials
                                 // again after binding.
-                                LoginName.AutoLogin = false;
-                                userInfo.SetLoginInfo(LoginName);
+                                loginInfo.AutoLogin = false;
+                                userInfo.SetLoginInfo(loginInfo);
                             }
 
                             // Local data and the session are cleared before the socket closes and

@@ -91,24 +91,24 @@ namespace ZendeTix.Shared.ViewModel
                     {
                         // Both a null result and an empty parse result fall through to the failure
                         // toast, and the method returns null.
-                        var retlogin = JsonHelper.Deserialize<reUpFileApiModel>(ConvertHelper.ObjToStr(resp.Message));
-                        if (retlogin.IsNotNullOrEmpty())
+                        var uploaded = JsonHelper.Deserialize<reUpFileApiModel>(ConvertHelper.ObjToStr(resp.Message));
+                        if (uploaded.IsNotNullOrEmpty())
                         {
                             properties.Add("Deserialize", "ok");
                             // The thumbnail URL is the base url followed by the thumbnail path.
                             // The same pair builds the Pictrue image below.
-                            fileModel.file.tempfileurl = retlogin.url + retlogin.thumbnailpath;
-                            fileModel.file.fileurl = retlogin.url;
+                            fileModel.file.tempfileurl = uploaded.url + uploaded.thumbnailpath;
+                            fileModel.file.fileurl = uploaded.url;
                             fileModel.file.filetype = 2;
-                            fileModel.file.filepath = retlogin.path;
-                            fileModel.file.cuttingpath = retlogin.cuttingpath;
-                            fileModel.file.fsppath = retlogin.fsppath;
-                            fileModel.file.thumbnailpath = retlogin.thumbnailpath;
-                            fileModel.file.zippath = retlogin.zippath;
-                            fileModel.file.FrameCount = retlogin.FrameCount;
-                            Pictrue = ImageSource.FromUri(new Uri(retlogin.url + retlogin.thumbnailpath));
+                            fileModel.file.filepath = uploaded.path;
+                            fileModel.file.cuttingpath = uploaded.cuttingpath;
+                            fileModel.file.fsppath = uploaded.fsppath;
+                            fileModel.file.thumbnailpath = uploaded.thumbnailpath;
+                            fileModel.file.zippath = uploaded.zippath;
+                            fileModel.file.FrameCount = uploaded.FrameCount;
+                            Pictrue = ImageSource.FromUri(new Uri(uploaded.url + uploaded.thumbnailpath));
                             Toast(AppResources.Language_SaveIfSuccessful);
-                            return retlogin;
+                            return uploaded;
                         }
                         else
                         {
@@ -195,16 +195,16 @@ namespace ZendeTix.Shared.ViewModel
                         var resultapi = resp.Message as ApiResult;
                         if (resultapi == null)
                         {
-                            var retlogin = JsonHelper.Deserialize<reMergeFileAndDevsApiModel>(ConvertHelper.ObjToStr(resp.Message));
-                            if (retlogin.IsNotNullOrEmpty())
+                            var savedFile = JsonHelper.Deserialize<reMergeFileAndDevsApiModel>(ConvertHelper.ObjToStr(resp.Message));
+                            if (savedFile.IsNotNullOrEmpty())
                             {
                                 properties.Add("Deserialize", "ok");
-                                fileModel.file = retlogin.file;
+                                fileModel.file = savedFile.file;
                                 // The thumbnail comes from the returned file's fileurl, not from a
                                 // separate url field as in UploadCommand.
-                                Pictrue = ImageSource.FromUri(new Uri(retlogin.file.fileurl + retlogin.file.thumbnailpath));
+                                Pictrue = ImageSource.FromUri(new Uri(savedFile.file.fileurl + savedFile.file.thumbnailpath));
                                 Toast(AppResources.Language_SaveIfSuccessful);
-                                return retlogin;
+                                return savedFile;
                             }
                             else
                             {
@@ -272,10 +272,10 @@ namespace ZendeTix.Shared.ViewModel
                         var resultapi = resp.Message as ApiResult;
                         if (resultapi == null)
                         {
-                            var retlogin = JsonHelper.Deserialize<reFileAndDevsApiModel>(ConvertHelper.ObjToStr(resp.Message));
+                            var savedFile = JsonHelper.Deserialize<reFileAndDevsApiModel>(ConvertHelper.ObjToStr(resp.Message));
                             // A response without a non-zero id counts as a failure even when it
                             // parses.
-                            if (retlogin.IsNotNullOrEmpty() && retlogin.id != 0)
+                            if (savedFile.IsNotNullOrEmpty() && savedFile.id != 0)
                             {
                                 properties.Add("Deserialize", "ok");
                                 Toast(AppResources.Language_FileModifiedSuccessfully);
@@ -331,8 +331,8 @@ namespace ZendeTix.Shared.ViewModel
                             var resultapi = resp.Message as ApiResult;
                             if (resultapi == null)
                             {
-                                var retlogin = JsonHelper.Deserialize<reFileAndDevsApiModel>(ConvertHelper.ObjToStr(resp.Message));
-                                if (retlogin.IsNotNullOrEmpty() && retlogin.id != 0)
+                                var savedFile = JsonHelper.Deserialize<reFileAndDevsApiModel>(ConvertHelper.ObjToStr(resp.Message));
+                                if (savedFile.IsNotNullOrEmpty() && savedFile.id != 0)
                                 {
                                     properties.Add("Deserialize", "ok");
                                     Toast(AppResources.Language_FileAddedSuccessfully);
@@ -365,8 +365,8 @@ namespace ZendeTix.Shared.ViewModel
                             var resultapi = resp.Message as ApiResult;
                             if (resultapi == null)
                             {
-                                var retlogin = JsonHelper.Deserialize<reFileAndDevsApiModel>(ConvertHelper.ObjToStr(resp.Message));
-                                if (retlogin.IsNotNullOrEmpty() && retlogin.id != 0)
+                                var savedFile = JsonHelper.Deserialize<reFileAndDevsApiModel>(ConvertHelper.ObjToStr(resp.Message));
+                                if (savedFile.IsNotNullOrEmpty() && savedFile.id != 0)
                                 {
                                     properties.Add("Deserialize", "ok");
                                     Toast(AppResources.Language_FileAddedSuccessfully);
@@ -457,8 +457,8 @@ namespace ZendeTix.Shared.ViewModel
                     var resultapi = resp.Message as ApiResult;
                     if (resultapi == null)
                     {
-                        var retlogin = JsonHelper.Deserialize<reFileAndDevsApiModel>(ConvertHelper.ObjToStr(resp.Message));
-                        if (retlogin.IsNotNullOrEmpty() && retlogin.id != 0)
+                        var savedFile = JsonHelper.Deserialize<reFileAndDevsApiModel>(ConvertHelper.ObjToStr(resp.Message));
+                        if (savedFile.IsNotNullOrEmpty() && savedFile.id != 0)
                         {
                             properties.Add("Deserialize", "ok");
                             Toast(AppResources.Language_FileAddedSuccessfully);

@@ -331,8 +331,8 @@ namespace ZendeTix.Shared.ViewModel {
             // from its state.
             var DayAndNightGroup = new List<RadioItem>()
             {
-                new RadioItem() { ID = 9, Name = AppResources.Language_Daytime },
-                new RadioItem() { ID = 7, Name = AppResources.Language_Night}
+                new RadioItem() { ID = (int)eBrightness.Light, Name = AppResources.Language_Daytime },
+                new RadioItem() { ID = (int)eBrightness.Dark, Name = AppResources.Language_Night}
             };
             DayAndNight = DayAndNightGroup;
             IsVisible = true;
@@ -363,8 +363,8 @@ namespace ZendeTix.Shared.ViewModel {
 
             var DayAndNightGroup = new List<RadioItem>()
             {
-                new RadioItem() { ID = 9, Name =  AppResources.Language_Daytime},
-                new RadioItem() { ID = 7, Name =  AppResources.Language_Night}
+                new RadioItem() { ID = (int)eBrightness.Light, Name =  AppResources.Language_Daytime},
+                new RadioItem() { ID = (int)eBrightness.Dark, Name =  AppResources.Language_Night}
             };
             DayAndNight = DayAndNightGroup;
             this.MergeModel = MergeModel;
@@ -497,7 +497,7 @@ namespace ZendeTix.Shared.ViewModel {
                                 {
                                     foreach (var item in _DataList)
                                     {
-                                        if (item.file.filetype == 2)
+                                        if (item.file.filetype == (int)FileType.模板)
                                         {
                                             // For file type 2, the full URL is built from fileurl
                                             // and filepath with backslashes turned into slashes.
@@ -558,7 +558,7 @@ namespace ZendeTix.Shared.ViewModel {
                                     DataList.Clear();
                                     foreach (var item in _DataList)
                                     {
-                                        if (item.file.filetype == 2)
+                                        if (item.file.filetype == (int)FileType.模板)
                                         {
                                             item.file.tempfileurl = item.file.fileurl.Replace("\\", "/") + item.file.filepath.Replace("\\", "/");
                                         }
@@ -595,7 +595,7 @@ namespace ZendeTix.Shared.ViewModel {
                 }
                 // Only the two brightness codes offered in DayAndNight (9 and 7) are mapped to a
                 // picker item. Any other value leaves the picker with no selection.
-                if (DataModel.State.Brightness == 9 || DataModel.State.Brightness == 7)
+                if (DataModel.State.Brightness == (int)eBrightness.Light || DataModel.State.Brightness == (int)eBrightness.Dark)
                 {
                     DayNight = DayAndNight.FirstOrDefault(x => x.ID == DataModel.State.Brightness);
                 }
@@ -677,8 +677,8 @@ namespace ZendeTix.Shared.ViewModel {
                             // Action code 0 tells the device that the file was removed. A failure
                             // here only shows a toast; the list is still reloaded and success is
                             // reported, because the server side already changed.
-                            var reorder = await wsOperation.Ws_FileModify(ConvertHelper.ObjToInt(UserSession.id), SelectedTabIndex, ID, model.fileid.Value, 0);
-                            if (!reorder)
+                            var sent = await wsOperation.Ws_FileModify(ConvertHelper.ObjToInt(UserSession.id), SelectedTabIndex, ID, model.fileid.Value, 0);
+                            if (!sent)
                             {
                                 Toast(AppResources.Languaue_SendInstructionFailed);
                             }

@@ -210,13 +210,13 @@ namespace ZendeTix.Shared.ViewModel
                     if (response.Message is ApiResult result) { Toast(result.errmsg, 1500); return; }
 
                     //返回正常的数据！
-                    var files = JsonHelper.Deserialize<reFileAndDevsApiModel>(ConvertHelper.ObjToStr(response.Message));
+                    var savedFile = JsonHelper.Deserialize<reFileAndDevsApiModel>(ConvertHelper.ObjToStr(response.Message));
                     // Success needs a parsed object with an id other than 0; a null id also passes
-                    // this test, and files.id.Value would then throw.
-                    if (StringHelper.IsNotNullOrEmpty(files) && files.id != 0)
+                    // this test, and savedFile.id.Value would then throw.
+                    if (StringHelper.IsNotNullOrEmpty(savedFile) && savedFile.id != 0)
                     {
                         //通讯：操作工作 ，增加完成当前文件通知
-                        wsOperation.Ws_FileModify(ConvertHelper.ObjToInt(UserSession.id), 1, files.id.Value);
+                        wsOperation.Ws_FileModify(ConvertHelper.ObjToInt(UserSession.id), 1, savedFile.id.Value);
                         Toast(AppResources.Language_FileAddedSuccessfully, 1500);
 
                         //修改列表
@@ -244,11 +244,11 @@ namespace ZendeTix.Shared.ViewModel
                     if (response.Message is ApiResult result) { Toast(result.errmsg, 1500); return; }
 
                     //返回正常的数据！
-                    var files = JsonHelper.Deserialize<reFileAndDevsApiModel>(ConvertHelper.ObjToStr(response.Message));
-                    if (StringHelper.IsNotNullOrEmpty(files) && files.id != 0)
+                    var savedFile = JsonHelper.Deserialize<reFileAndDevsApiModel>(ConvertHelper.ObjToStr(response.Message));
+                    if (StringHelper.IsNotNullOrEmpty(savedFile) && savedFile.id != 0)
                     {
                         //通讯：操作工作 ，修改完成当前文件通知
-                        wsOperation.Ws_FileModify(ConvertHelper.ObjToInt(UserSession.id), 1, files.id.Value);
+                        wsOperation.Ws_FileModify(ConvertHelper.ObjToInt(UserSession.id), 1, savedFile.id.Value);
                         Toast(AppResources.Language_FileModifiedSuccessfully, 1500);
 
                         //修改列表
@@ -282,8 +282,7 @@ namespace ZendeTix.Shared.ViewModel
         /// <returns></returns>
         public Stream BytesToStream(byte[] bytes)
         {
-            var stream = new MemoryStream(bytes);
-            return stream;
+            return new MemoryStream(bytes);
         }
         /// <summary>
         ///     选择视频并上传
@@ -304,10 +303,10 @@ namespace ZendeTix.Shared.ViewModel
                         {
                             //将表单接收的图片保存成字节
                             xfile.GetStream().CopyTo(stream);
-                            byte[] files = stream.ToArray();
+                            byte[] videoBytes = stream.ToArray();
 
                             //  convert to stream  
-                            Stream streamTemp = BytesToStream(files);
+                            Stream streamTemp = BytesToStream(videoBytes);
 
                             // Every video is uploaded with the .mp4 extension, whatever its real
                             // format.
@@ -320,8 +319,8 @@ namespace ZendeTix.Shared.ViewModel
                                 else
                                 {
                                     //返回正常的数据!
-                                    var images = JsonHelper.Deserialize<reUpFileApiModel>(ConvertHelper.ObjToStr(response.Message));
-                                    if (StringHelper.IsNotNullOrEmpty(images))
+                                    var uploaded = JsonHelper.Deserialize<reUpFileApiModel>(ConvertHelper.ObjToStr(response.Message));
+                                    if (StringHelper.IsNotNullOrEmpty(uploaded))
                                     {
                                         // A new file object replaces the old one, so a filename
                                         // entered earlier is cleared and must be typed again
@@ -330,7 +329,7 @@ namespace ZendeTix.Shared.ViewModel
                                         // filetype 2 marks a video and 1 marks a picture; these
                                         // are the values that get saved.
                                         this.Model.file.filetype = 2;
-                                        this.Model.file.filepath = images.url + images.path.Replace(@"\", @"/");
+                                        this.Model.file.filepath = uploaded.url + uploaded.path.Replace(@"\", @"/");
 
                                         var url = new Uri(Model.file.filepath);
                                         this.Pictrue = ImageSource.FromUri(url);
@@ -436,12 +435,12 @@ namespace ZendeTix.Shared.ViewModel
                 if (response.Message is ApiResult result) { Toast(AppResources.Language_AddImageFailed + result.errmsg, 1500); return; }
 
                 //返回正常的数据!
-                var images = JsonHelper.Deserialize<reUpFileApiModel>(ConvertHelper.ObjToStr(response.Message));
-                if (StringHelper.IsNotNullOrEmpty(images))
+                var uploaded = JsonHelper.Deserialize<reUpFileApiModel>(ConvertHelper.ObjToStr(response.Message));
+                if (StringHelper.IsNotNullOrEmpty(uploaded))
                 {
                     this.Model.file = new reFileApiModel();
                     this.Model.file.filetype = 1;
-                    this.Model.file.filepath = images.url + images.path.Replace(@"\", @"/");
+                    this.Model.file.filepath = uploaded.url + uploaded.path.Replace(@"\", @"/");
 
                     var url = new Uri(Model.file.filepath);
                     this.Pictrue = ImageSource.FromUri(url);

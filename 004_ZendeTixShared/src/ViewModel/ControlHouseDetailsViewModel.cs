@@ -42,12 +42,12 @@ namespace ZendeTix.Shared.ViewModel
         {
             new RadioItem()
             {
-                ID=9,
+                ID=(int)eBrightness.Light,
                 Name = AppResources.Language_Daytime
             },
             new RadioItem()
             {
-                ID=7,
+                ID=(int)eBrightness.Dark,
                 Name = AppResources.Language_Night
             }
         };
@@ -236,11 +236,11 @@ namespace ZendeTix.Shared.ViewModel
                 Toast(apiResult.errmsg);
                 return;
             }
-            var backupInfo = response.Message as List<reFileAndDevsApiModel>;
-            if (backupInfo != null)
+            var files = response.Message as List<reFileAndDevsApiModel>;
+            if (files != null)
             {
                 DataList.Clear();
-                foreach (var item in backupInfo)
+                foreach (var item in files)
                 {
                     if (item.file.filetype == (int)FileType.模板)
                     {
@@ -349,7 +349,7 @@ namespace ZendeTix.Shared.ViewModel
                         var HouseID = this.HouseModel.id;
                         // Operation code 2 tells the devices the file order changed.
                         if (!await wsOperation.Ws_FileModify(ConvertHelper.ObjToInt(UserSession.id),
-                           this.SelectedTabIndex, HouseID, (int)fileid, 2))
+                           this.SelectedTabIndex, HouseID, fileid, 2))
                         {
                             Toast(AppResources.Languaue_SendInstructionFailed);
                         }

@@ -44,11 +44,11 @@ namespace ZendeTix.Shared.ViewModel
             get { return _mergeList; }
             set { Set(ref _mergeList, value); }
         }
-        private ObservableRangeCollection<reHouseBaseApiModel> _hergeList;
+        private ObservableRangeCollection<reHouseBaseApiModel> _houseList;
         public ObservableRangeCollection<reHouseBaseApiModel> HouseList
         {
-            get { return _hergeList; }
-            set { Set(ref _hergeList, value); }
+            get { return _houseList; }
+            set { Set(ref _houseList, value); }
         }
         /// <summary>
         /// Each tab gets its own next-refresh time; the refresh command sets it to 15 minutes after
@@ -341,9 +341,9 @@ namespace ZendeTix.Shared.ViewModel
                         return;
                     }
                     // The message is serialised to text and deserialised back to the room model.
-                    reHouseApiModel dev = JsonHelper.Deserialize<reHouseApiModel>(ConvertHelper.ObjToStr(response1.Message));
+                    reHouseApiModel house = JsonHelper.Deserialize<reHouseApiModel>(ConvertHelper.ObjToStr(response1.Message));
                     
-                    foreach(reDevsBaseApiModel tmpD in dev?.devs ?? Enumerable.Empty<reDevsBaseApiModel>())
+                    foreach(reDevsBaseApiModel tmpD in house?.devs ?? Enumerable.Empty<reDevsBaseApiModel>())
                     {
                         ac<int, int, int> reqFile = new ac<int, int, int>(ID, 1, 99999);
                         ServiceResponse responseFile = await BusinessService.Request("GetHouseFileList", reqFile);

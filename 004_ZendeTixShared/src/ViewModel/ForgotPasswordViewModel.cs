@@ -743,8 +743,8 @@ namespace ZendeTix.Shared.ViewModel
             {
                 return _Return ?? (_Return = new RelayCommand(async () =>
                 {
-                    var vm = new Page.LoginPage();
-                    await App.Navigation.PushAsync(vm);
+                    var loginPage = new Page.LoginPage();
+                    await App.Navigation.PushAsync(loginPage);
                 }));
             }
         }
@@ -759,8 +759,8 @@ namespace ZendeTix.Shared.ViewModel
             {
                 return _Region ?? (_Region = new RelayCommand(async () =>
                 {
-                    var vm = new Page.RegionPage();
-                    await App.Navigation.PushAsync(vm);
+                    var regionPage = new Page.RegionPage();
+                    await App.Navigation.PushAsync(regionPage);
                 }));
             }
         }

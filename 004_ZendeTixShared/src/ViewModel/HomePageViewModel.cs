@@ -170,14 +170,14 @@ namespace ZendeTix.Shared.ViewModel
                         if (ZendeTix.Shared.DB.BaseDB.devList != null)
                         {
                             // A device with no State is counted as offline.
-                            int _onLine = ZendeTix.Shared.DB.BaseDB.devList.Where(d => StringHelper.IsNotNullOrEmpty(d.State) && d.State.IsOnline == true).Count();
+                            int onLineCount = ZendeTix.Shared.DB.BaseDB.devList.Where(d => StringHelper.IsNotNullOrEmpty(d.State) && d.State.IsOnline == true).Count();
 
-                            int _devSum = ZendeTix.Shared.DB.BaseDB.devList.Count();
+                            int devCount = ZendeTix.Shared.DB.BaseDB.devList.Count();
 
-                            OnLine = _onLine;
+                            OnLine = onLineCount;
                             // DevSum is never shown smaller than OnLine; for example, 3 online out
                             // of a list of 2 gives DevSum 3.
-                            DevSum = _devSum > _onLine ? _devSum : _onLine;
+                            DevSum = devCount > onLineCount ? devCount : onLineCount;
                         }
                     });
 
@@ -185,16 +185,16 @@ namespace ZendeTix.Shared.ViewModel
                     // shortcut list itself, so the code tells them apart by type.
                     await BusinessService.Request("GetShortcutList").ContinueWith((data) =>
                     {
-                        var web = data.Result;
-                        if (web.Exception == null)
+                        var response = data.Result;
+                        if (response.Exception == null)
                         {
                             // This calls ToString on Message before the type checks, so a null
                             // Message throws here and the exception is caught and tracked below.
-                            properties.Add("GetShortcutList", web.Message.ToString());
-                            ApiResult apiResult = web.Message as ApiResult;
+                            properties.Add("GetShortcutList", response.Message.ToString());
+                            ApiResult apiResult = response.Message as ApiResult;
                             if (apiResult == null)
                             {
-                                var result = web.Message as List<reShortCut>;
+                                var result = response.Message as List<reShortCut>;
                                 if (result != null)
                                 {
                                     // DeviceList is bound to the UI, so it is cleared and refilled
@@ -305,16 +305,16 @@ namespace ZendeTix.Shared.ViewModel
                     //扫码成功后，请求服务器添加设备(成功？失败?)
                     ScanParameter<string> scanParameter = new ScanParameter<string>(result.Text);
                     // The scanned text is sent unchanged as the share code.
-                    var web = await BusinessService.Request("Scan", scanParameter);
-                    if (web.Exception == null)
+                    var response = await BusinessService.Request("Scan", scanParameter);
+                    if (response.Exception == null)
                     {
-                        properties.Add("Scan", web.Message == null ? "null" : "ok");
-                        ApiResult apiResult = web.Message as ApiResult;
+                        properties.Add("Scan", response.Message == null ? "null" : "ok");
+                        ApiResult apiResult = response.Message as ApiResult;
                         if (apiResult == null)
                         {
                             // Message is converted to a string and deserialized back into a device
                             // model.
-                            var dev = JsonHelper.Deserialize<reDevsApiModel>(ConvertHelper.ObjToStr(web.Message));
+                            var dev = JsonHelper.Deserialize<reDevsApiModel>(ConvertHelper.ObjToStr(response.Message));
                             if (StringHelper.IsNotNullOrEmpty(dev))
                             {
                                 // Only type 1, a shared device, is added to the local list. The
@@ -339,9 +339,9 @@ namespace ZendeTix.Shared.ViewModel
                         else
                         {
                             properties.Add("ApiResult", apiResult.errmsg);
-                            // The error is reported with web.Exception, which is null on this
+                            // The error is reported with response.Exception, which is null on this
                             // branch; the ApiResult text is carried in the properties instead.
-                            Crashes.TrackError(web.Exception, properties);
+                            Crashes.TrackError(response.Exception, properties);
 
                             // These two server messages are treated as success. After the first
                             // PopAsync has already closed the scanner, they pop one more page
@@ -382,7 +382,7 @@ namespace ZendeTix.Shared.ViewModel
                     // Reached only when the request itself failed, which is reported to the user
                     // as a network problem.
                     properties.Add("Request", "Scan");
-                    Crashes.TrackError(web.Exception, properties);
+                    Crashes.TrackError(response.Exception, properties);
                     Alert(AppResources.Language_NetworkExceptionPleaseTryAgainLater, AppResources.Language_TheSystemPrompt, AppResources.Language_Confirm);
                 }
                 catch (Exception ex)
@@ -409,8 +409,8 @@ namespace ZendeTix.Shared.ViewModel
                             };
             try
             {
-                ShortcutParameter<int> apInt = new ShortcutParameter<int>(model.id);
-                var Result = await BusinessService.Request("DelShortcut", apInt);
+                ShortcutParameter<int> request = new ShortcutParameter<int>(model.id);
+                var Result = await BusinessService.Request("DelShortcut", request);
 
                 if (Result.Exception == null)
                 {

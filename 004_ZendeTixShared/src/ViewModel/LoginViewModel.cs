@@ -455,7 +455,7 @@ namespace ZendeTix.Shared.ViewModel
                         var cancellation = new CancellationTokenSource(8000);//设置请求超时，8秒则视为超时。
                         //提交Post，异步方法
                         var res = await httpClient.PostAsync(ApiSettings.Current.LoginTokenUrl, formContent, cancellation.Token);
-                        var str = await res.Content.ReadAsStringAsync() as string;
+                        var str = await res.Content.ReadAsStringAsync();
                         var token = JsonConvert.DeserializeObject<reToken>(str); //从返回的Json中读取
 
                         // Known server error codes are replaced with localized messages; other

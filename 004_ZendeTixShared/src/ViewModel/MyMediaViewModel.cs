@@ -49,15 +49,15 @@ namespace ZendeTix.Shared.ViewModel
             DeviceList = new ObservableRangeCollection<reShortCut>();
             // Neither task is awaited, so the constructor returns before the file list arrives and
             // any exception in these tasks goes unobserved.
-            abc();
-            abcAsync();
+            AddPlaceholderShortcuts();
+            LoadFileListAsync();
         }
 
         /// <summary>
         /// Loads up to 999 files in a single page. The list is cleared only when the reply holds at
         /// least one file, so an empty reply keeps the old items.
         /// </summary>
-        public async Task abcAsync()
+        public async Task LoadFileListAsync()
         {
             var par = new
             {
@@ -99,7 +99,7 @@ namespace ZendeTix.Shared.ViewModel
         /// Fills DeviceList with 42 identical entries named "1"; it runs synchronously even though
         /// it is marked async.
         /// </summary>
-        public async Task abc()
+        public async Task AddPlaceholderShortcuts()
         {
             DeviceList.Add(new reShortCut()
             {

@@ -232,21 +232,21 @@ namespace ZendeTix.Shared.ViewModel
                         //获取时区
                         DateTime localNow = DateTime.Now;
                         //本机时区与UTC时区的时间差值
-                        var offseString = localNow.ToString("zzz");
+                        var offsetString = localNow.ToString("zzz");
                         // "zzz" gives text like "+05:30": the first three characters "+05" are the
                         // hours.
-                        var offse1 = int.Parse(offseString.SubString(0, 3));
+                        var offsetHours = int.Parse(offsetString.SubString(0, 3));
                         // The minutes take the sign of the hours, e.g. "-03:30" gives -3 hours and
                         // -30 minutes. For "-00:30" the hours are 0, so the minutes stay positive.
-                        var offse2 = int.Parse((offse1 < 0 ? "-" : "+") + offseString.SubString(4, 2));
+                        var offsetMinutes = int.Parse((offsetHours < 0 ? "-" : "+") + offsetString.SubString(4, 2));
                         foreach (var item in reDevsAndTimeApiModel)
                         {
                             // Server times are shifted from UTC+8 to UTC, then to the phone's
                             // offset. For example, 09:00 at +05:30 becomes 01:00 UTC, then 06:30.
                             var starttime = item.starttime.AddHours(-8);
                             var endtime = item.endtime.AddHours(-8);
-                            starttime = starttime.AddHours(offse1).AddMinutes(offse2);
-                            endtime = endtime.AddHours(offse1).AddMinutes(offse2);
+                            starttime = starttime.AddHours(offsetHours).AddMinutes(offsetMinutes);
+                            endtime = endtime.AddHours(offsetHours).AddMinutes(offsetMinutes);
 
                             for (int i = 0; i < item.devsandweek.Count; i++)
                             {

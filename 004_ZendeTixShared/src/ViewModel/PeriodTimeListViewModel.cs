@@ -20,7 +20,7 @@ namespace ZendeTix.Shared.ViewModel
     /// </summary>
     public class PeriodTimeListViewModel : ViewModelBase
     {
-        private reFileAndDevsApiModel mode;
+        private reFileAndDevsApiModel model;
         private ObservableRangeCollection<reDevsAndTimeApiModel> _dataList = new ObservableRangeCollection<reDevsAndTimeApiModel>();
 
         public ObservableRangeCollection<reDevsAndTimeApiModel> DataList
@@ -34,9 +34,9 @@ namespace ZendeTix.Shared.ViewModel
 
         public DateTime NextRefreshTime;
 
-        public PeriodTimeListViewModel(reFileAndDevsApiModel mode)
+        public PeriodTimeListViewModel(reFileAndDevsApiModel model)
         {
-            this.mode = mode;
+            this.model = model;
         }
 
         /// <summary>
@@ -95,10 +95,10 @@ namespace ZendeTix.Shared.ViewModel
                 {
                     // Devices with id 0 or below are never queried, and the list keeps its old
                     // contents.
-                    if (mode.devid > 0)
+                    if (model.devid > 0)
                     {                            
                         var GetDevPeriodTimeListParam = new GetDevPeriodTimeListParam
-                            (mode.devid, iPageIndex, iPageSize);
+                            (model.devid, iPageIndex, iPageSize);
                         var response = await BusinessService.Request("GetDevPeriodTimeList", GetDevPeriodTimeListParam);
                         if (response.Exception == null)
                         {
@@ -143,11 +143,11 @@ namespace ZendeTix.Shared.ViewModel
                                             // The entry keeps the local day, so its edit page
                                             // shows and saves the day as picked.
                                             week.week = (byte)now;
-                                            var str1 = (int)now - 1;
+                                            var dayIndex = now - 1;
                                             // A non-null week from the server is appended to, not
                                             // replaced, so refreshing the same objects again would
                                             // repeat names.
-                                            s.week = s.week + TimeHelper._weekdays1[str1] + ",";
+                                            s.week = s.week + TimeHelper._weekdays1[dayIndex] + ",";
                                         }
                                         s.week = (s.week ?? "").TrimEnd(',');
 

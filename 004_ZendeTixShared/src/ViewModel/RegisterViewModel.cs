@@ -448,7 +448,7 @@ namespace ZendeTix.Shared.ViewModel
 
             Begin(AppResources.Language_SendInThe, 15);
             ServiceResponse response = await BusinessService.Request("Register", model);
-            ApiResult languageResponse = null;
+            ApiResult apiResult = null;
             var result = new Dictionary<string, string>();
             try
             {
@@ -459,9 +459,9 @@ namespace ZendeTix.Shared.ViewModel
                     // ApiResult. A null ApiResult here is taken as success, and UserId is kept for
                     // the later RegisterVerifyCode request.
                     UserId = ConvertHelper.ObjToInt(message);
-                    languageResponse = response.Message as ApiResult;
+                    apiResult = response.Message as ApiResult;
 
-                    if (languageResponse == null)
+                    if (apiResult == null)
                     {
                         IsVerification = true;
                         bVerification = false;
@@ -491,11 +491,11 @@ namespace ZendeTix.Shared.ViewModel
                     {
                         // Both checks run, but only one code can match; any other errcode shows no
                         // alert at all.
-                        if (languageResponse.errcode == "1024")
+                        if (apiResult.errcode == "1024")
                         {
                             Alert(AppResources.Language_YZMFSSB, AppResources.Language_TheSystemPrompt, AppResources.Language_Confirm);
                         }
-                        if (languageResponse.errcode == "1020")
+                        if (apiResult.errcode == "1020")
                         {
                             Alert(AppResources.Language_TelephoneRegistered, AppResources.Language_TheSystemPrompt, AppResources.Language_Confirm);
                         }
@@ -534,7 +534,7 @@ namespace ZendeTix.Shared.ViewModel
 
             Begin(AppResources.Language_SendInThe, 15);
             ServiceResponse response = await BusinessService.Request("Register", model);
-            ApiResult languageResponse = null;
+            ApiResult apiResult = null;
             var result = new Dictionary<string, string>();
             try
             {
@@ -542,12 +542,12 @@ namespace ZendeTix.Shared.ViewModel
                 {
                     var message = response.Message;
                     UserId = ConvertHelper.ObjToInt(message);
-                    languageResponse = response.Message as ApiResult;
+                    apiResult = response.Message as ApiResult;
 
                     // On the email path a null ApiResult means the account was created directly:
                     // there is no countdown, and the user is signed in at once with the entered
                     // credentials.
-                    if (languageResponse == null)
+                    if (apiResult == null)
                     {
                         UserSession.userAccount = PhoneNumber;
                         UserSession.userPwd = Password;
@@ -557,15 +557,15 @@ namespace ZendeTix.Shared.ViewModel
                     }
                     else
                     {
-                        if (languageResponse.errcode == "1024")
+                        if (apiResult.errcode == "1024")
                         {
                             Alert(AppResources.Language_YZMFSSB, AppResources.Language_TheSystemPrompt, AppResources.Language_Confirm);
                         }
-                        if (languageResponse.errcode == "1020")
+                        if (apiResult.errcode == "1020")
                         {
                             Alert(AppResources.Language_TelephoneRegistered, AppResources.Language_TheSystemPrompt, AppResources.Language_Confirm);
                         }
-                        if (languageResponse.errcode == "1016")
+                        if (apiResult.errcode == "1016")
                         {
                             Alert(AppResources.Language_EmailIsExist, AppResources.Language_TheSystemPrompt, AppResources.Language_Confirm);
                         }
@@ -871,23 +871,23 @@ namespace ZendeTix.Shared.ViewModel
                                     // With no NavigationPage at the root, the method returns here
                                     // without hiding the loading dialog itself; the finally block
                                     // does that.
-                                    var loginPage = Application.Current?.MainPage as NavigationPage;
-                                    if (loginPage == null)
+                                    var navigationPage = Application.Current?.MainPage as NavigationPage;
+                                    if (navigationPage == null)
                                     {
                                         return;
                                     }
 
                                     //界面跳转
-                                    if (loginPage.RootPage is HomeTabbedPage)
+                                    if (navigationPage.RootPage is HomeTabbedPage)
                                     {
                                         // Moves the home tabs back to the first tab before the
                                         // register page is popped to root.
-                                        var tabbedPage = (MultiPage<Xamarin.Forms.Page>)(loginPage.RootPage as HomeTabbedPage);
+                                        var tabbedPage = (MultiPage<Xamarin.Forms.Page>)(navigationPage.RootPage as HomeTabbedPage);
                                         tabbedPage.CurrentPage = tabbedPage.Children[0];
                                     }
-                        if (loginPage.CurrentPage is RegisterPage1)
+                        if (navigationPage.CurrentPage is RegisterPage1)
                         {
-                            await (loginPage.CurrentPage as RegisterPage1).Navigation.PopToRootAsync();
+                            await (navigationPage.CurrentPage as RegisterPage1).Navigation.PopToRootAsync();
                         }
                                
                                     UserDialogs.Instance.HideLoading();

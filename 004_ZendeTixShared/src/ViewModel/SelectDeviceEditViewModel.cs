@@ -81,12 +81,12 @@ namespace ZendeTix.Shared.ViewModel
             foreach (var page in App.Navigation.NavigationStack.ToList())
             {
                 var pages = App.Navigation.NavigationStack.ToList();
-                var ss = page as SelectDeviceEditPage;
-                if (ss.IsNotNullOrEmpty()) { App.Navigation.RemovePage(ss); }
-                var spage = page as SelectDevicePage;
-                if (spage.IsNotNullOrEmpty()) { App.Navigation.RemovePage(spage); }
-                var spage2 = page as ScannerPage;
-                if (spage2.IsNotNullOrEmpty()) { App.Navigation.RemovePage(spage2); }
+                var editPage = page as SelectDeviceEditPage;
+                if (editPage.IsNotNullOrEmpty()) { App.Navigation.RemovePage(editPage); }
+                var selectPage = page as SelectDevicePage;
+                if (selectPage.IsNotNullOrEmpty()) { App.Navigation.RemovePage(selectPage); }
+                var scannerPage = page as ScannerPage;
+                if (scannerPage.IsNotNullOrEmpty()) { App.Navigation.RemovePage(scannerPage); }
             }
         }
     }

@@ -25,8 +25,8 @@ namespace ZendeTix.Shared.ViewModel
                     foreach (var item in BaseDB.devList)
                     {
                         //过滤已添加设备
-                        var ss = mergeanddev.FirstOrDefault(m => m.devid == item.id);
-                        if (ss.IsNullOrEmpty() || ss.devid == 0)
+                        var placed = mergeanddev.FirstOrDefault(m => m.devid == item.id);
+                        if (placed.IsNullOrEmpty() || placed.devid == 0)
                         {
                             // int.Parse throws if UserSession.id is not numeric.
                             if (item.userid == int.Parse(UserSession.id))

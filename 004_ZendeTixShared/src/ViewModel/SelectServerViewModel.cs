@@ -15,8 +15,7 @@ namespace ZendeTix.Shared.ViewModel
         {
             // ID must match the values stored in UserSession.Server: 0 is production and 1 is
             // test.
-            var day = new List<RadioItem> { new RadioItem { ID = 0, Name = "正式服务器" }, new RadioItem { ID = 1, Name = "测试服务器" } };
-            DayAndNight = day;
+            DayAndNight = new List<RadioItem> { new RadioItem { ID = 0, Name = "正式服务器" }, new RadioItem { ID = 1, Name = "测试服务器" } };
             // If the stored server matches neither ID, DayNight is null and DetermineCommand
             // throws.
             DayNight = DayNight = DayAndNight.FirstOrDefault(x => x.ID == UserSession.Server);

@@ -156,8 +156,8 @@ namespace ZendeTix.Shared.ViewModel
                             {
                                 Device.BeginInvokeOnMainThread(async () =>
                                 {
-                                    ShareParameter<int> apInt = new ShareParameter<int>(userid);
-                                    var Result = await BusinessService.Request("DelUserSharesToMe", apInt);
+                                    ShareParameter<int> request = new ShareParameter<int>(userid);
+                                    var Result = await BusinessService.Request("DelUserSharesToMe", request);
                                     if (Result.Exception == null)
                                     {
                                         ApiResult apiResult = Result.Message as ApiResult;
