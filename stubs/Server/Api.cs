@@ -1,6 +1,6 @@
 // Stand-in of the ZendeTix backend and of the display devices it commands (not the real server):
 // one handler per contract name of ServiceContractDef.json, each computing its reply from the
-// in-memory store, in the shapes of the app's model classes (004 Model/*.cs).
+// in-memory store, in the shapes of the app's model classes (ZendeTix.Shared Model/*.cs).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -587,7 +587,7 @@ namespace ZendeTix.Server
             return true;
         }
 
-        // =============================== reply shapes (004 Model) ===============================
+        // =============================== reply shapes (ZendeTix.Shared Model) ===================
         static string Num(double d) => d.ToString(CultureInfo.InvariantCulture);
         static readonly object Ops = new { id = 1, name = "default", lattice = "", occlusionimagepath = "" };
 

@@ -1,5 +1,5 @@
 // Stand-in of the ZendeTix backend and of the display devices it commands (not the real server):
-// the WebSocket at /api/WSChat in the app's binary frame format (004 Model/wsMessage.cs) and the
+// the WebSocket at /api/WSChat in the app's binary frame format (ZendeTix.Shared Model/wsMessage.cs) and the
 // devices behind it. Each device keeps its state (power, brightness, playing file, online, memory
 // full) and answers a control frame (46) with a state frame (26), a Wi-Fi frame (47) with a
 // feedback frame (28), and a file-modify frame (49) with a feedback frame; it reports fetching

@@ -1,5 +1,5 @@
 // Stand-in of the ZendeTix backend and of the display devices it commands (not the real server).
-// It serves the endpoints of 004 Business/Contract/ServiceContractDef.json (the same file the app
+// It serves the endpoints of ZendeTix.Shared Business/Contract/ServiceContractDef.json (the same file the app
 // embeds), POST /Token, media upload and download, the version-check replies and the WebSocket,
 // all on 127.0.0.1, with its data kept in memory. Start it as its own process
 // (dotnet run --project stubs/Server -- --port 5080) or in-process with ServerHost.Start(port).
@@ -26,7 +26,7 @@ namespace ZendeTix.Server
 {
     public sealed class ServerHost : IDisposable
     {
-        public const string ContractPath = "004_ZendeTixShared/src/Business/Contract/ServiceContractDef.json";
+        public const string ContractPath = "ZendeTix.Shared/src/Business/Contract/ServiceContractDef.json";
 
         static readonly List<OutboxMessage> _outbox = new();
         static readonly JsonSerializerOptions JsonOptions = new() { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };

@@ -15,12 +15,12 @@ namespace ZendeTix.Tests
     /// </summary>
     public class DataFileTests
     {
-        /// <summary>The text of the app's own files (004's src) of one kind.</summary>
+        /// <summary>The text of the app's own files (ZendeTix.Shared's src) of one kind.</summary>
         static string[] Sources(string pattern)
         {
             var root = new DirectoryInfo(AppContext.BaseDirectory);
             while (!File.Exists(Path.Combine(root.FullName, "ZendeTix.sln"))) root = root.Parent;
-            return Directory.EnumerateFiles(Path.Combine(root.FullName, "004_ZendeTixShared", "src"), pattern, SearchOption.AllDirectories).Select(File.ReadAllText).ToArray();
+            return Directory.EnumerateFiles(Path.Combine(root.FullName, "ZendeTix.Shared", "src"), pattern, SearchOption.AllDirectories).Select(File.ReadAllText).ToArray();
         }
 
         [Fact]
