@@ -231,16 +231,16 @@ namespace ZendeTix.Shared.ViewModel
                             }
                             else
                             {
-                                IsVerificationIng = true;
                                 Toast(msg.errmsg);
                             }
                         }
-                        else
-                        {
-                            IsVerificationIng = true;
-                        }
                     }
                     catch (Exception)
+                    {
+                    }
+                    // bVerification is cleared only when a countdown starts; without one the
+                    // button is enabled again at once.
+                    if (bVerification)
                     {
                         IsVerificationIng = true;
                     }

@@ -215,17 +215,21 @@ namespace ZendeTix.Shared.ViewModel
                         else
                         {
 
-                            IsVerificationIng = true;
                             Toast(ApiResult.errmsg);
                         }
                     }
                     else
                     {
-                        IsVerificationIng = true;
                         Toast(AppResources.Language_YZMFSSB);
                     }
                 }
                 catch (Exception ex)
+                {
+                }
+
+                // bVerification is cleared only when a countdown starts; without one the button
+                // is enabled again at once.
+                if (bVerification)
                 {
                     IsVerificationIng = true;
                 }
