@@ -67,8 +67,8 @@ namespace Android.Views
     public sealed class MotionEvent : Java.Lang.Object
     {
         readonly float x;
-        MotionEvent(MotionEventActions action, float x, float y) { Action = action; this.x = x; }
-        public static MotionEvent Obtain(long downTime, long eventTime, MotionEventActions action, float x, float y, int metaState) => new MotionEvent(action, x, y);
+        MotionEvent(MotionEventActions action, float x) { Action = action; this.x = x; }
+        public static MotionEvent Obtain(long downTime, long eventTime, MotionEventActions action, float x, float y, int metaState) => new MotionEvent(action, x);
         public MotionEventActions Action { get; }
         /// <summary>Relative to the touched view.</summary>
         public float GetX() => x;
