@@ -28,7 +28,7 @@ namespace ZendeTix.Shared
         private static async Task<bool> CheckForcedUpdate()
         {
             #region Https请求
-            string httpsUrl = "http://testapi.example:7010";
+            string httpsUrl = "https://testapi.example:7010";
 
             HttpClient client = new HttpClient(new HttpClientHandler() { AutomaticDecompression = System.Net.DecompressionMethods.GZip | System.Net.DecompressionMethods.Deflate });
             var response = await client.PostAsync(httpsUrl, null);
