@@ -95,6 +95,15 @@ namespace ZendeTix.Tests
         }
 
         [Fact]
+        public void OneServiceClientSendsOneRequestAfterAnother()
+        {
+            var contract = Core.Service.ServiceContractList.GetContract("GetUrl");
+            var client = new Core.Service.ServiceClient();
+            foreach (var _ in new[] { 1, 2 })
+                Assert.Null(client.Request(contract, Core.Configuration.Constants.ServiceHost[contract.Host], null).Result.Exception);
+        }
+
+        [Fact]
         public void ANewerBuildOffersTheUpdateAtStartAndFromAbout()
         {
             app.LogIn(app.NewAccount());

@@ -21,8 +21,8 @@ using Acr.UserDialogs;
 namespace ZendeTix.Core.Service
 {
     /// <summary>
-    /// One HttpClient is shared by every call made through this instance, so default headers and
-    /// BaseAddress set by one request are seen by the next.
+    /// One HttpClient is shared by every call made through this instance, so default headers set
+    /// by one request are seen by the next.
     /// </summary>
     public class ServiceClient
     {
@@ -112,11 +112,10 @@ namespace ZendeTix.Core.Service
                 }
             }
 
-            _httpClient.BaseAddress = new Uri(hostServer);
             // For example "api/" + "Order/Get" + "?type=1" + "&Id=5" gives
             // "api/Order/Get?type=1&Id=5", resolved against hostServer.
-            string url = contract.EndPointUrl + contract.EndPointService +
-                contract.RequestParamerter + paramString;
+            Uri url = new Uri(new Uri(hostServer), contract.EndPointUrl + contract.EndPointService +
+                contract.RequestParamerter + paramString);
             HttpResponseMessage respMsg;
             try
             {
