@@ -232,10 +232,9 @@ namespace ZendeTix.Shared.Model
         Danzhou = 4,
         Wuzhishan = 5,
         /// <summary>
-        /// Shares the value 5 with Wuzhishan. Converting 5 back to a name gives a single name, and
-        /// the two compare equal.
+        /// Numbered after Yangpu (19), so no other region's value changes.
         /// </summary>
-        Wenchang = 5,
+        Wenchang = 20,
         Qionghai = 6,
         Wanning = 7,
         Dongfang = 8,
