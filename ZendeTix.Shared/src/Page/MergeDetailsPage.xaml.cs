@@ -86,10 +86,10 @@ namespace ZendeTix.Shared.Page
                         kuan.Text = mergeModel.width.ToString();
                         gao.Text = mergeModel.height.ToString();
 
+                        // The grid is rebuilt even with no device assigned, so the first one
+                        // can be added.
+                        CreateSplicing(mergeModel.width, mergeModel.height);
                         if (mergeModel.mergeanddev.IsNotNullOrEmpty()) {
-                            // The grid is only rebuilt when at least one device is assigned.
-                            CreateSplicing(mergeModel.width, mergeModel.height);
-
                             if (mergeModel.mergeanddev.Count > 0 && gridLayout.Children.Count > 0) {
                                 var grid = gridLayout.Children[0] as Grid;
                                 if (grid.IsNotNullOrEmpty() && grid.Children.Count > 0) {
