@@ -78,10 +78,10 @@ namespace ZendeTix.Shared.ViewModel
                         return;
                     }
                 }
-                // The play command goes out only while IsFirst is false. The model constructors
+                // The play command goes out only once IsFirst is true. The model constructors
                 // hold it false around InitData, whose synchronous part reaches this setter before
-                // its first await.
-                if (!IsFirst)
+                // its first await, so loading the device's state sends nothing.
+                if (IsFirst)
                 {
                     // A failed send is swallowed, so the selection stays changed even if the
                     // device never got the command.
@@ -173,7 +173,7 @@ namespace ZendeTix.Shared.ViewModel
             DataModel = model;
             // Not awaited. The file list fills in after the constructor returns.
             InitData();
-            // From here on, a user's change of play state no longer sends the play command.
+            // From here on, a user's change of play state sends the play command.
             IsFirst = true;
         }
 
