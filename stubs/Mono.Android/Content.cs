@@ -95,6 +95,7 @@ namespace Android.Content
     {
         BroughtToFront = 0x00400000,
         ClearTop = 0x04000000,
+        NewTask = 0x10000000,
         SingleTop = 0x20000000,
     }
 

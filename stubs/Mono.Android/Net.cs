@@ -176,6 +176,7 @@ namespace Android.Net.Wifi
         public Java.Util.BitSet AllowedProtocols { get; private set; } = new Java.Util.BitSet();
         public string Ssid { get; set; }
         public string PreSharedKey { get; set; }
+        public string[] WepKeys { get; private set; } = new string[4];
         public bool HiddenSSID { get; set; }
         public int WepTxKeyIndex { get; set; }
         public WifiStatus StatusField { get; set; }

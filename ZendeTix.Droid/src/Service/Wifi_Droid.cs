@@ -40,6 +40,8 @@ namespace ZendeTix.Droid.Service
                 var comp = new Android.Content.ComponentName("com.android.settings", "com.android.settings.TetherSettings");
                 intent.SetComponent(comp);
                 intent.SetAction(Android.Content.Intent.ActionView);
+                // Started from the application context, so it needs a task of its own.
+                intent.AddFlags(Android.Content.ActivityFlags.NewTask);
                 context.StartActivity(intent);
             }
             catch (Exception ex)
@@ -328,7 +330,7 @@ namespace ZendeTix.Droid.Service
             }
             else if (type == WifiCipherType.WIFICIPHER_WEP)
             {
-                config.PreSharedKey = "\"" + password + "\"";
+                config.WepKeys[0] = "\"" + password + "\"";
                 config.HiddenSSID = true;
                 config.AllowedAuthAlgorithms.Set((int)AuthAlgorithmType.Open);
                 config.AllowedGroupCiphers.Set((int)GroupCipherType.Ccmp);
