@@ -450,8 +450,9 @@ namespace ZendeTix.Shared.ViewModel {
                           }
                           else if (Device.RuntimePlatform == Device.Android)
                           {
-                              // On Android the load runs on a worker thread. On iOS it is awaited
-                              // directly on the calling context.
+                              // On Android the load runs on a worker thread, and the bound list is
+                              // refilled on the main thread. On iOS it is awaited directly on the
+                              // calling context.
                               await Task.Run(async () =>
                               {
                                   await ExecuteRefreshCommandAsync(1, 999);
@@ -520,11 +521,15 @@ namespace ZendeTix.Shared.ViewModel {
                                             item.percentage1 = item.percentage + "%";
                                         }
                                     }
-                                    FileNumber = _DataList.Count.ToString();
                                     // The list is replaced as a whole, because each refresh loads
-                                    // every file in one page of up to 999.
-                                    DataList.Clear();
-                                    DataList.AddRange(_DataList);
+                                    // every file in one page of up to 999. The bound count and list
+                                    // change on the main thread, as the load may run on a worker.
+                                    Device.BeginInvokeOnMainThread(() =>
+                                    {
+                                        FileNumber = _DataList.Count.ToString();
+                                        DataList.Clear();
+                                        DataList.AddRange(_DataList);
+                                    });
                                 }
                             }
                             else
@@ -554,16 +559,19 @@ namespace ZendeTix.Shared.ViewModel {
                                 {
                                     // Unlike the device tab, merge items keep their filepath and
                                     // get no progress values.
-                                    FileNumber = _DataList.Count.ToString();
-                                    DataList.Clear();
-                                    foreach (var item in _DataList)
+                                    Device.BeginInvokeOnMainThread(() =>
                                     {
-                                        if (item.file.filetype == (int)FileType.模板)
+                                        FileNumber = _DataList.Count.ToString();
+                                        DataList.Clear();
+                                        foreach (var item in _DataList)
                                         {
-                                            item.file.tempfileurl = item.file.fileurl.Replace("\\", "/") + item.file.filepath.Replace("\\", "/");
+                                            if (item.file.filetype == (int)FileType.模板)
+                                            {
+                                                item.file.tempfileurl = item.file.fileurl.Replace("\\", "/") + item.file.filepath.Replace("\\", "/");
+                                            }
+                                            DataList.Add(item);
                                         }
-                                        DataList.Add(item);
-                                    }
+                                    });
                                 }
                             }
                             else
